@@ -1,0 +1,71 @@
+using System.Collections;
+using GameCore.Common.Game.Effects;
+using GameCore.Common.Game.Skills;
+using GameCore.Data;
+using GameCore.UI.Forms;
+using UnityEngine;
+
+namespace GameCore.Common.Game.Abilities
+{
+	public class ShowMap : BaseAbility
+	{
+		public float mapDistance;
+
+		public ShowMap(AbilityData data) : base(data)
+		{
+		}
+
+		public override bool interactable
+		{
+			get { return false; }
+		}
+
+		public override bool special
+		{
+			get { return true; }
+		}
+
+		public override bool active
+		{
+			get
+			{
+				// The ability is usable with either the BestialFlair skill or a carried Map item.
+				var hasBerstSkill = carrier.GetSkill<BestialFlair>() != null;
+				var hasMap = carrier.GetItem<Items.Map>() != null;
+				return hasBerstSkill || hasMap;
+			}
+		}
+
+		protected override IEnumerator ProcessInner()
+		{
+			// The map effect lasts for the ability's duration, but any movement of the carrier
+			// removes it early.
+			EffectProcessor.ApplyEffect(carrier, new MapEffect(mapDistance), duration);
+			// This listener is registered on every use and is never removed here, so each
+			// activation adds another subscription.
+			carrier.moved.ListenUpdates(val =>
+			                                {
+				                                if (val)
+				                                {
+					                                EffectProcessor.RemoveEffect<MapEffect>(carrier);
+				                                }
+			                                });
+			yield break;
+		}
+
+		protected override void CancelInner()
+		{
+			EffectProcessor.RemoveEffect<MapEffect>(carrier);
+		}
+
+		public override bool CheckTarget(IMapObject target, bool checkDistance = true)
+		{
+			return true;
+		}
+
+		public override bool CheckDone(IMapObject target)
+		{
+			return true;
+		}
+	}
+}

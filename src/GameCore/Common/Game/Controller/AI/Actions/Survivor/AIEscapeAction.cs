@@ -1,0 +1,46 @@
+using GameCore.Common.Game.Controller.AI.Actions.Common;
+using GameCore.Data;
+using GameCore.Server.Game;
+using GameCore.Tools;
+using Pathfinding;
+using UnityEngine;
+
+namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
+{
+    /// <summary>
+    /// Flees from a maniac who is currently seen.
+    /// </summary>
+    public class AIEscapeAction : AIMoveAction
+    {
+        public float distance;
+
+        public override void Init(AIController player)
+        {
+            base.Init(player);
+            finishOnStop = true;
+            actualTargetPosition = true;
+        }
+
+        public override void FindPath(Point point)
+        {
+            var source = GeomUtils.Convert2DToTopDown(player.GetPosition());
+            var dest = GeomUtils.Convert2DToTopDown(point);
+            // The cast applies before the multiply, so a distance of 2.7 gives 2000 and not 2700.
+            // A spread of 2.7 gives 1080.
+            var path = FleePath.Construct(source, dest, (int)distance * 1000);
+            path.aimStrength = 1f;
+            path.spread = (int)(distance * 400);
+            controller.Input(path);
+        }
+
+        protected override IMapObject GetTarget()
+        {
+            return GameLogic.maniacs.FirstMatch(CheckTargetFound);
+        }
+
+        private bool CheckTargetFound(IMapObject target)
+        {
+            return IsSeen(player, target, false) && CheckTarget(target);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using GameCore.Common;
+using GameCore.Data;
+
+namespace GameCore.Server.Game.Actions
+{
+	public static class IdleAction
+	{
+		public static void Process (PlayerObject player)
+		{
+			// Sets Idle only when the activity differs, so no redundant action is sent.
+			if (player.state.activity.value != PlayerActivity.Idle) {
+				ActionManager.Do (player, ActionManager.PlayerAction.SetActivity, PlayerActivity.Idle);
+			}
+		}
+	}
+}

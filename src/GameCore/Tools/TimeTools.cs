@@ -1,0 +1,71 @@
+using GameCore.Data;
+using System;
+using UnityEngine;
+
+namespace GameCore.Tools
+{
+  /// <summary>
+  /// Holds the server clock as a Unix timestamp in seconds and advances it once per real second
+  /// while this component updates.
+  /// </summary>
+  public class TimeTools : MonoBehaviour
+  {
+    public static int ServerTime;
+    private float timer = 1f;
+
+    public static DateTime ServerDateTime
+    {
+      get
+      {
+        return TimeTools.GetDateTimeFromTimestamp (TimeTools.ServerTime);
+      }
+    }
+
+    public static DateTime GetDateTimeFromTimestamp (int timestamp)
+    {
+      // The epoch DateTime has Unspecified kind, so the result is not marked as UTC.
+      return new DateTime (1970, 1, 1).AddSeconds ((double) timestamp);
+    }
+
+    public static int GetTimestampFromDateTime (DateTime datetime)
+    {
+      return (int) datetime.Subtract (new DateTime (1970, 1, 1)).TotalSeconds;
+    }
+
+    public static DateTime GetLocalTimeFromServerTimestamp (int timestamp)
+    {
+      // Offset between server time and device local time; subtracting it maps a server timestamp
+      // to local clock time.
+      int num = TimeTools.ServerTime - TimeTools.GetTimestampFromDateTime (DateTime.Now);
+      return TimeTools.GetDateTimeFromTimestamp (timestamp).Subtract (TimeSpan.FromSeconds ((double) num));
+    }
+
+    public static System.DateTime RoundOffDateTimeMinutes (System.DateTime dt)
+    {
+      int num1 = dt.Minute;
+      int num2 = 60 - num1;
+      // Rounds to the nearest half hour: minute 0 to 14 goes down to :00, 15 to 44 to :30, 45 and
+      // up to the next hour.
+      if (num2 <= 15)
+        num1 = 60;
+      else if (num2 <= 45)
+        num1 = 30;
+      else
+        num1 = 0;
+      DateTime dateTime = new DateTime (dt.Year, dt.Month, dt.Day, dt.Hour, 0, 0);
+      return dateTime.AddMinutes ((double) num1);
+    }
+
+    private void Update ()
+    {
+      this.timer -= Time.deltaTime;
+      if ((double) this.timer > 0.0) {
+        return;
+      }
+      // Adding rather than resetting keeps the leftover fraction, so a long frame does not lose
+      // time; at most one second is added per frame.
+      this.timer += 1f;
+      ++TimeTools.ServerTime;
+    }
+  }
+}

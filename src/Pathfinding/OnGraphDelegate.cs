@@ -1,0 +1,7 @@
+namespace Pathfinding
+{
+	/// <summary>
+	/// Receives the graph the event concerns.
+	/// </summary>
+	public delegate void OnGraphDelegate(NavGraph graph);
+}
