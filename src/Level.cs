@@ -19,8 +19,8 @@ public class Level : UnityEngine.MonoBehaviour
         new System.Collections.Generic.List<GameCore.Common.Game.CharController>();
 	public System.Collections.Generic.List<GameCore.Common.Game.CharController> maniacs =
         new System.Collections.Generic.List<GameCore.Common.Game.CharController>();
-	public System.Collections.Generic.Dictionary<GameCore.Data.IMapObject, GameCore.Data.MapObjects.MapObject> mapObjects =
-        new System.Collections.Generic.Dictionary<GameCore.Data.IMapObject, GameCore.Data.MapObjects.MapObject>();
+	public System.Collections.Generic.Dictionary<GameCore.Data.IMapObject, GameCore.Data.MapObject> mapObjects =
+        new System.Collections.Generic.Dictionary<GameCore.Data.IMapObject, GameCore.Data.MapObject>();
 	public System.Collections.Generic.Dictionary<GameCore.Data.IMapObject, GameCore.UI.Map.DropView> drops =
         new System.Collections.Generic.Dictionary<GameCore.Data.IMapObject, GameCore.UI.Map.DropView>();
 	public System.Collections.Generic.List<UnityEngine.GameObject> toDestroy =
@@ -92,7 +92,7 @@ public class Level : UnityEngine.MonoBehaviour
 			}
 			case GameCore.Common.ActionManager.GameAction.Start:
 			{
-				StartLevel((System.Collections.Generic.List<GameCore.Data.MapObjects.MapObject>) parameters[0]);
+				StartLevel((System.Collections.Generic.List<GameCore.Data.MapObject>) parameters[0]);
 				break;
 			}
 			case GameCore.Common.ActionManager.GameAction.Drop:
@@ -193,7 +193,7 @@ public class Level : UnityEngine.MonoBehaviour
     /// Binds server map objects to the controllers that are already in the scene, keyed by spawn
     /// point.
     /// </summary>
-    private void StartLevel(System.Collections.Generic.List<GameCore.Data.MapObjects.MapObject> objects)
+    private void StartLevel(System.Collections.Generic.List<GameCore.Data.MapObject> objects)
 	{
 		isReadyToShowMessages = true;
 
@@ -611,7 +611,7 @@ public class Level : UnityEngine.MonoBehaviour
 	{
 		// Returns null when no character has the role. Ties in distance keep the dictionary's
 		// order.
-		System.Collections.Generic.IOrderedEnumerable<GameCore.Common.Game.CharController> roleCharacters = characters.Values
+		System.Linq.IOrderedEnumerable<GameCore.Common.Game.CharController> roleCharacters = characters.Values
 			.Where(val => val.state.role == role)
 			.OrderBy(val => val.state.position.value.Distance(from));
 		return roleCharacters.FirstOrDefault();

@@ -3,11 +3,7 @@ using GameCore.Server;
 using GameCore.Data;
 using System.Text;
 using ResourceCollection;
-using GameCore.Data.Serializeble;
-using GameCore.Data.Serializeble.Lobby;
 using MiniJSON;
-using GameCore.Server.DataInterface;
-using GameCore.Data.ServerAnswerData;
 
 
 

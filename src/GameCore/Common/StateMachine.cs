@@ -10,7 +10,6 @@ using GameCore.UI.Map;
 using GameCore.UI.Rewards;
 using GameCore.Server;
 using GameCore.UI.CharacterSelection;
-using SceneNav;
 using GameCore.Server.Game;
 using GameCore.Common.AudioSystem;
 

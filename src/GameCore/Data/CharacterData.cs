@@ -1,4 +1,3 @@
-using GameCore.Data.Serializeble;
 using UnityEngine;
 
 namespace GameCore.Data {

@@ -1,13 +1,9 @@
 namespace GameCore.Data
 {
 	using Common.Game.Controller.AI.Actions;
-	using Common.Game.Controller.Features;
 	using Common.Game.Items;
 	using GameCore.Common.Game;
-	using GameCore.Supporting;
-	using LightGrid;
 	using Prefabs;
-	using Prefabs.Runtime;
 	using System;
 	using System.Collections.Generic;
 	using UI.Map;
@@ -268,7 +264,6 @@ namespace GameCore.Data
 	using System.IO;
 	using System.Linq;
 	using UnityEngine;
-	using XLibrary;
 
 	public class MapPoint : IMapObject
 	{

@@ -4,13 +4,11 @@ namespace GameCore.Data
 	using Common.Game.Effects;
 	using Common.Game.Items;
 	using Common.Game.Skills;
-	using Config;
 	using Data.Config;
 	using Server.Game;
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using PluginsRoot.ZergRush;
 
 	public class PlayerObject : IMapObject
 	{
@@ -289,7 +287,7 @@ namespace GameCore.Data
                 {
                     continue;
                 }
-                if (slot.value is FirstAid && slot.value.active.value )
+                if (slot.value is Common.Game.Items.FirstAid && slot.value.active.value )
                 {
                     return true;
                 }

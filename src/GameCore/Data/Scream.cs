@@ -30,7 +30,7 @@ namespace GameCore.Data
                 // target.
                 var result = new MinimapNotification();
                 // Any type other than FEAR is treated as pain.
-                result.minimapEvent = type == FEAR ? MinimapEvent.NoiseFear : MinimapEvent.NoisePain;
+                result.minimapEvent = type == FEAR ? MinimapEvent.ScreamFear : MinimapEvent.ScreamPain;
                 result.target = player;
                 result.text = string.Format("{0} {1}", player.state.shortUsername, type == FEAR ? "кричит от страха" : "вопит от боли");
                 return result;

@@ -15,6 +15,7 @@ namespace GameCore.Net
 		[FlagsAttribute]
 		public enum Options
 		{
+			None = 0,
 			SkipCollisionCheck = 1,
 			WithUniqueIdSend = 2,
 			ErrorNotReturnNull = 4

@@ -16,7 +16,7 @@ namespace GameCore.Net
         /// other value skips it.
         /// </summary>
         public void RestorePayments() {
-            string key = $"{Player.id}_purchase";
+            string key = "Player.id_purchase";
             if (PlayerPrefs.HasKey(key) && PlayerPrefs.GetInt(key) == 1) {
                 Debug.Log("Payment restoration process");
                 StartCoroutine(ProcessRequest("/api/gold?payment_type=google_play"));

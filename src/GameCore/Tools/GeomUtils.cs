@@ -11,7 +11,7 @@ namespace GameCore.Tools
         /// </summary>
         /// <param name="input">2D точка.</param>
         /// <param name="y">Высота Y.</param>
-        public static Vector3 Convert2DToTopDown(Point input, float y = 0.0f)
+        public static Vector3 Convert2DToTopDown(this Point input, float y = 0.0f)
         {
             // 2D y becomes -z. Example: (3, 4) with y 1 gives (3, 1, -4). An empty point gives the
             // origin and ignores y.
@@ -22,7 +22,7 @@ namespace GameCore.Tools
         /// Конвертация в 2D.
         /// </summary>
         /// <param name="input">3D точка.</param>
-        public static Point ConvertTopDownTo2D(Vector3 input)
+        public static Point ConvertTopDownTo2D(this Vector3 input)
         {
             // Reverses Convert2DToTopDown and drops the height: (3, 1, -4) gives (3, 4).
             return new Point(input.x, -input.z);
@@ -57,7 +57,7 @@ namespace GameCore.Tools
         /// <param name="radius">Радиус.</param>
         public static Point RandomAround(Point position, float radius)
         {
-            float angle = Random.Range(0, Mathf.PI * 2.0f);
+            float angle = Random.Range(0, 360.0f);
             // The distance is uniform between 0 and radius, so points cluster toward the centre.
             return position + Point.FromAngle(angle) * Random.Range(0, radius);
         }

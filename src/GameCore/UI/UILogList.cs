@@ -86,7 +86,7 @@ namespace GameCore.UI
         /// isShow only puts the entry on screen when the display setting is on; the entry is stored
         /// either way.
         /// </summary>
-        static public void Log(string textValue, Tag tagValue, bool isShow)
+        static public void Log(string textValue, Tag tagValue = Tag.None, bool isShow = false)
         {
             LogClass log = new LogClass(textValue, tagValue);
 

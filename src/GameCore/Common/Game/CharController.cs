@@ -9,7 +9,6 @@ using GameCore.Common.Game.Abilities;
 using GameCore.Common.Game.Items;
 using GameCore.UI.Map;
 using GameCore.Common.Game.Effects;
-using GameCore.UI.Map.Window;
 using GameCore.Tools;
 using Net;
 using Pathfinding;
@@ -303,7 +302,7 @@ namespace GameCore.Common.Game
 		private void UpdateSounds(bool isCancelAll)
 		{
 			// No activity stops any looping activity sound.
-			if (!isCancelAll && state.activity.value == PlayerActivity.Nope)
+			if (!isCancelAll && state.activity.value == PlayerActivity.Idle)
 			{
 				isCancelAll = true;
 			}

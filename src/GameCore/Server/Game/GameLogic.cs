@@ -594,7 +594,7 @@ namespace GameCore.Server.Game
 
         private static void CheckManiacActions(PlayerObject player, float timeStep)
         {
-            player.Step(timeStep);
+            player.Step(timeStep, false);
             if (!player.isBusy)
                 IdleAction.Process(player);
         }

@@ -1,6 +1,5 @@
 using GameCore.Common;
 using GameCore.Common.AudioSystem;
-using GameCore.Common.StateMachine;
 using GameCore.Data;
 using GameCore.Enums;
 using ResourceCollection;
@@ -36,7 +35,7 @@ namespace GameCore.UI.Common
 
         public static UISettings instance
         {
-            get { return PanelPool.Get<UISettings>(); }
+            get { return StateMachine.PanelPool.Get<UISettings>(); }
         }
 
         /// <summary>

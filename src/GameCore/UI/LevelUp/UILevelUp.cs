@@ -1,5 +1,5 @@
 using GameCore.Common.AudioSystem;
-using GameCore.Common.StateMachine;
+using static GameCore.Common.StateMachine;
 using GameCore.Data;
 using GameCore.UI.Common;
 using Galvaro.Tools;

@@ -1,6 +1,6 @@
 using GameCore.Common;
 using GameCore.Common.AudioSystem;
-using GameCore.Common.StateMachine;
+using Galvaro.Tools;
 using GameCore.Data;
 using GameCore.Tools;
 using GameCore.UI.CharacterSelection;
@@ -53,7 +53,7 @@ namespace GameCore.UI.Lobby
 
         UserData currentUser;
 
-        public static UILobby instance { get { return PanelPool.Get<UILobby>(); } }
+        public static UILobby instance { get { return StateMachine.PanelPool.Get<UILobby>(); } }
 
         bool isAwaked;
 

@@ -8,7 +8,7 @@ using GameCore.Data.MapObjects;
 using Net;
 using GameCore.Server.Game;
 using GameCore.Common.AudioSystem;
-using GameCore.Common.StateMachine;
+using static GameCore.Common.StateMachine;
 using GameCore.UI.CharacterSelection;
 
 namespace GameCore.UI.Rewards

@@ -1,5 +1,4 @@
 using System.Collections;
-using GameCore.Common.Game.Actions;
 using GameCore.Server.Game;
 using UnityEngine;
 

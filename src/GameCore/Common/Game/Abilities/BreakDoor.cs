@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GameCore.Data;
 using GameCore.Data.MapObjects;
 using GameCore.Server.Game;
 

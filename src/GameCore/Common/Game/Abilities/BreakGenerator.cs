@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GameCore.Common.Game.Actions;
+using GameCore.Data;
 using GameCore.Data.MapObjects;
 using GameCore.Server.Game;
 using UnityEngine;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using GameCore.Common.Game.Skills;
+using GameCore.Data;
 using GameCore.Data.MapObjects;
 using GameCore.Server.Game;
 

@@ -20,7 +20,7 @@ namespace GameCore.Common.Game.Abilities
 				// exists or the SelfHealing skill is ready.
 				return !(
 					carrier.timerHealByOther > 0
-					|| !(carrier.GetItem<FirstAid>() != null || (skill != null && skill.ready))
+					|| !(carrier.GetItem<Items.FirstAid>() != null || (skill != null && skill.ready))
 				);
 			}
 		}

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using GameCore.Common.Game.Actions;
 using GameCore.Data;
 using GameCore.Data.MapObjects;
 using GameCore.Server.Game;

@@ -2,7 +2,6 @@ using System.Collections;
 using GameCore.Common.Game.Effects;
 using GameCore.Common.Game.Skills;
 using GameCore.Data;
-using GameCore.UI.Forms;
 using UnityEngine;
 
 namespace GameCore.Common.Game.Abilities

@@ -6,9 +6,6 @@ using GameCore.Common.Game.Items;
 using GameCore.Data;
 using GameCore.Server.Game;
 using GameCore.Tools;
-using GameCore.UI.Forms;
-using GameCore.UI.Screens;
-using Locate;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -21,9 +21,9 @@ namespace GameCore.Common.Game.Items
             if(carrier == Level.instance.cameraController.currentPlayer.playerObject)
                 BaseItem.PlaySound(carrier, AudioSystem.AudioList.MenuClick);
 
-            // The carrier's "firstAid" modifier scales the heal time. The default is 1, so an
+            // The carrier's "firstAid.duration" modifier scales the heal time. The default is 1, so an
             // unmodified carrier heals for exactly healDuration.
-            var duration = healDuration * carrier.GetModifier("firstAid", 1);
+            var duration = healDuration * carrier.GetModifier("firstAid.duration", 1);
             effect = new DurationEffect(duration, "heal", "revive");
             EffectProcessor.ApplyEffect(carrier, effect);
 

@@ -26,7 +26,7 @@ namespace GameCore.Common.Game.Items
 			EffectProcessor.ApplyEffect(this.carrier, this.effect, 0f, 0f);
 			// Only Repair progress deltas discharge the toolbox. The subscription lives in
 			// useConnections.
-			this.carrier.abilityProgressDeltaStream.Where((Tuple<BaseAbility, float> val) => val.Item1 is Repair).Select((Tuple<BaseAbility, float> val) => val.Item2).Listen(new Action<float>(this.Discharge), Priority.Normal).AddTo(this.useConnections);
+			this.carrier.abilityProgressDeltaStream.Where((UniRx.Tuple<BaseAbility, float> val) => val.Item1 is Repair).Select((UniRx.Tuple<BaseAbility, float> val) => val.Item2).Listen(new Action<float>(this.Discharge), Priority.Normal).AddTo(this.useConnections);
 			base.ApplyInner();
 		}
 

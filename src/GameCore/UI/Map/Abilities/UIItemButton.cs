@@ -4,8 +4,6 @@ using GameCore.Common.Game.Items;
 using GameCore.Data;
 using GameCore.UI.Prefab;
 using GameCore.Common;
-using SharedData;
-using GameCore.Data.Synchronization;
 
 namespace GameCore.UI.Map.Abilities
 {

@@ -181,7 +181,7 @@ namespace GameCore.Common.Game.Controller.AI
 
         protected virtual List<AI.Actions.AIBaseAction> GetActions()
         {
-            return character.state.role == PlayerRole.Survivor ? level.levelData.aiActions.survivorActions.actions : level.levelData.aiActions.maniacActions.actions;
+            return character.state.role == Role.Survivor ? level.levelData.aiActions.survivorActions.actions : level.levelData.aiActions.maniacActions.actions;
         }
     }
 }

@@ -1,6 +1,7 @@
 using GameCore.Common.Game.Controller.AI.Actions.Common;
 using GameCore.Data;
 using GameCore.Server.Game;
+using GameCore.Tools;
 
 namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
 {
