@@ -10,6 +10,30 @@ namespace Net
 	public class StatisticRequest : MonoBehaviour
 	{
 		/// <summary>
+		/// Side of the match, sent as param1 with the game result: 0 the survivors (Role.Survivor), 1 the maniac.
+		/// </summary>
+		public const int SIDE_SUBJ = 0;
+		public const int SIDE_OBJ = 1;
+
+		/// <summary>
+		/// Event ids of the game result. Ids 4, 5, 8, 12 and 14 are sent as bare numbers elsewhere.
+		/// </summary>
+		public const int GAME_S_WIN = 1;
+		public const int GAME_S_LOSE = 2;
+
+		/// <summary>
+		/// Event ids of successful abilities; SERVERCOMMANDTYPE holds 3 and 6.
+		/// </summary>
+		public static class StatisticKey
+		{
+			public const int FreeSuccess = 7;
+			public const int FreeSelfSuccess = 9;
+			public const int HealSuccess = 10;
+			public const int HealSelfSuccess = 11;
+			public const int RepairSuccess = 13;
+		}
+
+		/// <summary>
 		/// Holds the last send time for each event id, in seconds of real time since startup. It is
 		/// used to drop repeats.
 		/// </summary>

@@ -1,0 +1,10 @@
+public class BoolCell : Cell<bool>
+{
+	public BoolCell()
+	{
+	}
+
+	public BoolCell(bool initial) : base(initial)
+	{
+	}
+}

@@ -1,0 +1,10 @@
+public class FloatCell : Cell<float>
+{
+	public FloatCell()
+	{
+	}
+
+	public FloatCell(float initial) : base(initial)
+	{
+	}
+}

@@ -1,0 +1,68 @@
+using GameCore.Data;
+using Xunit;
+
+namespace GameCore.Tests
+{
+	public class PointTests
+	{
+		private static void Near(Point expected, Point actual)
+		{
+			Assert.Equal(expected.x, actual.x, 4);
+			Assert.Equal(expected.y, actual.y, 4);
+		}
+
+		[Fact]
+		public void DistanceAndLength()
+		{
+			var from = new Point(1, 1);
+			var to = new Point(4, 5);
+
+			Assert.Equal(5f, from.Distance(to), 4);
+			Assert.Equal(5f, (to - from).Length(), 4);
+		}
+
+		[Fact]
+		public void AnglesAreDegreesAndDirectionInvertsFromAngle()
+		{
+			Near(new Point(0, 1), Point.FromAngle(90));
+			Near(new Point(-1, 0), Point.FromAngle(180));
+			Assert.Equal(-45f, Point.FromAngle(-45).Direction(), 3);
+			Assert.Equal(135f, new Point(2, 2).Direction(new Point(0, 4)), 3);
+		}
+
+		[Fact]
+		public void RotateTurnsCounterClockwiseLikeFromAngle()
+		{
+			// The joystick case: stick up (0, -1) under camera yaw 90 must head along +x.
+			Near(new Point(1, 0), new Point(0, -1).Rotate(90));
+			Near(Point.FromAngle(70), Point.FromAngle(30).Rotate(40));
+		}
+
+		[Fact]
+		public void SetLengthScalesInPlaceKeepingDirection()
+		{
+			var point = new Point(3, 4);
+
+			point.SetLength(10);
+
+			Near(new Point(6, 8), point);
+		}
+
+		[Fact]
+		public void OperatorsAndEmpty()
+		{
+			var a = new Point(1, 2);
+			var b = new Point(3, -1);
+
+			Assert.Equal(new Point(4, 1), a + b);
+			Assert.Equal(new Point(-2, 3), a - b);
+			Assert.True(a * 2 == new Point(2, 4));
+			Assert.True(a != b);
+			Assert.True(Point.Empty.empty);
+			Assert.True(Point.Empty == Point.Empty);
+			Assert.False(new Point().empty);
+			Assert.True(new Point() == default(Point));
+			Assert.True(Point.Empty != new Point());
+		}
+	}
+}
