@@ -33,9 +33,7 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; } = -1;
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.Russian; } }
-		public static string version { get { return "1.0"; } }
 
 		public static string persistentDataPath
 		{
@@ -139,17 +137,6 @@ namespace UnityEngine
 			return Values.ContainsKey(key);
 		}
 
-		public static void DeleteKey(string key)
-		{
-			if (Values.Remove(key)) Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
-		}
-
 		public static void SetInt(string key, int value)
 		{
 			Set(key, 'i', value.ToString(CultureInfo.InvariantCulture));
@@ -207,14 +194,9 @@ namespace UnityEngine
 			return (T)Load(path, typeof(T));
 		}
 
-		public static Object Load(string path)
+		static Object Load(string path, Type type)
 		{
-			return Load(path, typeof(Object));
-		}
-
-		public static Object Load(string path, Type type)
-		{
-			if (type == typeof(TextAsset) || type == typeof(Object))
+			if (type == typeof(TextAsset))
 			{
 				foreach (var ext in textExtensions)
 				{
@@ -245,7 +227,12 @@ namespace UnityEngine
 		}
 
 		public string text { get { return content; } }
-		public byte[] bytes { get { return Encoding.UTF8.GetBytes(content); } }
+
+		// as in Unity, a text asset prints as its text
+		public override string ToString()
+		{
+			return content;
+		}
 	}
 
 	public static class Debug
@@ -260,32 +247,12 @@ namespace UnityEngine
 			Write("", message);
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Write("", message);
-		}
-
 		public static void LogFormat(string format, params object[] args)
 		{
 			Write("", string.Format(format, args));
 		}
 
-		public static void LogWarning(object message)
-		{
-			Write("Warning: ", message);
-		}
-
-		public static void LogWarningFormat(string format, params object[] args)
-		{
-			Write("Warning: ", string.Format(format, args));
-		}
-
 		public static void LogError(object message)
-		{
-			Write("Error: ", message);
-		}
-
-		public static void LogError(object message, Object context)
 		{
 			Write("Error: ", message);
 		}
@@ -299,14 +266,6 @@ namespace UnityEngine
 		{
 			Write("Exception: ", exception);
 		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-		{
-		}
 	}
 
 	public static class SystemInfo
@@ -314,8 +273,6 @@ namespace UnityEngine
 		public static string deviceUniqueIdentifier { get { return "standin-device-0001"; } }
 		public static int processorCount { get { return Environment.ProcessorCount; } }
 		public static int systemMemorySize { get { return 4096; } }
-		public static string deviceModel { get { return "Linux desktop"; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 	}
 
 	public static class QualitySettings
@@ -389,14 +346,6 @@ namespace UnityEngine
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute
-	{
-		public RequireComponent(Type type)
-		{
-		}
-	}
-
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public abstract class PropertyAttribute : Attribute
 	{
@@ -424,13 +373,6 @@ namespace UnityEngine
 			this.max = max;
 		}
 	}
-
-	public sealed class TooltipAttribute : PropertyAttribute
-	{
-		public TooltipAttribute(string tooltip)
-		{
-		}
-	}
 }
 
 namespace UnityEngine.SceneManagement
@@ -446,11 +388,6 @@ namespace UnityEngine.SceneManagement
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
 			return EngineLoop.LoadScene(sceneName, mode);
-		}
-
-		public static AsyncOperation LoadSceneAsync(string sceneName)
-		{
-			return EngineLoop.LoadScene(sceneName, LoadSceneMode.Single);
 		}
 
 		public static AsyncOperation UnloadSceneAsync(string sceneName)

@@ -75,7 +75,7 @@ namespace UnityEngine
 
 		static bool Serialized(FieldInfo f, bool engineType)
 		{
-			if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) return false;
+			if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || f.IsLiteral) return false;
 			if (engineType) return true;
 			if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
 			return SerializableType(f.FieldType);
@@ -87,9 +87,14 @@ namespace UnityEngine
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0]);
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string)) return true;
 			if (typeof(Object).IsAssignableFrom(t)) return true;
-			if (t.Assembly == typeof(Object).Assembly) return t.IsValueType || t.IsSerializable;
+			if (t.Assembly == typeof(Object).Assembly) return t.IsValueType || IsSerializable(t);
 			if (t.IsGenericType || t.IsAbstract || t.IsInterface || typeof(Delegate).IsAssignableFrom(t)) return false;
-			return t.IsSerializable;
+			return IsSerializable(t);
+		}
+
+		static bool IsSerializable(Type t)
+		{
+			return (t.Attributes & TypeAttributes.Serializable) != 0;
 		}
 
 		static object CopyValue(object value, Type type, Dictionary<Object, Object> map, int depth)

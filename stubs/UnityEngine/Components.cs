@@ -24,8 +24,6 @@ namespace UnityEngine
 			float t = -ray.origin.y / ray.direction.y;
 			if (t < 0f || t > maxDistance) return false;
 			hitInfo.point = ray.GetPoint(t);
-			hitInfo.distance = t;
-			hitInfo.normal = Vector3.up;
 			return true;
 		}
 
@@ -42,7 +40,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 
 		public Bounds bounds
 		{
@@ -62,7 +59,9 @@ namespace UnityEngine
 
 		internal override Vector3 LocalSize(Vector3 scale)
 		{
-			return Vector3.Scale(size, scale);
+			var s = size;
+			s.Scale(scale);
+			return s;
 		}
 	}
 
@@ -72,16 +71,10 @@ namespace UnityEngine
 
 	public class CharacterController : Collider
 	{
-		public float radius = 0.5f;
-		public float height = 2f;
-		public bool isGrounded { get { return true; } }
-		public Vector3 velocity { get; private set; }
-
 		// moves along the ground at speed * Time.deltaTime; y is ignored
 		public bool SimpleMove(Vector3 speed)
 		{
 			speed.y = 0f;
-			velocity = speed;
 			transform.position += speed * Time.deltaTime;
 			return true;
 		}
@@ -92,8 +85,6 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public bool isKinematic;
-		public bool useGravity = true;
-		public float mass = 1f;
 
 		public Vector3 position
 		{
@@ -106,10 +97,6 @@ namespace UnityEngine
 		}
 
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
-		{
-		}
-
-		public void AddForce(Vector3 force, ForceMode mode)
 		{
 		}
 	}
@@ -131,15 +118,6 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		public Texture2D()
-		{
-		}
-
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
 	}
 
 	public class RenderTexture : Texture
@@ -162,54 +140,22 @@ namespace UnityEngine
 
 	public class Shader : Object
 	{
-		public static Shader Find(string name)
-		{
-			return new Shader { name = name };
-		}
 	}
 
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Shader shader;
-		public Texture mainTexture;
 		Dictionary<string, float> floats = new Dictionary<string, float>();
-
-		public Material()
-		{
-		}
-
-		public Material(Shader shader)
-		{
-			this.shader = shader;
-		}
-
-		public Material(Material source)
-		{
-			color = source.color;
-			shader = source.shader;
-			mainTexture = source.mainTexture;
-			floats = new Dictionary<string, float>(source.floats);
-		}
 
 		public void SetFloat(string propertyName, float value)
 		{
 			floats[propertyName] = value;
-		}
-
-		public float GetFloat(string propertyName)
-		{
-			return floats.TryGetValue(propertyName, out var v) ? v : 0f;
 		}
 	}
 
 	public static class Graphics
 	{
 		public static void Blit(Texture source, RenderTexture dest, Material mat)
-		{
-		}
-
-		public static void Blit(Texture source, RenderTexture dest)
 		{
 		}
 	}
@@ -238,7 +184,6 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh mesh;
-		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
 	}
 
 	public class Renderer : Component
@@ -246,29 +191,16 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool receiveShadows = true;
 		public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
-		public Material[] sharedMaterials = { new Material() };
+		public Material[] materials = { new Material() };
 
 		public Material sharedMaterial
 		{
-			get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
-			set { sharedMaterials = new[] { value }; }
+			get { return materials.Length > 0 ? materials[0] : null; }
 		}
 
 		public Material material
 		{
-			get { return sharedMaterial; }
-			set { sharedMaterial = value; }
-		}
-
-		public Material[] materials
-		{
-			get { return sharedMaterials; }
-			set { sharedMaterials = value; }
-		}
-
-		public Bounds bounds
-		{
-			get { return new Bounds(transform.position, transform.lossyScale); }
+			set { materials = new[] { value }; }
 		}
 	}
 
@@ -285,61 +217,35 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public bool flipX;
-		public bool flipY;
-		public Sprite sprite;
 	}
 
 	public class ParticleSystem : Component
 	{
 		public bool enableEmission = true;
 		public Color startColor = Color.white;
-		public bool isPlaying { get; private set; }
-
-		public void Play()
-		{
-			isPlaying = true;
-		}
-
-		public void Stop()
-		{
-			isPlaying = false;
-		}
 	}
 
 	public class Light : Behaviour
 	{
-		public Color color = Color.white;
-		public float intensity = 1f;
-		public float range = 10f;
 	}
 
 	public class Camera : Behaviour
 	{
-		internal static Camera mainCamera;
 		public int cullingMask = -1;
 		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public bool orthographic;
-		public float orthographicSize = 5f;
-		public float depth;
-		public Color backgroundColor = Color.black;
 
-		// the enabled camera tagged "MainCamera", else the first enabled camera
+		// the first enabled camera tagged "MainCamera", as in Unity
 		public static Camera main
 		{
 			get
 			{
-				Camera first = null;
 				foreach (var go in EngineLoop.AllGameObjects())
 				{
-					if (!go.activeInHierarchy) continue;
+					if (go.tag != "MainCamera" || !go.activeInHierarchy) continue;
 					var cam = go.GetComponent<Camera>();
-					if (cam == null || !cam.enabled) continue;
-					if (go.tag == "MainCamera") return cam;
-					if (first == null) first = cam;
+					if (cam != null && cam.enabled) return cam;
 				}
-				return first;
+				return null;
 			}
 		}
 
@@ -347,12 +253,6 @@ namespace UnityEngine
 		{
 			cullingMask = other.cullingMask;
 			fieldOfView = other.fieldOfView;
-			nearClipPlane = other.nearClipPlane;
-			farClipPlane = other.farClipPlane;
-			orthographic = other.orthographic;
-			orthographicSize = other.orthographicSize;
-			depth = other.depth;
-			backgroundColor = other.backgroundColor;
 			transform.position = other.transform.position;
 			transform.rotation = other.transform.rotation;
 		}
@@ -368,11 +268,6 @@ namespace UnityEngine
 			float nx = (position.x / w) * 2f - 1f;
 			float ny = (position.y / h) * 2f - 1f;
 			var t = transform;
-			if (orthographic)
-			{
-				var origin = t.position + t.right * (nx * orthographicSize * w / h) + t.up * (ny * orthographicSize);
-				return new Ray(origin, t.forward);
-			}
 			float tan = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			var dir = new Vector3(nx * tan * w / h, ny * tan, 1f);
 			return new Ray(t.position, t.rotation * dir);
@@ -383,10 +278,6 @@ namespace UnityEngine
 			var t = transform;
 			var local = Quaternion.Inverse(t.rotation) * (position - t.position);
 			float aspect = (float)Screen.width / Screen.height;
-			if (orthographic)
-			{
-				return new Vector3(local.x / (orthographicSize * aspect) * 0.5f + 0.5f, local.y / orthographicSize * 0.5f + 0.5f, local.z);
-			}
 			float tan = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			float z = Math.Abs(local.z) < 1e-6f ? 1e-6f : local.z;
 			return new Vector3(local.x / (z * tan * aspect) * 0.5f + 0.5f, local.y / (z * tan) * 0.5f + 0.5f, local.z);
@@ -397,16 +288,8 @@ namespace UnityEngine
 			var t = transform;
 			float aspect = (float)Screen.width / Screen.height;
 			float nx = position.x * 2f - 1f, ny = position.y * 2f - 1f;
-			Vector3 local;
-			if (orthographic)
-			{
-				local = new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, position.z);
-			}
-			else
-			{
-				float tan = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-				local = new Vector3(nx * tan * aspect * position.z, ny * tan * position.z, position.z);
-			}
+			float tan = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			var local = new Vector3(nx * tan * aspect * position.z, ny * tan * position.z, position.z);
 			return t.position + t.rotation * local;
 		}
 
@@ -428,10 +311,8 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public float panStereo;
-		public bool mute;
-		public bool playOnAwake = true;
-		bool playing;
-		float startedAt;
+		[NonSerialized] bool playing;
+		[NonSerialized] float startedAt;
 
 		public bool isPlaying
 		{
@@ -472,22 +353,16 @@ namespace UnityEngine
 		{
 			playing = false;
 		}
-
-		public void Pause()
-		{
-			playing = false;
-		}
 	}
 
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-		public float speed = 1f;
-		public string currentState { get; private set; }
+		string state;
 
 		public void Play(string stateName)
 		{
-			currentState = stateName;
+			state = stateName;
 		}
 
 		public bool IsInTransition(int layerIndex)
@@ -498,10 +373,6 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public void SetTrigger(string name) { parameters[name] = true; }
-		public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && v is bool b && b; }
-		public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) && v is float f ? f : 0f; }
-		public int GetInteger(string name) { return parameters.TryGetValue(name, out var v) && v is int i ? i : 0; }
 	}
 
 	[Serializable]

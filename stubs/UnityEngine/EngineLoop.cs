@@ -52,18 +52,16 @@ namespace UnityEngine
 
 		public static void Run(float seconds)
 		{
-			float end = Time.time + seconds - frameTime * 0.5f;
-			while (Time.time < end && !quitRequested) Frame();
+			float end = Time.realtimeSinceStartup + seconds - frameTime * 0.5f;
+			while (Time.realtimeSinceStartup < end && !quitRequested) Frame();
 		}
 
 		public static void Frame()
 		{
-			Time.frameCount++;
 			float dt = frameTime * Time.timeScale;
 			Time.time += dt;
 			Time.realtimeSinceStartup += frameTime;
 			Time.deltaTime = dt;
-			Time.unscaledDeltaTime = frameTime;
 			smoothDelta += (dt - smoothDelta) * 0.2f;
 			Time.smoothDeltaTime = smoothDelta;
 
@@ -74,12 +72,9 @@ namespace UnityEngine
 			while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
 			{
 				fixedAccumulator -= Time.fixedDeltaTime;
-				Time.fixedTime += Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
-				Time.inFixedTimeStep = true;
 				ForEachActive("FixedUpdate");
 				ResumeCoroutines(Wait.FixedUpdate);
-				Time.inFixedTimeStep = false;
 				Time.deltaTime = dt;
 			}
 
@@ -112,7 +107,6 @@ namespace UnityEngine
 			Input.Reset();
 			PlayerPrefs.Drop();
 			Random.Reset();
-			Camera.mainCamera = null;
 		}
 
 		// ---- messages ----
@@ -152,11 +146,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour target, string method)
 		{
 			invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invokes.Any(i => i.target == (object)target && i.method == method);
 		}
 
 		static void RunInvokes()
@@ -351,35 +340,27 @@ namespace UnityEngine
 					}
 				}
 				op.isDone = true;
-				op.progress = 1f;
 			}
 		}
 	}
 
 	public static class Time
 	{
-		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
+		public static float deltaTime { get; internal set; } = EngineLoop.frameTime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float time { get; internal set; }
-		public static float fixedTime { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
-		public static float smoothDeltaTime { get; internal set; }
+		public static float smoothDeltaTime { get; internal set; } = EngineLoop.frameTime;
 		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get; internal set; }
-		public static bool inFixedTimeStep { get; internal set; }
 
 		internal static void Reset()
 		{
-			deltaTime = 0f;
-			unscaledDeltaTime = 0f;
+			deltaTime = EngineLoop.frameTime;
 			fixedDeltaTime = 0.02f;
 			time = 0f;
-			fixedTime = 0f;
 			realtimeSinceStartup = 0f;
-			smoothDeltaTime = 0f;
+			smoothDeltaTime = EngineLoop.frameTime;
 			timeScale = 1f;
-			frameCount = 0;
 		}
 	}
 
@@ -408,8 +389,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get; internal set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -420,6 +399,7 @@ namespace UnityEngine
 		EngineLoop.Wait phase;
 		float resumeAt;
 		Func<bool> until;
+		readonly List<Coroutine> waiters = new List<Coroutine>();
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
@@ -436,7 +416,19 @@ namespace UnityEngine
 		{
 			done = true;
 			stack.Clear();
+			waiters.Clear();
 			EngineLoop.Finished(this);
+		}
+
+		// ran to its end: whoever yielded this coroutine goes on at once, as in Unity
+		void Finish()
+		{
+			var resume = waiters.ToArray();
+			Stop();
+			foreach (var w in resume)
+			{
+				if (!w.done && !w.owner.destroyed && w.owner.gameObject.activeInHierarchy) w.Step();
+			}
 		}
 
 		internal bool Ready(EngineLoop.Wait now)
@@ -472,7 +464,7 @@ namespace UnityEngine
 					stack.Pop();
 					if (stack.Count == 0)
 					{
-						Stop();
+						Finish();
 						return;
 					}
 					continue;
@@ -492,7 +484,9 @@ namespace UnityEngine
 						phase = EngineLoop.Wait.EndOfFrame;
 						return;
 					case Coroutine other:
-						until = () => other.done;
+						if (other.done) continue;
+						other.waiters.Add(this);
+						until = () => false;
 						return;
 					case AsyncOperation op:
 						until = () => op.isDone;

@@ -49,22 +49,10 @@ namespace UnityEngine
 		Mouse0 = 323
 	}
 
-	public enum TouchPhase
-	{
-		Began,
-		Moved,
-		Stationary,
-		Ended,
-		Canceled
-	}
-
 	public struct Touch
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public static class Input
@@ -73,8 +61,6 @@ namespace UnityEngine
 		static readonly List<Touch> held = new List<Touch>();
 		static Vector3 mouse;
 		static bool mouseHeld;
-		static bool mouseDown;
-		static bool mouseUp;
 
 		// ---- host-facing feeding ----
 
@@ -86,18 +72,9 @@ namespace UnityEngine
 		public static void FeedTouch(int fingerId, Vector2 position)
 		{
 			int i = held.FindIndex(t => t.fingerId == fingerId);
-			if (i < 0)
-			{
-				held.Add(new Touch { fingerId = fingerId, position = position, phase = TouchPhase.Began, tapCount = 1 });
-			}
-			else
-			{
-				var t = held[i];
-				t.deltaPosition = position - t.position;
-				t.position = position;
-				t.phase = TouchPhase.Moved;
-				held[i] = t;
-			}
+			var touch = new Touch { fingerId = fingerId, position = position };
+			if (i < 0) held.Add(touch);
+			else held[i] = touch;
 		}
 
 		public static void ReleaseTouch(int fingerId)
@@ -108,23 +85,13 @@ namespace UnityEngine
 		public static void FeedMouse(Vector3 position, bool held)
 		{
 			mouse = position;
-			if (held && !mouseHeld) mouseDown = true;
-			if (!held && mouseHeld) mouseUp = true;
 			mouseHeld = held;
 		}
 
 		internal static void EndFrame()
 		{
 			keysDown.Clear();
-			mouseDown = false;
-			mouseUp = false;
-			for (int i = 0; i < held.Count; i++)
-			{
-				var t = held[i];
-				t.phase = TouchPhase.Stationary;
-				t.deltaPosition = Vector2.zero;
-				held[i] = t;
-			}
+
 		}
 
 		internal static void Reset()
@@ -133,8 +100,6 @@ namespace UnityEngine
 			held.Clear();
 			mouse = Vector3.zero;
 			mouseHeld = false;
-			mouseDown = false;
-			mouseUp = false;
 		}
 
 		// ---- Unity members ----
@@ -157,16 +122,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button)
 		{
 			return button == 0 && mouseHeld;
-		}
-
-		public static bool GetMouseButtonDown(int button)
-		{
-			return button == 0 && mouseDown;
-		}
-
-		public static bool GetMouseButtonUp(int button)
-		{
-			return button == 0 && mouseUp;
 		}
 	}
 }

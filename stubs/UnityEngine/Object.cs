@@ -86,15 +86,10 @@ namespace UnityEngine
 				if (go is T g) list.Add(g);
 				foreach (var c in go.components)
 				{
-					if (c is T t && !(c is Behaviour b && !b.enabled)) list.Add(t);
+					if (c is T t && !c.destroyed) list.Add(t);
 				}
 			}
 			return list.ToArray();
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return FindObjectsOfType<T>().FirstOrDefault();
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
@@ -181,11 +176,6 @@ namespace UnityEngine
 			if (activeState == value) return;
 			activeState = value;
 			RefreshActive();
-		}
-
-		public bool CompareTag(string value)
-		{
-			return tag == value;
 		}
 
 		// sends Awake/OnEnable/OnDisable to this subtree where its active state changed
@@ -300,16 +290,6 @@ namespace UnityEngine
 			}
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (var t = transform; t != null; t = t.parent)
-			{
-				var c = t.gameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
-
 		public void SendMessage(string methodName)
 		{
 			SendMessage(methodName, null);
@@ -374,11 +354,6 @@ namespace UnityEngine
 			set { owner.tag = value; }
 		}
 
-		public bool CompareTag(string value)
-		{
-			return owner.tag == value;
-		}
-
 		public T GetComponent<T>()
 		{
 			return owner.GetComponent<T>();
@@ -407,11 +382,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			return owner.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return owner.GetComponentInParent<T>();
 		}
 
 		public void SendMessage(string methodName)
@@ -479,11 +449,6 @@ namespace UnityEngine
 			EngineLoop.StopCoroutine(this, routine);
 		}
 
-		public void StopAllCoroutines()
-		{
-			EngineLoop.StopCoroutines(this);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			EngineLoop.AddInvoke(this, methodName, time);
@@ -499,43 +464,38 @@ namespace UnityEngine
 			EngineLoop.CancelInvoke(this, methodName);
 		}
 
-		public bool IsInvoking(string methodName)
-		{
-			return EngineLoop.IsInvoking(this, methodName);
-		}
+		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
 
-		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-
-		internal static MethodInfo FindMessage(Type type, string name)
+		// the most derived method of that name, private ones included; with an argument one taking a parameter is preferred
+		internal static MethodInfo FindMessage(Type type, string name, bool withArgument)
 		{
 			lock (methods)
 			{
-				if (methods.TryGetValue((type, name), out var found)) return found;
+				if (methods.TryGetValue((type, name, withArgument), out var found)) return found;
 				for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				{
 					foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						if (m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition)
-						{
-							if (found == null || m.GetParameters().Length == 0) found = m;
-						}
+						int count = m.GetParameters().Length;
+						if (m.Name != name || count > 1 || m.IsGenericMethodDefinition) continue;
+						if (found == null || (count == 1) == withArgument) found = m;
 					}
 					if (found != null) break;
 				}
-				methods[(type, name)] = found;
+				methods[(type, name, withArgument)] = found;
 				return found;
 			}
 		}
 
 		internal bool HasMessage(string name)
 		{
-			return FindMessage(GetType(), name) != null;
+			return FindMessage(GetType(), name, false) != null;
 		}
 
 		// calls a message by name, as Unity does: exceptions are logged and the loop goes on
 		internal void Send(string name, object value = null)
 		{
-			var m = FindMessage(GetType(), name);
+			var m = FindMessage(GetType(), name, value != null);
 			if (m == null) return;
 			try
 			{

@@ -5,34 +5,22 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space
-	{
-		World,
-		Self
-	}
-
 	public class Transform : Component, IEnumerable
 	{
 		[NonSerialized] internal List<Transform> children = new List<Transform>();
 		[NonSerialized] Transform parentTransform;
-		public Vector3 localPosition;
-		public Quaternion localRotation = Quaternion.identity;
-		public Vector3 localScale = Vector3.one;
+		Vector3 ownPosition;
+		Quaternion ownRotation = Quaternion.identity;
+		Vector3 ownScale = Vector3.one;
+
+		public Vector3 localPosition { get { return ownPosition; } set { ownPosition = value; } }
+		public Quaternion localRotation { get { return ownRotation; } set { ownRotation = value; } }
+		public Vector3 localScale { get { return ownScale; } set { ownScale = value; } }
 
 		public Transform parent
 		{
 			get { return parentTransform; }
 			set { SetParent(value, true); }
-		}
-
-		public Transform root
-		{
-			get
-			{
-				var t = this;
-				while (t.parentTransform != null) t = t.parentTransform;
-				return t;
-			}
 		}
 
 		public void SetParent(Transform p)
@@ -81,11 +69,6 @@ namespace UnityEngine
 			return children.ToArray().GetEnumerator();
 		}
 
-		public int GetSiblingIndex()
-		{
-			return parentTransform != null ? parentTransform.children.IndexOf(this) : 0;
-		}
-
 		public Transform Find(string path)
 		{
 			var t = this;
@@ -106,15 +89,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public bool IsChildOf(Transform other)
-		{
-			for (var t = this; t != null; t = t.parentTransform)
-			{
-				if (t == other) return true;
-			}
-			return false;
-		}
-
 		public Vector3 position
 		{
 			get { return parentTransform != null ? parentTransform.TransformPoint(localPosition) : localPosition; }
@@ -127,7 +101,7 @@ namespace UnityEngine
 			set { localRotation = parentTransform != null ? Quaternion.Inverse(parentTransform.rotation) * value : value; }
 		}
 
-		public Vector3 lossyScale
+		internal Vector3 lossyScale
 		{
 			get
 			{
@@ -148,10 +122,6 @@ namespace UnityEngine
 			get { return localRotation.eulerAngles; }
 			set { localRotation = Quaternion.Euler(value); }
 		}
-
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -176,37 +146,6 @@ namespace UnityEngine
 		public Vector3 InverseTransformPoint(float x, float y, float z)
 		{
 			return InverseTransformPoint(new Vector3(x, y, z));
-		}
-
-		public Vector3 TransformDirection(Vector3 d)
-		{
-			return rotation * d;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 d)
-		{
-			return Quaternion.Inverse(rotation) * d;
-		}
-
-		public void Translate(Vector3 d)
-		{
-			localPosition += localRotation * d;
-		}
-
-		public void Rotate(Vector3 euler)
-		{
-			localRotation = localRotation * Quaternion.Euler(euler);
-		}
-
-		public void LookAt(Vector3 target)
-		{
-			var d = target - position;
-			if (d.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(d);
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position);
 		}
 	}
 }

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -15,11 +14,6 @@ namespace UnityEngine
 		{
 			fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
 		}
-
-		public void AddField(string fieldName, int i)
-		{
-			AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
-		}
 	}
 
 	public class WWW : IDisposable
@@ -28,9 +22,6 @@ namespace UnityEngine
 		readonly Task request;
 		string responseText;
 		string responseError;
-		byte[] responseBytes;
-
-		public readonly string url;
 
 		public WWW(string url) : this(url, null)
 		{
@@ -38,7 +29,6 @@ namespace UnityEngine
 
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			request = Run(url, form);
 		}
 
@@ -49,23 +39,19 @@ namespace UnityEngine
 				HttpResponseMessage response;
 				if (form == null) response = await client.GetAsync(target).ConfigureAwait(false);
 				else response = await client.PostAsync(target, new FormUrlEncodedContent(form.fields)).ConfigureAwait(false);
-				responseBytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-				responseText = Encoding.UTF8.GetString(responseBytes);
+				responseText = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 				if (!response.IsSuccessStatusCode) responseError = (int)response.StatusCode + " " + response.ReasonPhrase;
 			}
 			catch (Exception ex)
 			{
 				responseError = ex.GetBaseException().Message;
 				responseText = "";
-				responseBytes = new byte[0];
 			}
 		}
 
 		public bool isDone { get { return request.IsCompleted; } }
 		public string text { get { return isDone ? responseText : ""; } }
-		public byte[] bytes { get { return isDone ? responseBytes : new byte[0]; } }
 		public string error { get { return isDone ? responseError : null; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 
 		public void Dispose()
 		{

@@ -1,4 +1,5 @@
 using GameCore.Data;
+using GameCore.Tools;
 using Xunit;
 
 namespace GameCore.Tests
@@ -63,6 +64,34 @@ namespace GameCore.Tests
 			Assert.False(new Point().empty);
 			Assert.True(new Point() == default(Point));
 			Assert.True(Point.Empty != new Point());
+		}
+
+		[Fact]
+		public void RandomAroundSpreadsAllAroundWithinTheRadius()
+		{
+			var centre = new Point(10, -5);
+			bool west = false, south = false;
+			for (var i = 0; i < 200; i++)
+			{
+				var offset = GeomUtils.RandomAround(centre, 2) - centre;
+				Assert.True(offset.Length() <= 2.0001f);
+				west |= offset.x < -0.5f;
+				south |= offset.y < -0.5f;
+			}
+			Assert.True(west && south);
+		}
+
+		[Fact]
+		public void TopDownConversionFacesTheModelYaw()
+		{
+			// A character with rotation r has the yaw r + 90 (CharController); FromAngle(r) must
+			// lie along that yaw's forward (sin, 0, cos) once converted to 3D.
+			var forward = Point.FromAngle(30).Convert2DToTopDown();
+			var yaw = (30 + 90) * System.Math.PI / 180;
+
+			Assert.Equal((float)System.Math.Sin(yaw), forward.x, 4);
+			Assert.Equal((float)System.Math.Cos(yaw), forward.z, 4);
+			Near(new Point(3, 4), new Point(3, 4).Convert2DToTopDown(1).ConvertTopDownTo2D());
 		}
 	}
 }

@@ -59,11 +59,10 @@ public static class NGUITools
 	/// </summary>
 	public static Camera FindCameraForLayer(int layer)
 	{
-		Camera cam = Camera.main;
-		if (cam != null)
-			return cam;
-		Camera[] cams = Object.FindObjectsOfType<Camera>();
-		return cams.Length > 0 ? cams[0] : null;
+		foreach (Camera cam in Object.FindObjectsOfType<Camera>())
+			if ((cam.cullingMask & (1 << layer)) != 0)
+				return cam;
+		return null;
 	}
 }
 

@@ -12,7 +12,9 @@ namespace Prime31
 	public class GoogleIABManager : MonoBehaviour
 	{
 		public static event Action billingSupportedEvent;
+#pragma warning disable 0067 // no store here ever reports that billing is unsupported
 		public static event Action<string> billingNotSupportedEvent;
+#pragma warning restore 0067
 		public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
 		public static event Action<string> queryInventoryFailedEvent;
 		public static event Action<GooglePurchase> purchaseSucceededEvent;

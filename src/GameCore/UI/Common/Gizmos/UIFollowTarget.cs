@@ -1,10 +1,12 @@
+using Galvaro.Tools;
 using UnityEngine;
 
 namespace GameCore.UI.Common.Gizmos
 {
 	/// <summary>
 	/// Keeps a UI widget over a world object: each frame the target is projected through the camera
-	/// that draws it into the UI camera's space, then shifted by relativePosition.
+	/// that draws it onto the screen, placed there in the UI camera's space, then shifted by
+	/// relativePosition.
 	/// </summary>
 	public class UIFollowTarget : MonoBehaviour
 	{
@@ -52,18 +54,22 @@ namespace GameCore.UI.Common.Gizmos
 		}
 
 		/// <summary>
-		/// Projects target to the world camera's viewport, takes that viewport point on the UI
-		/// camera and expresses it in space's local coordinates, on the UI plane (z = 0).
+		/// Projects target to the world camera's viewport, turns that into UI units around the UI
+		/// camera (the screen centre), as GalvaroComonTool.GetTouchPosition does for touches, and
+		/// expresses it in space's local coordinates, on the UI plane (z = 0).
 		/// </summary>
 		static Vector3 GetUIPosition(Camera worldCam, Camera uiCam, Transform target, Transform space)
 		{
 			Vector3 viewport = worldCam.WorldToViewportPoint(target.position);
-			Vector3 world = uiCam.ViewportToWorldPoint(new Vector3(viewport.x, viewport.y, 0f));
-			if (space != null)
+			float x = (viewport.x - 0.5f) * GalvaroComonTool.screenWidth;
+			float y = (viewport.y - 0.5f) * GalvaroComonTool.screenHeight;
+			if (space != null && space != uiCam.transform)
 			{
-				world = space.InverseTransformPoint(world.x, world.y, world.z);
+				Vector3 spaceOrigin = GalvaroComonTool.GetRelativeLocalPosition(space, uiCam.transform);
+				x -= spaceOrigin.x;
+				y -= spaceOrigin.y;
 			}
-			return new Vector3(world.x, world.y, 0f);
+			return new Vector3(x, y, 0f);
 		}
 	}
 }
