@@ -1,8 +1,6 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Reflection;
 using System.Text;
 using GameCore.UI.Common;
 using GameCore.UI.Map;
@@ -29,7 +27,10 @@ namespace Host
 
 		public bool finished { get; private set; }
 
-		const int mouse = -1;
+		/// <summary>
+		/// The finger NGUI events come from (UICamera.currentTouchID), as on the phone.
+		/// </summary>
+		const int finger = 0;
 
 		public void Start()
 		{
@@ -64,6 +65,10 @@ namespace Host
 			{
 				answer = ex.Message + "\n";
 			}
+			catch (Exception ex)
+			{
+				answer = "error " + command + ": " + ex.Message + "\n";
+			}
 			if (EngineLoop.quitRequested && !finished)
 			{
 				finished = true;
@@ -79,9 +84,9 @@ namespace Host
 				case "click":
 				{
 					GameObject go = Resolve(args);
-					UICamera.Notify(go, "OnPress", true, mouse);
-					UICamera.Notify(go, "OnPress", false, mouse);
-					UICamera.Notify(go, "OnClick", null, mouse);
+					UICamera.Notify(go, "OnPress", true, finger);
+					UICamera.Notify(go, "OnPress", false, finger);
+					UICamera.Notify(go, "OnClick", null, finger);
 					Frames(framesPerCommand);
 					return "";
 				}
@@ -91,13 +96,13 @@ namespace Host
 					GameObject go = Resolve(parts[0]);
 					float seconds = Number(parts[1]);
 					Vector2 point = ScreenPoint(go.transform);
-					Input.FeedTouch(0, point);
-					UICamera.Notify(go, "OnPress", true, 0);
+					Input.FeedTouch(finger, point);
+					UICamera.Notify(go, "OnPress", true, finger);
 					EngineLoop.Run(seconds);
 					// what the screen shows while the finger is still down
 					string held = Show();
-					UICamera.Notify(go, "OnPress", false, 0);
-					Input.ReleaseTouch(0);
+					UICamera.Notify(go, "OnPress", false, finger);
+					Input.ReleaseTouch(finger);
 					Frames(framesPerCommand);
 					return held;
 				}
@@ -134,10 +139,10 @@ namespace Host
 					if (parts.Length != 2)
 						throw new UsageException("usage: tap X Y");
 					Vector2 point = new Vector2(Number(parts[0]), Number(parts[1]));
-					Input.FeedTouch(0, point);
+					Input.FeedTouch(finger, point);
 					Input.FeedMouse(point, true);
 					Frames(framesPerCommand);
-					Input.ReleaseTouch(0);
+					Input.ReleaseTouch(finger);
 					Input.FeedMouse(point, false);
 					Frames(framesPerCommand);
 					return "";
@@ -169,15 +174,15 @@ namespace Host
 			UIDragObject drag = from.GetComponent<UIDragObject>();
 			Transform moved = drag != null && drag.target != null ? drag.target : from.transform;
 			Vector3 delta = onto.transform.position - moved.position;
-			UICamera.Notify(from, "OnPress", true, mouse);
-			UICamera.Notify(from, "OnDragStart", null, mouse);
+			UICamera.Notify(from, "OnPress", true, finger);
+			UICamera.Notify(from, "OnDragStart", null, finger);
 			EngineLoop.Frame();
-			UICamera.Notify(from, "OnDrag", new Vector2(delta.x, delta.y), mouse);
+			UICamera.Notify(from, "OnDrag", new Vector2(delta.x, delta.y), finger);
 			moved.position = onto.transform.position;
 			EngineLoop.Frame();
-			UICamera.Notify(from, "OnDragEnd", null, mouse);
-			UICamera.Notify(from, "OnPress", false, mouse);
-			UICamera.Notify(onto, "OnDrop", from, mouse);
+			UICamera.Notify(from, "OnDragEnd", null, finger);
+			UICamera.Notify(from, "OnPress", false, finger);
+			UICamera.Notify(onto, "OnDrop", from, finger);
 		}
 
 		/// <summary>
@@ -195,12 +200,12 @@ namespace Host
 				throw new UsageException("no joystick on screen");
 			if (x == 0f && y == 0f)
 			{
-				UICamera.Notify(stick.gameObject, "OnPress", false, 0);
+				UICamera.Notify(stick.gameObject, "OnPress", false, finger);
 				return;
 			}
 			float radius = stick.radius;
-			UICamera.Notify(stick.gameObject, "OnPress", true, 0);
-			UICamera.Notify(stick.gameObject, "OnDrag", new Vector2(x * radius, y * radius), 0);
+			UICamera.Notify(stick.gameObject, "OnPress", true, finger);
+			UICamera.Notify(stick.gameObject, "OnDrag", new Vector2(x * radius, y * radius), finger);
 		}
 
 		/// <summary>
@@ -242,6 +247,15 @@ namespace Host
 						continue;
 					sb.Append("label ").Append(SceneTools.PathOf(t)).Append(": ").Append(OneLine(label.text)).Append('\n');
 				}
+			}
+			// the characters on the level, as the camera shows them
+			foreach (GameCore.Common.Game.CharController c in UnityEngine.Object.FindObjectsOfType<GameCore.Common.Game.CharController>())
+			{
+				if (c.playerObject == null || !c.gameObject.activeInHierarchy)
+					continue;
+				Vector3 at = c.transform.position;
+				sb.Append("character ").Append(c.state.username).Append(" (").Append(c.state.role).Append("): ").Append(c.state.state.value)
+					.Append(" at ").Append(at.x.ToString("0.0", CultureInfo.InvariantCulture)).Append(' ').Append(at.z.ToString("0.0", CultureInfo.InvariantCulture)).Append('\n');
 			}
 			foreach (string line in NGUIDebug.lines)
 				sb.Append("debug ").Append(OneLine(line)).Append('\n');

@@ -1,20 +1,16 @@
-using System;
-using System.IO;
-using Host;
 using Xunit;
 
 namespace GameCore.Tests
 {
 	/// <summary>
-	/// Tests that start the program share the engine's static state: they run one at a time, alone.
-	/// Put [Collection("Game")] on every class that starts a HostSession.
+	/// Tests that touch the engine's static state in this process run one at a time, alone:
+	/// put [Collection("Game")] on their classes.
 	/// </summary>
 	[CollectionDefinition("Game", DisableParallelization = true)]
 	public class GameCollection
 	{
 	}
 
-	[Collection("Game")]
 	public class StartTests
 	{
 		/// <summary>
@@ -24,26 +20,13 @@ namespace GameCore.Tests
 		[Fact]
 		public void StartShowsMainMenuWithTestVersionAndMusic()
 		{
-			string data = Path.Combine(Path.GetTempPath(), "gamecore-start-" + Guid.NewGuid().ToString("N"));
-			Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
-			try
+			using (GameProcess game = new GameProcess())
 			{
-				HostSession session = new HostSession();
-				session.Start();
-
-				string screen = session.Run("show");
-				session.Run("quit");
+				string screen = game.Run("show", "quit");
 
 				Assert.Contains("panel UIMainMenu\n", screen);
 				Assert.Matches(@"label /UI Root/Camera/UIMainMenu/labelVersion: v 12\.05 \(TEST\)\n", screen);
 				Assert.Matches(@"sound \S*Ambience_Hell_02 \(loop\)\n", screen);
-				Assert.True(session.finished);
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
-				if (Directory.Exists(data))
-					Directory.Delete(data, true);
 			}
 		}
 	}
