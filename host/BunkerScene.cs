@@ -40,13 +40,14 @@ namespace Host
 		public static float maniacSpeed = 4.4f;
 		public static float visionDistance = 20f;
 
-		static readonly Vector3[] survivorSpawns = { new Vector3(-42, 0, -40), new Vector3(-40, 0, -42), new Vector3(-38, 0, -40), new Vector3(-40, 0, -38) };
+		// the survivors start a step apart; the first generator and chest are close by, the rest lie on the way to the north exit
+		static readonly Vector3[] survivorSpawns = { new Vector3(-41, 0, -40), new Vector3(-40, 0, -41), new Vector3(-39, 0, -40), new Vector3(-40, 0, -39) };
 		static readonly Vector3 maniacSpawn = new Vector3(40, 0, 40);
-		static readonly Vector3[] generatorSpots = { new Vector3(-28, 0, -20), new Vector3(-20, 0, 10), new Vector3(15, 0, -25), new Vector3(30, 0, 5), new Vector3(-5, 0, 30), new Vector3(5, 0, -5) };
+		static readonly Vector3[] generatorSpots = { new Vector3(-40, 0, -31), new Vector3(-28, 0, -20), new Vector3(-20, 0, 10), new Vector3(-5, 0, 30), new Vector3(15, 0, -25) };
 		static readonly Vector3[] chestSpots =
 		{
-			new Vector3(-30, 0, -25), new Vector3(-15, 0, -35), new Vector3(-25, 0, -5), new Vector3(-10, 0, 20), new Vector3(0, 0, -20), new Vector3(10, 0, 10),
-			new Vector3(20, 0, -40), new Vector3(25, 0, 20), new Vector3(35, 0, -15), new Vector3(-40, 0, 35), new Vector3(10, 0, 40), new Vector3(40, 0, 15),
+			new Vector3(-43.5f, 0, -40), new Vector3(-15, 0, -35), new Vector3(-25, 0, -5), new Vector3(-10, 0, 20), new Vector3(0, 0, -20),
+			new Vector3(10, 0, 10), new Vector3(20, 0, -40), new Vector3(25, 0, 20), new Vector3(35, 0, -15), new Vector3(10, 0, 40),
 		};
 		static readonly Vector3[] gallowsSpots = { new Vector3(0, 0, 20), new Vector3(20, 0, -10), new Vector3(-20, 0, -15), new Vector3(25, 0, 30) };
 		static readonly Vector3[] doorSpots = { new Vector3(-10, 0, -30), new Vector3(10, 0, 25), new Vector3(-30, 0, -5), new Vector3(35, 0, -35) };

@@ -11,7 +11,7 @@ namespace Host
 {
 	/// <summary>
 	/// One run of the game: builds the main scene, drives the player loop and answers typed commands
-	/// (click, press, drag, key, stick, tap, wait, show, quit). The program and the tests go through it alike.
+	/// (click, press, drag, slide, key, stick, tap, wait, show, quit). The program and the tests go through it alike.
 	/// </summary>
 	public class HostSession
 	{
@@ -147,6 +147,17 @@ namespace Host
 					Frames(framesPerCommand);
 					return "";
 				}
+				case "slide":
+				{
+					// a finger moving the slider's thumb to VALUE (0..1)
+					string[] parts = SplitLast(args, "slide PATH VALUE");
+					UISlider slider = Resolve(parts[0]).GetComponent<UISlider>();
+					if (slider == null)
+						throw new UsageException("no slider " + parts[0]);
+					slider.value = Number(parts[1]);
+					Frames(framesPerCommand);
+					return "";
+				}
 				case "wait":
 					EngineLoop.Run(Number(args));
 					return "";
@@ -156,7 +167,7 @@ namespace Host
 					finished = true;
 					return "";
 				default:
-					throw new UsageException("unknown command " + command + " (click, press, drag, key, stick, tap, wait, show, quit)");
+					throw new UsageException("unknown command " + command + " (click, press, drag, slide, key, stick, tap, wait, show, quit)");
 			}
 		}
 
@@ -178,7 +189,9 @@ namespace Host
 			UICamera.Notify(from, "OnDragStart", null, finger);
 			EngineLoop.Frame();
 			UICamera.Notify(from, "OnDrag", new Vector2(delta.x, delta.y), finger);
-			moved.position = onto.transform.position;
+			// a switched-off UIDragObject leaves its target where it is
+			if (drag == null || drag.enabled)
+				moved.position = onto.transform.position;
 			EngineLoop.Frame();
 			UICamera.Notify(from, "OnDragEnd", null, finger);
 			UICamera.Notify(from, "OnPress", false, finger);
@@ -246,6 +259,26 @@ namespace Host
 					if (label == null || !label.enabled || !t.gameObject.activeInHierarchy || string.IsNullOrEmpty(label.text) || label.alpha < 0.01f)
 						continue;
 					sb.Append("label ").Append(SceneTools.PathOf(t)).Append(": ").Append(OneLine(label.text)).Append('\n');
+				}
+			}
+			// sliders, by where their thumb stands (0..1)
+			foreach (GameObject root in Roots())
+			{
+				foreach (Transform t in SceneTools.Walk(root.transform))
+				{
+					UISlider slider = t.GetComponent<UISlider>();
+					if (slider != null && t.gameObject.activeInHierarchy)
+						sb.Append("slider ").Append(SceneTools.PathOf(t)).Append(": ").Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture)).Append('\n');
+				}
+			}
+			// buttons known by their icon (the map's ability and item buttons)
+			foreach (GameObject root in Roots())
+			{
+				foreach (Transform t in SceneTools.Walk(root.transform))
+				{
+					UIButton button = t.GetComponent<UIButton>();
+					if (button != null && button.normalSprite2D != null && t.gameObject.activeInHierarchy)
+						sb.Append("button ").Append(SceneTools.PathOf(t)).Append(": ").Append(button.normalSprite2D.name).Append('\n');
 				}
 			}
 			// the characters on the level, as the camera shows them
@@ -332,12 +365,15 @@ namespace Host
 		static Transform Walk(Transform from, string path)
 		{
 			Transform current = from;
-			foreach (string part in path.Split('/'))
+			string[] parts = path.Split('/');
+			for (int p = 0; p < parts.Length; p++)
 			{
+				string part = parts[p];
 				string name = part;
 				int index = 0;
 				int open = part.LastIndexOf('[');
-				if (open > 0 && part.EndsWith("]") && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out index))
+				bool indexed = open > 0 && part.EndsWith("]") && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out index);
+				if (indexed)
 					name = part.Substring(0, open);
 				else
 					index = 0;
@@ -352,8 +388,18 @@ namespace Host
 				List<Transform> named = children.FindAll(child => child.name == name);
 				if (index >= named.Count)
 					return null;
-				Transform next = named[index];
-				current = next;
+				// without an index, the first of same-named siblings through which the path reaches an active object
+				if (!indexed && named.Count > 1)
+				{
+					string rest = string.Join("/", parts, p + 1, parts.Length - p - 1);
+					foreach (Transform candidate in named)
+					{
+						Transform end = rest.Length > 0 ? Walk(candidate, rest) : candidate;
+						if (end != null && end.gameObject.activeInHierarchy)
+							return end;
+					}
+				}
+				current = named[index];
 			}
 			return current;
 		}

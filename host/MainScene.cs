@@ -136,9 +136,14 @@ namespace Host
 			Put(Panel<UISettings>(camera), "popupWindow", "");
 
 			CharacterSelection(camera);
+			// the admin buttons show only while the admin setting is on (test builds)
+			foreach (string field in new[] { "btnAdminLevelUp", "btnAdminCharReset", "btnAdminAdditem", "btnAdminInventoryClear", "btnAdminSave" })
+				Add<HideAdminElements>(Put(Panel<UICharacterSelection>(camera), field, field));
 
 			// lobby: the maniac's card beside the four survivors'
 			Put(Panel<UILobby>(camera), "playerManiak", "playerManiak");
+			// the countdown shows and hides with its anchor
+			Put(Panel<UILobby>(camera), "labelTimer", "objTimerAnchor/labelTimer");
 
 			// map: three item and three skill slots
 			UIMapBottomLine bottom = Panel<UIMapBottomLine>(camera);
@@ -147,6 +152,8 @@ namespace Host
 			bottom.Items.slots = Slots(bottom.Items.gameObject, 3);
 			bottom.Skills.slots = Slots(bottom.Skills.gameObject, 3);
 			Put(Panel<UIMapTopLine>(camera), "generatorCounter", "generators/counter");
+			// the notice that replaces the counter once the exits open (its wording is the scene's, not the code's)
+			Make(Put(Panel<UIMapTopLine>(camera), "exitsOpenedMessage", "exitsOpenedMessage"), "Label", typeof(UILabel)).GetComponent<UILabel>().text = "Выходы открыты";
 			Put(Panel<UIMap>(camera), "labelPrepare", "panelPrepare/labelPrepare");
 			Add<UIPanel>(Put(Panel<UIMap>(camera), "panelMain", "panelMain"));
 
@@ -155,6 +162,11 @@ namespace Host
 			GameObject reward = Put(rewards, "prefabRewardElement", "Rewards/Element");
 			Add<GalvaroSimpleButton>(reward);
 			Fill(Add<UIRewards_Element>(reward));
+			// the titles' colours (an unset Color is transparent)
+			rewards.titleColorWin = new Color(0f, 1f, 0f);
+			rewards.titleColorLose = new Color(1f, 0f, 0f);
+			// the XP counter is the label the tween writes to
+			Add<UILabel>(Child(rewards.gameObject, "rewardTV"));
 		}
 
 		/// <summary>
@@ -215,6 +227,9 @@ namespace Host
 			Add<GalvaroWidgetPositioner>(Put(window, "labelBuy", "SkillWindow/btnUpgrade/Buy/labelBuy").transform.parent.gameObject);
 			Put(window, "btnUpgrade", "SkillWindow/btnUpgrade");
 			Fill(window, "SkillWindow");
+			// the button caption's colours (an unset Color is transparent)
+			window.colorGray = Color.gray;
+			window.colorGreen = new Color(0f, 1f, 0f);
 		}
 
 		/// <summary>

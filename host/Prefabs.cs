@@ -31,7 +31,13 @@ namespace Host
 			Put(itemButton, "pressEvent", "button");
 			Fill(itemButton);
 			Template(prefabs, "SkillButton", typeof(UISkillButton));
-			Template(prefabs, "AbilityButton", typeof(UIAbilityButton));
+			// the ability button's parts show and hide with its container
+			GameObject ability = Template(prefabs, "AbilityButton");
+			UIAbilityButton abilityButton = Add<UIAbilityButton>(ability);
+			Put(abilityButton, "button", "container/button");
+			Put(abilityButton, "border", "container/border");
+			Put(abilityButton, "text", "container/text");
+			Fill(abilityButton);
 			Template(prefabs, "ObjectStatusbarPlayer", typeof(UIStatusBarPlayer));
 
 			// effects and thrown things, by id (PrefabObject.InstantiatePrefab, AnimationController)

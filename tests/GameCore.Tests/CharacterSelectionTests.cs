@@ -1,0 +1,302 @@
+using System.IO;
+using GameCore.Data;
+using Xunit;
+
+namespace GameCore.Tests
+{
+	/// <summary>
+	/// Jobs 9-16: the character selection screen as a user runs it from the start program.
+	/// </summary>
+	public class CharacterSelectionTests
+	{
+		const string menu = "/UI Root/Camera/UIMainMenu/";
+
+		/// <summary>
+		/// Job 9: each side opens character selection with a frame per character of that side, the title, the EXP
+		/// line and the gold; the survivor has the Items tab (open first), the maniac has none and starts on Skills.
+		/// </summary>
+		[Fact]
+		public void EachSideOpensItsCharacters()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				string survivor = game.Run("click " + menu + "playSurvivorButton", "show", "click Tabs/btnItems/Button", "quit");
+				string maniac = game.Run("click " + menu + "playManiacButton", "show", "click Tabs/btnItems/Button", "quit");
+
+				Assert.Contains("panel UICharacterSelection\n", survivor);
+				Assert.Contains("Frames/Frame/labelName: Иван\n", survivor);
+				Assert.Contains("Frames/Frame(Clone)/labelName: Ольга\n", survivor);
+				Assert.Contains("labelTitleText: [8d8d8b]Иван [-]1 уровень\n", survivor);
+				Assert.Contains("expValue: [EXP 0/400]\n", survivor);
+				Assert.Contains("Gold/goldValue: 0\n", survivor);
+				Assert.DoesNotContain("labelSkillDescription", survivor);
+				Assert.DoesNotContain("no object", survivor);
+
+				Assert.Contains("Frames/Frame/labelName: Мясник\n", maniac);
+				Assert.DoesNotContain("Иван", maniac);
+				Assert.Contains("labelTitleText: [8d8d8b]Мясник [-]1 уровень\n", maniac);
+				Assert.Contains("expValue: [EXP 0/400]\n", maniac);
+				Assert.Contains("labelSkillDescription: ЯРОСТЬ (пас.)", maniac);
+				Assert.Contains("no object Tabs/btnItems/Button\n", maniac);
+			}
+		}
+
+		/// <summary>
+		/// Job 10: a click on a frame selects that character (title, EXP line of its level) and stores the choice;
+		/// a closed frame only says it is not available.
+		/// </summary>
+		[Fact]
+		public void PickingACharacterShowsAndStoresIt()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				string screen = game.Run(
+					"click " + menu + "playSurvivorButton",
+					"click Frames/Frame(Clone)[0]",
+					"click btnAdminLevelUp",
+					"click Frames/Frame",
+					"show",
+					"click Frames/Frame(Clone)[0]",
+					"show",
+					"click Frames/Frame(Clone)[1]",
+					"show",
+					"click btnBack",
+					"quit");
+
+				string[] shows = screen.Split("panel UICharacterSelection\n");
+				Assert.Contains("labelTitleText: [8d8d8b]Иван [-]1 уровень\n", shows[1]);
+				Assert.Contains("expValue: [EXP 0/400]\n", shows[1]);
+				Assert.Contains("labelTitleText: [8d8d8b]Ольга [-]2 уровень\n", shows[2]);
+				Assert.Contains("expValue: [EXP 0/500]\n", shows[2]);
+				Assert.Contains("labelTitleText: [8d8d8b]Ольга [-]2 уровень\n", shows[3]);
+				Assert.Contains("bubble/text: Персонаж вам пока недоступен\n", shows[3]);
+				Assert.Equal(1, SavedGame.Read(game).selectedSurvival);
+			}
+		}
+
+		/// <summary>
+		/// Job 10: the Items and Skills tabs switch what is shown; Clothes and Shop stay locked and say why.
+		/// </summary>
+		[Fact]
+		public void TabsSwitchAndLockedTabsSayWhy()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				string screen = game.Run(
+					"click " + menu + "playSurvivorButton",
+					"click Tabs/btnSkills/Button",
+					"show",
+					"click Tabs/btnItems/Button",
+					"show",
+					"click Tabs/btnClothes/Button",
+					"show",
+					"click Tabs/btnShop/Button",
+					"show",
+					"quit");
+
+				string[] shows = screen.Split("panel UICharacterSelection\n");
+				Assert.Contains("Skills/labelSkillDescription: ХЛАДНОКРОВИЕ (пас.)", shows[1]);
+				Assert.DoesNotContain("labelSkillDescription", shows[2]);
+				Assert.Contains("bubble/text: Одежда доступна с 15 уровня\n", shows[3]);
+				Assert.DoesNotContain("labelSkillDescription", shows[3]);
+				Assert.Contains("bubble/text: Магазин откроется позже\n", shows[4]);
+			}
+		}
+
+		/// <summary>
+		/// Job 11: an item dragged to another inventory cell, onto an item slot, and from the slot onto an occupied
+		/// cell (the two swap) is moved in the saved data.
+		/// </summary>
+		[Fact]
+		public void DraggedItemsMoveInTheSavedData()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				game.Run("click " + menu + "playSurvivorButton", "click btnAdminAdditem", "click btnAdminAdditem", "click btnAdminSave", "quit");
+				StoragePlayerData before = SavedGame.Read(game);
+				string a = before.inventoryItem[0];
+				string b = before.inventoryItem[1];
+
+				string screen = game.Run(
+					"click " + menu + "playSurvivorButton",
+					"drag Items/Grid/InventoryElement_0/ItemElement(Clone)/Ico Items/Grid/InventoryElement_5",
+					"drag Items/Grid/InventoryElement_5/ItemElement(Clone)/Ico Items/ItemAnchor_1",
+					"click Items/Grid/InventoryElement_5/ItemElement(Clone)/Ico",
+					"drag Items/ItemAnchor_1/ItemElement(Clone)/Ico Items/Grid/InventoryElement_1",
+					"click btnAdminSave",
+					"quit");
+				StoragePlayerData after = SavedGame.Read(game);
+
+				Assert.Contains("no object Items/Grid/InventoryElement_5/ItemElement(Clone)/Ico\n", screen);
+				Assert.Null(after.inventoryItem[0]);
+				Assert.Null(after.inventoryItem[5]);
+				Assert.Equal(a, after.inventoryItem[1]);
+				Assert.Equal(b, after.dictionaryCharacters[0].itemSlots[1]);
+			}
+		}
+
+		/// <summary>
+		/// Job 12: a long press on an item shows its title and description from the config; a short tap does not.
+		/// </summary>
+		[Fact]
+		public void LongPressShowsItemDescription()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				game.Run("click " + menu + "playSurvivorButton", "click btnAdminAdditem", "click btnAdminSave", "quit");
+				string title = SavedGame.ItemTitle(SavedGame.Read(game).inventoryItem[0]);
+
+				string screen = game.Run(
+					"click " + menu + "playSurvivorButton",
+					"press Items/Grid/InventoryElement_0/ItemElement(Clone)/Ico 0.1",
+					"press Items/Grid/InventoryElement_0/ItemElement(Clone)/Ico 0.5",
+					"quit");
+
+				string[] shows = screen.Split("panel UICharacterSelection\n");
+				Assert.DoesNotContain("itemDescription", shows[1]);
+				Assert.Contains("itemDescription/widget/name: " + title + "\n", shows[2]);
+				Assert.Matches(@"itemDescription/widget/description: \S", shows[2]);
+			}
+		}
+
+		/// <summary>
+		/// Job 13: the skill window upgrades the selected skill when the rules allow and otherwise says why: no
+		/// points, a parent skill not higher, the level cap.
+		/// </summary>
+		[Fact]
+		public void SkillWindowUpgradesOrSaysWhyNot()
+		{
+			string[] upgrade = { "click Skills/btnSkillUpgrade", "click SkillWindow/btnUpgrade", "wait 1" };
+			using (GameProcess game = new GameProcess())
+			{
+				string screen = game.Run(Commands(
+					new[] { "click " + menu + "playSurvivorButton", "click Tabs/btnSkills/Button" },
+					upgrade,
+					new[] { "show" },
+					Repeat(6, "click btnAdminLevelUp"),
+					new[] { "click Skills/Tree/0/Skill3/SkillFramePrefab/Ico" },
+					upgrade,
+					new[] { "show", "click Skills/Tree/0/Skill0/SkillFramePrefab/Ico" },
+					upgrade,
+					new[] { "show" },
+					upgrade, upgrade, upgrade,
+					new[] { "show", "click btnBack", "quit" }));
+
+				string[] shows = screen.Split("panel UICharacterSelection\n");
+				Assert.Contains("bubble/text: Недостаточно очков мастерства\n", shows[1]);
+				Assert.Contains("bubble/text: Улучшите все предыдущие умения до уровня 1\n", shows[2]);
+				Assert.Contains("labelSkillDescription: ХЛАДНОКРОВИЕ-I (пас.)", shows[3]);
+				Assert.Contains("labelSkillPoints: 5\n", shows[3]);
+				Assert.Contains("labelSkillDescription: ХЛАДНОКРОВИЕ-III (пас.)", shows[4]);
+				Assert.Contains("bubble/text: Умение уже имеет максимальный уровень\n", shows[4]);
+				Assert.Equal(new[] { 3, 0, 0, 0 }, SavedGame.Read(game).dictionaryCharacters[0].skillLevels[0..4]);
+			}
+		}
+
+		/// <summary>
+		/// Job 14: a learned skill dragged onto a slot is equipped there, and moved when dragged onto another slot
+		/// (one slot only); a skill not learned yet cannot be dragged.
+		/// </summary>
+		[Fact]
+		public void DraggedSkillTakesOneSlot()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				string screen = game.Run(
+					"click " + menu + "playSurvivorButton",
+					"click Tabs/btnSkills/Button",
+					"click btnAdminLevelUp",
+					"click Skills/btnSkillUpgrade",
+					"click SkillWindow/btnUpgrade",
+					"wait 1",
+					"drag Skills/Tree/0/Skill0/SkillFramePrefab/Ico Skills/SkillAnchor_1",
+					"drag Skills/Tree/0/Skill0/SkillFramePrefab/Ico Skills/SkillAnchor_2",
+					"drag Skills/Tree/0/Skill1/SkillFramePrefab/Ico Skills/SkillAnchor_0",
+					"click Skills/SkillAnchor_1/SkillFramePrefab(Clone)/Ico",
+					"show",
+					"click btnBack",
+					"quit");
+
+				Assert.Contains("bubble/text: Перенесите сюда умение, которое\\nхотите использовать в матче\n", screen);
+				Assert.Equal(new[] { -1, -1, 0 }, SavedGame.Read(game).dictionaryCharacters[0].skillSlots);
+			}
+		}
+
+		/// <summary>
+		/// Job 15: the admin buttons level up (with the level-up panel), add an item, save; then, after a restart,
+		/// reset the character, clear the inventory and the item slots, and save again.
+		/// </summary>
+		[Fact]
+		public void AdminButtonsChangeAndSaveTheProfile()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				string screen = game.Run(
+					"click " + menu + "playSurvivorButton",
+					"click btnAdminLevelUp",
+					"show",
+					"click btnAdminAdditem",
+					"click btnAdminAdditem",
+					"drag Items/Grid/InventoryElement_0/ItemElement(Clone)/Ico Items/ItemAnchor_0",
+					"click btnAdminSave",
+					"quit");
+				StoragePlayerData saved = SavedGame.Read(game);
+
+				Assert.Contains("panel UILevelUp\n", screen);
+				Assert.Contains("UILevelUp/characterSurvival/labelLevelNum: 2\n", screen);
+				Assert.Contains("labelTitleText: [8d8d8b]Иван [-]2 уровень\n", screen);
+				Assert.Equal(2, saved.dictionaryCharacters[0].level);
+				Assert.NotNull(saved.inventoryItem[1]);
+				Assert.NotNull(saved.dictionaryCharacters[0].itemSlots[0]);
+
+				screen = game.Run(
+					"click " + menu + "playSurvivorButton",
+					"click btnAdminCharReset",
+					"click btnAdminInventoryClear",
+					"click Items/Grid/InventoryElement_1/ItemElement(Clone)/Ico",
+					"show",
+					"click btnAdminSave",
+					"quit");
+				saved = SavedGame.Read(game);
+
+				Assert.Contains("labelTitleText: [8d8d8b]Иван [-]1 уровень\n", screen);
+				Assert.Contains("no object Items/Grid/InventoryElement_1/ItemElement(Clone)/Ico\n", screen);
+				Assert.Equal(1, saved.dictionaryCharacters[0].level);
+				Assert.All(saved.inventoryItem, Assert.Null);
+				Assert.All(saved.dictionaryCharacters[0].itemSlots, Assert.Null);
+			}
+		}
+
+		/// <summary>
+		/// Job 16: back returns to the main menu and saves.
+		/// </summary>
+		[Fact]
+		public void BackReturnsToTheMenu()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				string screen = game.Run("click " + menu + "playManiacButton", "click btnBack", "show", "quit");
+
+				Assert.Contains("panel UIMainMenu\n", screen);
+				Assert.DoesNotContain("panel UICharacterSelection", screen);
+				Assert.True(File.Exists(Path.Combine(game.dataPath, "Characters")));
+			}
+		}
+
+		static string[] Repeat(int count, string command)
+		{
+			string[] commands = new string[count];
+			for (int i = 0; i < count; i++)
+				commands[i] = command;
+			return commands;
+		}
+
+		static string[] Commands(params string[][] parts)
+		{
+			System.Collections.Generic.List<string> all = new System.Collections.Generic.List<string>();
+			foreach (string[] part in parts)
+				all.AddRange(part);
+			return all.ToArray();
+		}
+	}
+}

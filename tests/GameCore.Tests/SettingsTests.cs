@@ -1,0 +1,155 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+using static GameCore.Tests.MainMenuTests;
+
+namespace GameCore.Tests
+{
+	/// <summary>
+	/// The settings popup and the log list, through the start program (JOBS.md jobs 3-6, 31 settings, 35, 38 volumes).
+	/// </summary>
+	public class SettingsTests
+	{
+		const string openSettings = "click /UI Root/Camera/UIMainMenu/settingsButton";
+		const string settings = "/UI Root/Camera/UISettings/";
+
+		static string Prefs(GameProcess game)
+		{
+			return File.ReadAllText(Path.Combine(game.dataPath, "PlayerPrefs.txt"));
+		}
+
+		/// <summary>
+		/// Job 3: the sliders set the volumes; close puts the volumes the popup opened with back, close-and-save keeps
+		/// the new ones. Job 38/31: the next start takes the volumes from PlayerPrefs.
+		/// </summary>
+		[Fact]
+		public void SlidersSetVolumesCloseRevertsSaveKeeps()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				string[] screens = Screens(game.Run(openSettings, "show",
+					"slide sliderMusicBackground 0.2", "slide sliderMusicEffects 0.4", "click closeButton", "wait 1",
+					openSettings, "show",
+					"slide sliderMusicBackground 0.3", "slide sliderMusicEffects 0.5", "click closeSaveButton", "wait 1", "show", "quit"));
+				string prefs = Prefs(game);
+				string restarted = game.Run(openSettings, "show", "quit");
+
+				Assert.Contains("panel UISettings\n", screens[1]);
+				Assert.Contains("slider " + settings + "sliderMusicBackground: 0.75\n", screens[1]);
+				Assert.Contains("slider " + settings + "sliderMusicBackground: 0.75\n", screens[2]);
+				Assert.Contains("slider " + settings + "sliderMusicEffects: 0.75\n", screens[2]);
+				Assert.DoesNotContain("panel UISettings\n", screens[3]);
+				Assert.Contains("f\tAudioManager_BackgroundVolume\t0.3\n", prefs);
+				Assert.Contains("f\tAudioManager_EffectsVolume\t0.5\n", prefs);
+				Assert.Contains("slider " + settings + "sliderMusicBackground: 0.3\n", restarted);
+				Assert.Contains("slider " + settings + "sliderMusicEffects: 0.5\n", restarted);
+			}
+		}
+
+		/// <summary>
+		/// Job 4: the joystick box goes blank and PlayerPrefs keeps touch control; in the next match the stick no
+		/// longer moves the player. Job 31: after a restart the box is still blank; ticking it again brings the stick back.
+		/// </summary>
+		[Fact]
+		public void JoystickToggleSwitchesControlAndIsKept()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				string[] match = { "click /UI Root/Camera/UIMainMenu/playSurvivorButton", "click btnStartGame", "wait 25",
+					"show", "stick 1 0", "wait 2", "stick 0 0", "show", "quit" };
+				// bots off (kept in memory only), so that nothing but the stick moves the player
+				string[] touch = Screens(game.Run(new[] { openSettings, "click btnControlBots", "click btnControlJoyStick", "show",
+					"click closeSaveButton" }.Concat(match).ToArray()));
+				string prefs = Prefs(game);
+				string[] joystick = Screens(game.Run(new[] { openSettings, "click btnControlBots", "show", "click btnControlJoyStick", "show",
+					"click closeSaveButton" }.Concat(match).ToArray()));
+
+				Assert.Contains("label " + settings + "btnControlJoyStick/Label:  \n", touch[1]);
+				Assert.Contains("i\tControlType_Joystick\t0\n", prefs);
+				Assert.Equal(Player(touch[2]), Player(touch[3]));
+				Assert.Contains("label " + settings + "btnControlJoyStick/Label:  \n", joystick[1]);
+				Assert.Contains("label " + settings + "btnControlJoyStick/Label: X\n", joystick[2]);
+				Assert.NotEqual(Player(joystick[3]), Player(joystick[4]));
+			}
+		}
+
+		static string Player(string screen)
+		{
+			return Regex.Match(screen, @"character Вы \(Survivor\): .*\n").Value;
+		}
+
+		/// <summary>
+		/// Job 5: with the bots box cleared the bots of the next match get no AI and stay where they spawned; the
+		/// setting is held in memory only (JOBS.md 1.1), so after a restart the box is ticked again.
+		/// </summary>
+		[Fact]
+		public void BotsToggleLeavesBotsIdleAndIsNotKept()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				string[] screens = Screens(game.Run(openSettings, "click btnControlBots", "show", "click closeSaveButton",
+					"click /UI Root/Camera/UIMainMenu/playSurvivorButton", "click btnStartGame", "wait 20", "show", "wait 10", "show", "quit"));
+				string restarted = game.Run(openSettings, "show", "quit");
+
+				Assert.Contains("label " + settings + "btnControlBots/Label:  \n", screens[1]);
+				Assert.Equal(4, Regex.Matches(screens[2], @"character (?!Вы)").Count);
+				Assert.Equal(Characters(screens[2]), Characters(screens[3]));
+				Assert.Contains("label " + settings + "btnControlBots/Label: X\n", restarted);
+			}
+		}
+
+		static string Characters(string screen)
+		{
+			return string.Concat(Regex.Matches(screen, @"character .*\n"));
+		}
+
+		/// <summary>
+		/// Job 6: the admin box hides the admin buttons of character selection and shows them again; the logs-on-screen
+		/// box is ticked. Job 31: both are still so after a restart.
+		/// </summary>
+		[Fact]
+		public void AdminAndLogsOnScreenTogglesAreKept()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				string off = game.Run(openSettings, "click btnShowAdmin", "click btnLogsDisplay", "show", "click closeSaveButton",
+					"click /UI Root/Camera/UIMainMenu/playSurvivorButton", "click btnAdminLevelUp", "quit");
+				string restarted = game.Run(openSettings, "show", "click btnShowAdmin", "click closeSaveButton",
+					"click /UI Root/Camera/UIMainMenu/playSurvivorButton", "click btnAdminLevelUp", "show", "quit");
+
+				Assert.Contains("label " + settings + "btnShowAdmin/Label:  \n", off);
+				Assert.Contains("label " + settings + "btnLogsDisplay/Label: X\n", off);
+				Assert.Contains("no object btnAdminLevelUp\n", off);
+				Assert.Contains("label " + settings + "btnShowAdmin/Label:  \n", restarted);
+				Assert.Contains("label " + settings + "btnLogsDisplay/Label: X\n", restarted);
+				Assert.DoesNotContain("no object", restarted);
+				Assert.Contains("/Frames/Frame/labelLevel: 2\n", restarted);
+			}
+		}
+
+		/// <summary>
+		/// Jobs 6 and 35: a statistics event (the admin level-up sends lvlUp) is in the log list under All and None,
+		/// and not under Purchase or Request.
+		/// </summary>
+		[Fact]
+		public void LogListFiltersShowTheStatisticsEvent()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				const string logs = "/UI Root/Camera/UILogList/";
+				string[] screens = Screens(game.Run("click /UI Root/Camera/UIMainMenu/playSurvivorButton", "click btnAdminLevelUp",
+					"click btnBack", openSettings, "click btnLogs", "show",
+					"click " + logs + "btnTagPurchase", "show", "click " + logs + "btnTagRequests", "show",
+					"click " + logs + "btnTagNone", "show", "quit"));
+
+				string line = @"label /UI Root/Camera/UILogList/labelForLogs: \[_0_\] \[None\] - Track statistick = 3 // [0-9:]+( [AP]M)?\\n\\n\n";
+				Assert.Contains("panel UILogList\n", screens[1]);
+				Assert.Matches(line, screens[1]);
+				Assert.DoesNotContain("labelForLogs", screens[2]);
+				Assert.DoesNotContain("labelForLogs", screens[3]);
+				Assert.Matches(line, screens[4]);
+			}
+		}
+	}
+}
