@@ -108,10 +108,17 @@ namespace Host
 				}
 				case "drag":
 				{
+					// drag PATH ONTO-PATH [SECONDS]: a long press of SECONDS before the drag
+					float hold;
+					int last = args.LastIndexOf(' ');
+					if (last > 0 && float.TryParse(args.Substring(last + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out hold))
+						args = args.Substring(0, last).Trim();
+					else
+						hold = 0f;
 					string[] paths = SplitPaths(args);
 					GameObject from = Resolve(paths[0]);
 					GameObject onto = Resolve(paths[1]);
-					Drag(from, onto);
+					Drag(from, onto, hold);
 					Frames(framesPerCommand);
 					return "";
 				}
@@ -180,12 +187,14 @@ namespace Host
 		/// <summary>
 		/// A drag as NGUI delivers it; the dragged widget is carried onto the target's position before it is let go.
 		/// </summary>
-		void Drag(GameObject from, GameObject onto)
+		void Drag(GameObject from, GameObject onto, float hold)
 		{
 			UIDragObject drag = from.GetComponent<UIDragObject>();
 			Transform moved = drag != null && drag.target != null ? drag.target : from.transform;
 			Vector3 delta = onto.transform.position - moved.position;
 			UICamera.Notify(from, "OnPress", true, finger);
+			if (hold > 0f)
+				EngineLoop.Run(hold);
 			UICamera.Notify(from, "OnDragStart", null, finger);
 			EngineLoop.Frame();
 			UICamera.Notify(from, "OnDrag", new Vector2(delta.x, delta.y), finger);
@@ -278,7 +287,7 @@ namespace Host
 				{
 					UIButton button = t.GetComponent<UIButton>();
 					if (button != null && button.normalSprite2D != null && t.gameObject.activeInHierarchy)
-						sb.Append("button ").Append(SceneTools.PathOf(t)).Append(": ").Append(button.normalSprite2D.name).Append('\n');
+						sb.Append("button ").Append(IndexedPath(t)).Append(": ").Append(button.normalSprite2D.name).Append('\n');
 				}
 			}
 			// the characters on the level, as the camera shows them
@@ -295,6 +304,28 @@ namespace Host
 			foreach (string clip in PlayingClips())
 				sb.Append("sound ").Append(clip).Append('\n');
 			return sb.ToString();
+		}
+
+		/// <summary>
+		/// The path of t as click takes it, with "[i]" where same-named siblings come before.
+		/// </summary>
+		static string IndexedPath(Transform t)
+		{
+			string path = "";
+			for (Transform p = t; p != null; p = p.parent)
+			{
+				int index = 0;
+				if (p.parent != null)
+				{
+					for (int i = 0; i < p.parent.childCount && p.parent.GetChild(i) != p; i++)
+					{
+						if (p.parent.GetChild(i).name == p.name)
+							index++;
+					}
+				}
+				path = "/" + p.name + (index > 0 ? "[" + index + "]" : "") + path;
+			}
+			return path;
 		}
 
 		static string OneLine(string text)

@@ -152,10 +152,28 @@ namespace Host
 			bottom.Items.slots = Slots(bottom.Items.gameObject, 3);
 			bottom.Skills.slots = Slots(bottom.Skills.gameObject, 3);
 			Put(Panel<UIMapTopLine>(camera), "generatorCounter", "generators/counter");
+			// the status line starts hidden and fades in over the info line, and out again
+			UILabel status = Put(Panel<UIMapTopLine>(camera), "labelStateLine", "labelStateLine").GetComponent<UILabel>();
+			status.alpha = 0f;
+			status.GetComponent<TweenAlpha>().from = 0f;
+			status.GetComponent<TweenAlpha>().duration = 0.25f;
 			// the notice that replaces the counter once the exits open (its wording is the scene's, not the code's)
 			Make(Put(Panel<UIMapTopLine>(camera), "exitsOpenedMessage", "exitsOpenedMessage"), "Label", typeof(UILabel)).GetComponent<UILabel>().text = "Выходы открыты";
 			Put(Panel<UIMap>(camera), "labelPrepare", "panelPrepare/labelPrepare");
 			Add<UIPanel>(Put(Panel<UIMap>(camera), "panelMain", "panelMain"));
+			// the minimap's marks: an arrow and a caption each, a colour per MinimapEvent value
+			UIMinimap minimap = Panel<UIMinimap>(camera);
+			minimap.actions = new UIWidget[3];
+			minimap.texts = new UILabel[3];
+			for (int i = 0; i < minimap.actions.Length; i++)
+			{
+				GameObject mark = Child(minimap.gameObject, "Minimap/mark" + i);
+				Dress(mark);
+				Add<UI2DSprite>(Child(mark, "arrow"));
+				minimap.actions[i] = mark.GetComponent<UIWidget>();
+				minimap.texts[i] = Add<UILabel>(Child(mark, "text"));
+			}
+			minimap.colors.AddRange(new[] { new Color(0f, 1f, 0f), new Color(1f, 1f, 0f), Color.white, new Color(1f, 0f, 0f), Color.gray });
 
 			// rewards: the first reward slot, the code lays out the grid from it
 			UIRewards rewards = Panel<UIRewards>(camera);

@@ -207,7 +207,7 @@ namespace UnityEngine
 			}
 			if (typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
 			var asset = (Object)Activator.CreateInstance(type, true);
-			asset.name = path;
+			asset.name = Path.GetFileName(path);
 			return asset;
 		}
 	}
