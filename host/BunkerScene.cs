@@ -68,7 +68,29 @@ namespace Host
 			BuildSpawns(map);
 			level.cameraController = BuildCameras(map, level.levelData);
 
+			// while the level is loaded its camera is the main one (the tap raycasts through Camera.main)
+			GameObject ui = GameObject.Find("/UI Root/Camera");
+			if (ui != null && ui.tag == "MainCamera")
+			{
+				ui.tag = "Untagged";
+				Add<MainCameraHandback>(map).uiCamera = ui;
+			}
+
 			map.SetActive(true);
+		}
+
+		/// <summary>
+		/// Gives the main-camera tag back to the interface camera when the level unloads.
+		/// </summary>
+		public class MainCameraHandback : MonoBehaviour
+		{
+			public GameObject uiCamera;
+
+			void OnDestroy()
+			{
+				if (uiCamera != null)
+					uiCamera.tag = "MainCamera";
+			}
 		}
 
 		// ---- LevelData ----

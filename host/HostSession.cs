@@ -290,20 +290,32 @@ namespace Host
 						sb.Append("button ").Append(IndexedPath(t)).Append(": ").Append(button.normalSprite2D.name).Append('\n');
 				}
 			}
+			// the generators and chests on the level
+			foreach (GameCore.Data.MapObjects.Generator g in GameCore.Server.Game.GameLogic.generators)
+				sb.Append("generator ").Append(Place(g.spawnPoint)).Append(": ").Append((int)(g.repairProgress.value * 100f)).Append("%\n");
+			foreach (GameCore.Data.MapObjects.Chest c in GameCore.Server.Game.GameLogic.chests)
+				sb.Append("chest ").Append(Place(c.spawnPoint)).Append(": ").Append(c.opened ? "open" : "closed").Append('\n');
 			// the characters on the level, as the camera shows them
 			foreach (GameCore.Common.Game.CharController c in UnityEngine.Object.FindObjectsOfType<GameCore.Common.Game.CharController>())
 			{
 				if (c.playerObject == null || !c.gameObject.activeInHierarchy)
 					continue;
-				Vector3 at = c.transform.position;
 				sb.Append("character ").Append(c.state.username).Append(" (").Append(c.state.role).Append("): ").Append(c.state.state.value)
-					.Append(" at ").Append(at.x.ToString("0.0", CultureInfo.InvariantCulture)).Append(' ').Append(at.z.ToString("0.0", CultureInfo.InvariantCulture)).Append('\n');
+					.Append(" at ").Append(Place(c)).Append('\n');
 			}
 			foreach (string line in NGUIDebug.lines)
 				sb.Append("debug ").Append(OneLine(line)).Append('\n');
 			foreach (string clip in PlayingClips())
 				sb.Append("sound ").Append(clip).Append('\n');
 			return sb.ToString();
+		}
+
+		static string Place(Component c)
+		{
+			if (c == null)
+				return "?";
+			Vector3 at = c.transform.position;
+			return at.x.ToString("0.0", CultureInfo.InvariantCulture) + " " + at.z.ToString("0.0", CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>

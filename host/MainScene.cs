@@ -160,6 +160,8 @@ namespace Host
 			// the notice that replaces the counter once the exits open (its wording is the scene's, not the code's)
 			Make(Put(Panel<UIMapTopLine>(camera), "exitsOpenedMessage", "exitsOpenedMessage"), "Label", typeof(UILabel)).GetComponent<UILabel>().text = "Выходы открыты";
 			Put(Panel<UIMap>(camera), "labelPrepare", "panelPrepare/labelPrepare");
+			// the stick is hidden until a joystick-controlled player shows it
+			Put(Panel<UIMap>(camera), "joystick", "joystick").SetActive(false);
 			Add<UIPanel>(Put(Panel<UIMap>(camera), "panelMain", "panelMain"));
 			// the minimap's marks: an arrow and a caption each, a colour per MinimapEvent value
 			UIMinimap minimap = Panel<UIMinimap>(camera);

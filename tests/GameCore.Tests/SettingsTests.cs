@@ -1,6 +1,9 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using GameCore.UI;
+using Host;
+using UnityEngine;
 using Xunit;
 using static GameCore.Tests.MainMenuTests;
 
@@ -68,9 +71,11 @@ namespace GameCore.Tests
 				Assert.Contains("label " + settings + "btnControlJoyStick/Label:  \n", touch[1]);
 				Assert.Contains("i\tControlType_Joystick\t0\n", prefs);
 				Assert.Equal(Player(touch[2]), Player(touch[3]));
+				Assert.NotEqual("", Player(touch[2]));
 				Assert.Contains("label " + settings + "btnControlJoyStick/Label:  \n", joystick[1]);
 				Assert.Contains("label " + settings + "btnControlJoyStick/Label: X\n", joystick[2]);
 				Assert.NotEqual(Player(joystick[3]), Player(joystick[4]));
+				Assert.NotEqual("", Player(joystick[4]));
 			}
 		}
 
@@ -150,6 +155,68 @@ namespace GameCore.Tests
 				Assert.DoesNotContain("labelForLogs", screens[3]);
 				Assert.Matches(line, screens[4]);
 			}
+		}
+	}
+
+	/// <summary>
+	/// The rules the log list and the statistics events rest on, in-process.
+	/// </summary>
+	[Collection("Game")]
+	public class LogListRulesTests
+	{
+		/// <summary>
+		/// The list keeps the newest 2001 entries; the view shows the newest first, with their list index, only the
+		/// chosen tag (All: every tag), at most 251 of them.
+		/// </summary>
+		[Fact]
+		public void LogListKeepsNewestAndShowsAtMost251OfTheTag()
+		{
+			EngineLoop.Reset();
+			UILogList.listOfLogs.Clear();
+			for (int i = 0; i < 2100; i++)
+				UILogList.Log("entry " + i, i % 2 == 0 ? UILogList.Tag.None : UILogList.Tag.Request);
+			GameObject go = new GameObject("UILogList");
+			go.SetActive(false);
+			UILogList view = go.AddComponent<UILogList>();
+			SceneTools.Fill(view);
+
+			view.Init(UILogList.Tag.Request);
+			string[] request = view.labelForLogs.text.Split("\n\n", System.StringSplitOptions.RemoveEmptyEntries);
+			view.Init(UILogList.Tag.All);
+			string[] all = view.labelForLogs.text.Split("\n\n", System.StringSplitOptions.RemoveEmptyEntries);
+
+			Assert.Equal(2001, UILogList.listOfLogs.Count);
+			Assert.Equal("entry 99", UILogList.listOfLogs[0].text);
+			Assert.Equal(251, request.Length);
+			Assert.Equal("[_2000_] [Request] - entry 2099", request[0]);
+			Assert.Equal("[_1998_] [Request] - entry 2097", request[1]);
+			Assert.Equal("[_1500_] [Request] - entry 1599", request[250]);
+			Assert.Equal("[_1999_] [None] - entry 2098", all[1]);
+			Assert.True(go.activeSelf);
+			UILogList.listOfLogs.Clear();
+		}
+
+		/// <summary>
+		/// Job 35: a statistics event is logged under None (event 14 under Purchase too); a repeat of the same id
+		/// within 0.25 s is dropped, a later one is logged; without a token nothing is sent.
+		/// </summary>
+		[Fact]
+		public void StatisticsEventRepeatsWithinAQuarterSecondAreDropped()
+		{
+			EngineLoop.Reset();
+			UILogList.listOfLogs.Clear();
+
+			global::Net.StatisticRequest.Send(14);
+			EngineLoop.Run(0.2f);
+			global::Net.StatisticRequest.Send(14);
+			EngineLoop.Run(0.1f);
+			global::Net.StatisticRequest.Send(14);
+
+			Assert.Equal(new[] { UILogList.Tag.None, UILogList.Tag.Purchase, UILogList.Tag.None, UILogList.Tag.Purchase },
+				UILogList.listOfLogs.Select(log => log.tag));
+			Assert.StartsWith("14 = Track statistick = 14 // ", UILogList.listOfLogs[1].text);
+			Assert.DoesNotContain(UILogList.listOfLogs, log => log.tag == UILogList.Tag.Request);
+			UILogList.listOfLogs.Clear();
 		}
 	}
 }

@@ -1,0 +1,212 @@
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace GameCore.Tests
+{
+	/// <summary>
+	/// Jobs 23 and 24: a match played as the maniac from the start program, on the Bunker layout of
+	/// host/BunkerScene.cs (the maniac starts at (40, 40), the survivors a step around (-40, -40)).
+	/// </summary>
+	public class ManiacTests
+	{
+		/// <summary>
+		/// The bots setting off (from the main menu): bots keep still, so the match goes the same way each time.
+		/// </summary>
+		public static readonly string[] botsOff = { "click settingsButton", "click btnControlBots", "click closeSaveButton" };
+
+		/// <summary>
+		/// From the main menu into a match as the maniac (the lobby fills and counts down in test builds).
+		/// </summary>
+		public static readonly string[] playManiac = { "click playManiacButton", "click btnStartGame", "wait 12" };
+
+		const string abilityButton = "anchor/AbilityButton(Clone)/container/button";
+
+		/// <summary>
+		/// Job 23 and the whole match: the maniac walks into the survivors and his auto hit wounds (Adrenaline, then
+		/// Wounded) and catches them (Stunned); each is hanged at a gallows ("Маньяк поймал X") and dies after the
+		/// level's deathTime; with all four dead the match ends in the rewards "Вы убили всех!", whose XP the close
+		/// button adds to the maniac's saved profile.
+		/// </summary>
+		[Fact]
+		public void ManiacCatchesHangsAndKillsEveryoneThenTakesTheRewards()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				List<string> commands = new List<string>();
+				commands.AddRange(botsOff);
+				commands.AddRange(playManiac);
+				commands.AddRange(new[] { "stick -1 -1", "wait 25" });
+				commands.AddRange(Every(0.5f, 4));
+				commands.Add("stick 0 0");
+				commands.AddRange(Every(0.5f, 30));
+				commands.AddRange(new[] { "wait 10", "show", "wait 44", "show", "click btnClose", "quit" });
+				string[] shows = Shows(game.Run(commands.ToArray()));
+				string caught = string.Join("", shows, 0, 34);
+
+				Assert.Matches(@"character \S+ \(Survivor\): Adrenaline at", caught);
+				Assert.Matches(@"character \S+ \(Survivor\): Stunned at", caught);
+				Assert.Matches(@"label /UI Root/Dialogs/labelGlobalMessage: \[F43D3DFF\]Маньяк поймал \S+\n", caught);
+				Assert.Equal(4, Regex.Matches(shows[34], @"\(Survivor\): Hanged at").Count);
+				string end = shows[35];
+				Assert.Contains("panel UIRewards\n", end);
+				Assert.Contains("labelTitle: Вы убили всех!\n", end);
+				Assert.Contains("labelReward: Ранено игроков: 4 x 100 Exp = +400 Exp\\nПоймано игроков: 4 x 100 Exp = +400 Exp\\n"
+					+ "Убито игроков: 4 x 100 Exp = +400 Exp\\nВсе пойманы: +200 Exp\\n\n", end);
+				Assert.Equal(3, SavedGame.Read(game).dictionaryCharacters[100].level);
+				Assert.Equal(500, SavedGame.Read(game).dictionaryCharacters[100].exp);
+			}
+		}
+
+		/// <summary>
+		/// Job 24, doors: near a door the maniac gets its "Выломать" button; each click walks him there and hits it
+		/// for 0.2 of its hp; the sixth hit (five leave a rounding crumb) knocks it off and the button goes.
+		/// </summary>
+		[Fact]
+		public void ManiacBreaksADoorDown()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				List<string> commands = new List<string>();
+				commands.AddRange(botsOff);
+				commands.AddRange(playManiac);
+				// to the door at (10, 25)
+				commands.AddRange(new[] { "stick -0.894 -0.447", "wait 7", "stick 0 0", "wait 0.5", "show" });
+				for (int i = 0; i < 6; i++)
+					commands.AddRange(new[] { "click " + abilityButton, "wait 1.1", "show", "wait 1.9" });
+				commands.Add("quit");
+				string[] shows = Shows(game.Run(commands.ToArray()));
+
+				Assert.Matches(Button("BreakDoor"), shows[0]);
+				Assert.Matches(Sound("pvp_attack"), shows[1]);
+				Assert.Matches(Button("BreakDoor"), shows[5]);
+				Assert.DoesNotMatch(Button("BreakDoor"), shows[6]);
+				Assert.Matches(Sound("pvp_attack"), shows[6]);
+			}
+		}
+
+		/// <summary>
+		/// Job 24, skills: the admin level-up gives the points; the chainsaw (Безумие), the cleaver (Любимый тесак)
+		/// and the map (Звериное чутьё) learned with their parent skills and put in the three slots become the
+		/// match's skill buttons. The cleaver with no survivor in range says so, in range it is thrown; the chainsaw
+		/// makes the next hit catch at once (no Adrenaline).
+		/// </summary>
+		[Fact]
+		public void ManiacUsesTheSkillsPutInHisSlots()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				List<string> commands = new List<string>();
+				commands.AddRange(botsOff);
+				commands.Add("click playManiacButton");
+				for (int i = 0; i < 7; i++)
+					commands.Add("click btnAdminLevelUp");
+				// Упорство, Костолом, Безумие; Мощный удар, Любимый тесак; Ярость, Звериное чутьё
+				foreach (int skill in new[] { 1, 4, 7, 2, 5, 0, 3 })
+					commands.AddRange(new[] { "click Skills/Tree/100/Skill" + skill + "/SkillFramePrefab/Ico", "click Skills/btnSkillUpgrade", "click SkillWindow/btnUpgrade", "wait 1" });
+				commands.AddRange(new[]
+				{
+					"drag Skills/Tree/100/Skill7/SkillFramePrefab/Ico Skills/SkillAnchor_0",
+					"drag Skills/Tree/100/Skill5/SkillFramePrefab/Ico Skills/SkillAnchor_1",
+					"drag Skills/Tree/100/Skill3/SkillFramePrefab/Ico Skills/SkillAnchor_2",
+					"click btnStartGame", "wait 12",
+					"click " + Skill(0), "wait 0.5", "show",
+					"click " + Skill(1), "wait 0.5",
+					// about 7 units short of the survivors: the cleaver reaches, the hit does not
+					"stick -1 -1", "wait 24", "stick 0 0", "wait 0.3",
+					"click " + Skill(0), "wait 1", "show", "wait 2",
+					"click " + Skill(2), "wait 1.2",
+					"stick -1 -1", "wait 1.5", "stick 0 0", "show", "quit",
+				});
+				string[] shows = Shows(game.Run(commands.ToArray()));
+
+				Assert.Contains("Skills/slot0/SkillButton(Clone)/button: ", shows[0]);
+				Assert.Contains("Skills/slot1/SkillButton(Clone)/button: ", shows[0]);
+				Assert.Contains("Skills/slot2/SkillButton(Clone)/button: ", shows[0]);
+				Assert.Contains("labelInfoLine: [A5A5A5FF]Сейчас это умение использовать нельзя\n", shows[0]);
+				Assert.Matches(Sound("Stab_Knife_01"), shows[1]);
+				Assert.Matches(@"character \S+ \(Survivor\): Stunned at", shows[2]);
+				Assert.DoesNotContain("Adrenaline", shows[2]);
+			}
+		}
+
+		/// <summary>
+		/// Job 24, generators: with bots on, the survivors repair the generator beside them, then start the next one
+		/// and run from the coming maniac. His "Сломать" button (a quarter a hit) takes their part-done repair back to nothing; with the
+		/// Разрушитель skill in a slot, "Разрушить" hit five times undoes the repaired one: "Маньяк сломал один из
+		/// генераторов" and the counter goes back up.
+		/// </summary>
+		[Fact]
+		public void ManiacBreaksAndDestroysGenerators()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				List<string> commands = new List<string> { "click playManiacButton" };
+				for (int i = 0; i < 3; i++)
+					commands.Add("click btnAdminLevelUp");
+				// Ярость, Звериное чутьё, Разрушитель
+				foreach (int skill in new[] { 0, 3, 6 })
+					commands.AddRange(new[] { "click Skills/Tree/100/Skill" + skill + "/SkillFramePrefab/Ico", "click Skills/btnSkillUpgrade", "click SkillWindow/btnUpgrade", "wait 1" });
+				commands.Add("drag Skills/Tree/100/Skill6/SkillFramePrefab/Ico Skills/SkillAnchor_0");
+				commands.AddRange(new[] { "click btnStartGame", "wait 12" });
+				// to the generator at (-28, -20), then on to the repaired one at (-40, -31)
+				commands.AddRange(new[] { "stick -0.748 -0.664", "wait 20.5", "stick 0 0", "wait 0.3", "show", "click " + abilityButton, "wait 3", "click " + abilityButton, "wait 3", "show" });
+				commands.AddRange(new[] { "stick -0.737 -0.676", "wait 3", "stick 0 0", "wait 0.3", "show" });
+				for (int i = 0; i < 5; i++)
+					commands.AddRange(new[] { "click " + abilityButton, "wait 3" });
+				commands.AddRange(new[] { "show", "quit" });
+				string[] shows = Shows(game.Run(commands.ToArray()));
+
+				Assert.Contains("generators/counter: 3\n", shows[0]);
+				Assert.Matches(Button("BreakGenerator"), shows[0]);
+				Assert.DoesNotMatch(Button("BreakGenerator"), shows[1]);
+				Assert.Matches(Button("DestroyGenerator"), shows[2]);
+				Assert.Contains("labelGlobalMessage: [F43D3DFF]Маньяк сломал один из генераторов\n", shows[3]);
+				Assert.Contains("generators/counter: 4\n", shows[3]);
+			}
+		}
+
+		/// <summary>
+		/// An ability button over a map object, by its icon.
+		/// </summary>
+		public static string Button(string ability)
+		{
+			return @"button .*/AbilityButton\(Clone\)(\[\d+\])?/container/button: \S*" + ability + "\n";
+		}
+
+		public static string Sound(string clip)
+		{
+			return @"sound \S*" + clip + @"( \(loop\))?\n";
+		}
+
+		static string Skill(int slot)
+		{
+			return "Skills/slot" + slot + "/SkillButton(Clone)/button";
+		}
+
+		/// <summary>
+		/// count times: wait seconds, then show.
+		/// </summary>
+		public static string[] Every(float seconds, int count)
+		{
+			List<string> commands = new List<string>();
+			for (int i = 0; i < count; i++)
+				commands.AddRange(new[] { "wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture), "show" });
+			return commands.ToArray();
+		}
+
+		/// <summary>
+		/// The output of each show in a run (all of them start with the active panels).
+		/// </summary>
+		public static string[] Shows(string output)
+		{
+			List<string> shows = new List<string>();
+			foreach (string part in Regex.Split(output, @"(?=^panel UIMap\n)|(?=^panel UIMainMenu\n)|(?=^panel UICharacterSelection\n)", RegexOptions.Multiline))
+			{
+				if (part.Length > 0)
+					shows.Add(part);
+			}
+			return shows.ToArray();
+		}
+	}
+}

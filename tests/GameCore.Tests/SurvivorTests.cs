@@ -1,0 +1,219 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using GameCore.Common.Game.Abilities;
+using GameCore.Common.Game.Items;
+using GameCore.Common.Game.Skills;
+using GameCore.Data;
+using GameCore.Server.Game;
+using Xunit;
+
+namespace GameCore.Tests
+{
+	/// <summary>
+	/// Jobs 20 to 22, a survivor's match from the start program (layout in SurvivorMatch), and the rules they rest on.
+	/// </summary>
+	[Collection("Game")]
+	public class SurvivorTests
+	{
+		/// <summary>
+		/// Job 20: by each generator its "Repair" button shows; clicked, the player repairs it in 40 s ("Генератор
+		/// починен", the counter drops); after the fourth the exits open; walking to the north exit escapes, the win
+		/// jingle plays and the rewards say "Вы спаслись!".
+		/// </summary>
+		[Fact]
+		public void RepairFourGeneratorsThenEscape()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				string[] screens = SurvivorMatch.Screens(game.Run(SurvivorMatch.WholeMatch().Concat(new[] { "quit" }).ToArray()));
+
+				for (int i = 0; i < 4; i++)
+				{
+					Assert.Matches(@"button /UI Root/Camera/UIMap/anchor/AbilityButton\(Clone\)\[\d+\]/container/button: \S*Repair\n", screens[2 * i]);
+					Assert.Contains("label /UI Root/Camera/UIMap/generators/counter: " + (4 - i) + "\n", screens[2 * i]);
+					Assert.Equal(i + 1, Regex.Matches(screens[2 * i + 1], @"^generator \S+ \S+: 100%$", RegexOptions.Multiline).Count);
+				}
+				Assert.Contains("label /UI Root/Dialogs/labelGlobalMessage: [A9F688FF]Генератор починен\n", screens[1]);
+				Assert.Contains("label /UI Root/Camera/UIMap/generators/counter: 3\n", screens[1]);
+				Assert.Contains("label /UI Root/Camera/UIMap/exitsOpenedMessage/Label: Выходы открыты\n", screens[7]);
+				Assert.DoesNotContain("generators/counter", screens[7]);
+				Assert.Contains("character Вы (Survivor): Escaped at", screens[8]);
+				Assert.Contains("sound Jingle_Win_00\n", screens[8]);
+				Assert.Contains("panel UIRewards\n", screens[9]);
+				Assert.Contains("label /UI Root/Camera/UIRewards/labelTitle: Вы спаслись!\n", screens[9]);
+			}
+		}
+
+		/// <summary>
+		/// Job 21: the chest's "Unlock" button opens it in 5 s (after a step there); its item is picked up by itself ("Найден предмет") into the
+		/// first item button; a click uses it (each kind answers its own way); a long press dragged away drops it, and
+		/// standing by it the player picks it up again.
+		/// </summary>
+		[Fact]
+		public void OpenChestPickUpUseAndDropTheItem()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				const string item = "Items/slot0/ItemButton(Clone)/button";
+				List<string> commands = new List<string>(SurvivorMatch.botsOff);
+				commands.AddRange(SurvivorMatch.play);
+				commands.AddRange(new[] { "show", SurvivorMatch.abilityButton, "wait 8", "show", "click " + item, "show",
+					"drag " + item + " panelMain 0.5", "show", "wait 1", "show", "quit" });
+				string[] screens = SurvivorMatch.Screens(game.Run(commands.ToArray()));
+
+				Assert.Matches(@"button .+/AbilityButton\(Clone\)\[\d+\]/container/button: \S*Unlock\n", screens[0]);
+				Assert.Contains("chest -43.5 -40.0: closed\n", screens[0]);
+				Assert.Contains("chest -43.5 -40.0: open\n", screens[1]);
+				Match found = Regex.Match(screens[1], "labelInfoLine: \\[A5A5A5FF\\]Найден предмет \"\\[-\\](\\S+)\\[A5A5A5FF\\]\"\n");
+				Assert.True(found.Success, screens[1]);
+				string kind = Regex.Match(screens[1], @"button /UI Root/Camera/UIMap/Items/slot0/ItemButton\(Clone\)/button: (?:\S*/)?(\w+)\n").Groups[1].Value;
+				Assert.Contains(kind, new[] { "EnergyDrink", "FirstAid", "Grenade", "Map", "ToolBox" });
+
+				string used = screens[2];
+				if (kind == "Grenade")
+				{
+					// the maniac is out of reach: the error sound, then the message
+					Assert.Contains("sound departure_notification\n", used);
+					Assert.Contains("labelInfoLine: [A5A5A5FF]Сейчас гранату использовать нельзя\n", screens[3]);
+				}
+				else
+					Assert.Contains("sound menu_click\n", used);
+				if (kind == "EnergyDrink")
+					Assert.DoesNotContain("ItemButton(Clone)/button:", used);
+				else
+					Assert.Contains("ItemButton(Clone)/button:", used);
+
+				if (kind != "EnergyDrink")
+				{
+					Assert.DoesNotContain("ItemButton(Clone)/button:", screens[3]);
+					Assert.Contains("sound water-drop03\n", screens[3]);
+					Assert.Contains("ItemButton(Clone)/button:", screens[4]);
+					Assert.Contains("Найден предмет \"[-]" + found.Groups[1].Value, screens[4]);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Job 22: the debug key C hangs the three bots beside the player; the "Free" button over one frees it in 10 s
+		/// (Hanged → Wounded), then its "Heal" button heals it in 8 s (Wounded → Normal); the others stay hanged.
+		/// </summary>
+		[Fact]
+		public void FreeThenHealATeammate()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				List<string> commands = new List<string>(SurvivorMatch.botsOff);
+				commands.AddRange(SurvivorMatch.play);
+				commands.AddRange(new[] { "key C", "wait 0.5", "show", SurvivorMatch.abilityButton, "wait 11", "show",
+					SurvivorMatch.abilityButton, "wait 9", "show", "quit" });
+				string[] screens = SurvivorMatch.Screens(game.Run(commands.ToArray()));
+
+				Assert.Equal(3, Regex.Matches(screens[0], @"^button .+: \S*Free$", RegexOptions.Multiline).Count);
+				Assert.Equal(3, Regex.Matches(screens[0], @"^character \S+ \(Survivor\): Hanged at", RegexOptions.Multiline).Count);
+				string freed = Regex.Match(screens[1], @"^character (\S+) \(Survivor\): Wounded at", RegexOptions.Multiline).Groups[1].Value;
+				Assert.NotEqual("", freed);
+				Assert.Equal(2, Regex.Matches(screens[1], @"^character \S+ \(Survivor\): Hanged at", RegexOptions.Multiline).Count);
+				Assert.Matches(@"button .+: \S*Heal\n", screens[1]);
+				Assert.Contains("character " + freed + " (Survivor): Normal at", screens[2]);
+				Assert.DoesNotMatch(@"button .+: \S*Heal\n", screens[2]);
+			}
+		}
+
+		// ---- rules ----
+
+		/// <summary>
+		/// Repair, heal and free shares (PlayerObject.UpdateValueWithRewardCalculation): only the part needed to reach 1
+		/// is credited; on completion a share over half counts one "complete", smaller ones their percent as "helped";
+		/// lost progress shrinks the shares in proportion, and losing it all forgets them.
+		/// </summary>
+		[Fact]
+		public void ProgressSharesGiveCompletesAndHelps()
+		{
+			PlayerObject a = new PlayerObject();
+			PlayerObject b = new PlayerObject();
+			Dictionary<PlayerObject, int> complete = new Dictionary<PlayerObject, int>();
+			Dictionary<PlayerObject, int> helped = new Dictionary<PlayerObject, int>();
+			Dictionary<PlayerObject, float> shares = new Dictionary<PlayerObject, float>();
+			FloatCell progress = new FloatCell();
+
+			PlayerObject.UpdateValueWithRewardCalculation(complete, helped, shares, progress, 0.5f, a);
+			PlayerObject.UpdateValueWithRewardCalculation(complete, helped, shares, progress, -0.25f, b);
+			Assert.Equal(0.25f, progress.value);
+			Assert.Equal(0.25f, shares[a]);
+			PlayerObject.UpdateValueWithRewardCalculation(complete, helped, shares, progress, 0.5f, a);
+			PlayerObject.UpdateValueWithRewardCalculation(complete, helped, shares, progress, 0.5f, b);
+			Assert.Equal(1f, progress.value);
+			Assert.Equal(1, complete[a]);
+			Assert.Equal(25, helped[b]);
+			Assert.False(complete.ContainsKey(b));
+			// full progress takes no more
+			PlayerObject.UpdateValueWithRewardCalculation(complete, helped, shares, progress, 0.5f, b);
+			Assert.Equal(25, helped[b]);
+
+			FloatCell other = new FloatCell();
+			shares.Clear();
+			PlayerObject.UpdateValueWithRewardCalculation(complete, helped, shares, other, 0.3f, b);
+			PlayerObject.UpdateValueWithRewardCalculation(complete, helped, shares, other, -0.5f, a);
+			Assert.Equal(0f, other.value);
+			Assert.Empty(shares);
+		}
+
+		/// <summary>
+		/// Self-help offers: HealSelf only to its own wounded carrier holding a first aid kit (or a ready SelfHealing),
+		/// not while another heals him; FreeSelf only to its own hanged carrier with SelfTreatment uses left.
+		/// </summary>
+		[Fact]
+		public void HealSelfAndFreeSelfNeedTheirItemOrSkill()
+		{
+			GameLogic.gameTimer = new GameTimer();
+			PlayerObject me = Survivor();
+			PlayerObject mate = Survivor();
+			BaseAbility healSelf = Ability(me, "HealSelf", "range=1,duration=15");
+			BaseAbility freeSelf = Ability(me, "FreeSelf", "range=1,duration=20");
+
+			me.state.state.value = PlayerState.Wounded;
+			mate.state.state.value = PlayerState.Wounded;
+			Assert.False(healSelf.active);
+			me.slots[1].value = new GameCore.Common.Game.Items.FirstAid(new ItemData { id = "FirstAid1", name = "FirstAid", resource = 1 });
+			Assert.True(healSelf.active);
+			Assert.True(healSelf.CheckTarget(me, true));
+			Assert.False(healSelf.CheckTarget(mate, true));
+			me.timerHealByOther = 1f;
+			Assert.False(healSelf.active);
+			me.timerHealByOther = 0f;
+			me.state.state.value = PlayerState.Normal;
+			Assert.False(healSelf.CheckTarget(me, true));
+
+			me.state.state.value = PlayerState.Hanged;
+			Assert.False(freeSelf.active);
+			Assert.True(freeSelf.CheckTarget(me, true));
+			Assert.True(freeSelf.CheckCarrier());
+			SelfTreatment skill = new SelfTreatment(new SkillData());
+			skill.uses = 1;
+			me.skills.Add(skill);
+			Assert.True(freeSelf.active);
+			skill.uses = 0;
+			Assert.False(freeSelf.active);
+			me.state.state.value = PlayerState.Wounded;
+			Assert.False(freeSelf.CheckTarget(me, true));
+			Assert.False(freeSelf.CheckCarrier());
+		}
+
+		static PlayerObject Survivor()
+		{
+			PlayerObject player = new PlayerObject();
+			player.state = new PlayerData();
+			for (int i = 0; i < 3; i++)
+				player.slots.Add(new Cell<BaseItem>());
+			return player;
+		}
+
+		static BaseAbility Ability(PlayerObject carrier, string id, string parameters)
+		{
+			BaseAbility ability = AbilityFactory.CreateAbility(new AbilityData { id = id, title = id, parameters = parameters });
+			AbilityProcessor.AddAbility(carrier, ability);
+			return ability;
+		}
+	}
+}
