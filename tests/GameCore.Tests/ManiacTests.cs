@@ -11,11 +11,6 @@ namespace GameCore.Tests
 	public class ManiacTests
 	{
 		/// <summary>
-		/// The bots setting off (from the main menu): bots keep still, so the match goes the same way each time.
-		/// </summary>
-		public static readonly string[] botsOff = { "click settingsButton", "click btnControlBots", "click closeSaveButton" };
-
-		/// <summary>
 		/// From the main menu into a match as the maniac (the lobby fills and counts down in test builds).
 		/// </summary>
 		public static readonly string[] playManiac = { "click playManiacButton", "click btnStartGame", "wait 12" };
@@ -34,7 +29,7 @@ namespace GameCore.Tests
 			using (GameProcess game = new GameProcess())
 			{
 				List<string> commands = new List<string>();
-				commands.AddRange(botsOff);
+				commands.AddRange(SurvivorMatch.botsOff);
 				commands.AddRange(playManiac);
 				commands.AddRange(new[] { "stick -1 -1", "wait 25" });
 				commands.AddRange(Every(0.5f, 4));
@@ -68,7 +63,7 @@ namespace GameCore.Tests
 			using (GameProcess game = new GameProcess())
 			{
 				List<string> commands = new List<string>();
-				commands.AddRange(botsOff);
+				commands.AddRange(SurvivorMatch.botsOff);
 				commands.AddRange(playManiac);
 				// to the door at (10, 25)
 				commands.AddRange(new[] { "stick -0.894 -0.447", "wait 7", "stick 0 0", "wait 0.5", "show" });
@@ -97,7 +92,7 @@ namespace GameCore.Tests
 			using (GameProcess game = new GameProcess())
 			{
 				List<string> commands = new List<string>();
-				commands.AddRange(botsOff);
+				commands.AddRange(SurvivorMatch.botsOff);
 				commands.Add("click playManiacButton");
 				for (int i = 0; i < 7; i++)
 					commands.Add("click btnAdminLevelUp");

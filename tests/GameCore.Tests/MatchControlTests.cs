@@ -18,7 +18,7 @@ namespace GameCore.Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				List<string> commands = new List<string>(ManiacTests.botsOff);
+				List<string> commands = new List<string>(SurvivorMatch.botsOff);
 				commands.AddRange(new[] { "click playSurvivorButton", "click btnStartGame", "wait 12", "click btnSwitch", "wait 0.2", "show" });
 				commands.AddRange(new[] { "stick 1 1", "wait 27.8", "stick 0 0", "wait 8", "show", "wait 30" });
 				for (int i = 0; i < 10; i++)
@@ -72,7 +72,7 @@ namespace GameCore.Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				List<string> commands = new List<string>(ManiacTests.botsOff);
+				List<string> commands = new List<string>(SurvivorMatch.botsOff);
 				commands.AddRange(ManiacTests.playManiac);
 				commands.AddRange(new[] { "key W", "wait 1", "show", "key C", "wait 1", "show", "wait 42", "show", "quit" });
 				string[] shows = ManiacTests.Shows(game.Run(commands.ToArray()));
@@ -96,7 +96,7 @@ namespace GameCore.Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				List<string> commands = new List<string>(ManiacTests.botsOff);
+				List<string> commands = new List<string>(SurvivorMatch.botsOff);
 				commands.AddRange(ManiacTests.playManiac);
 				commands.AddRange(new[] { "click btnFinishForce", "wait 1", "show", "key F", "wait 0.5", "show", "wait 5", "show", "quit" });
 				string[] shows = ManiacTests.Shows(game.Run(commands.ToArray()));

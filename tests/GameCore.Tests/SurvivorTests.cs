@@ -120,6 +120,38 @@ namespace GameCore.Tests
 			}
 		}
 
+		/// <summary>
+		/// Job 22, self-help: Ольга raised to level 11 by the admin button learns her ten skills and puts
+		/// Самоосвобождение and Самолечение in slots; caught by the idle maniac and hanged, her "FreeSelf" button frees
+		/// her in 25 s (Hanged → Wounded), then her "HealSelf" button heals her in 20 s (Wounded → Normal).
+		/// </summary>
+		[Fact]
+		public void FreeAndHealHerself()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				List<string> commands = new List<string>(SurvivorMatch.botsOff);
+				commands.AddRange(new[] { "click playSurvivorButton", "click Frames/Frame(Clone)[0]", "click Tabs/btnSkills/Button" });
+				commands.AddRange(Enumerable.Repeat("click btnAdminLevelUp", 10));
+				for (int skill = 0; skill < 10; skill++)
+					commands.AddRange(new[] { "click Skills/Tree/1/Skill" + skill + "/SkillFramePrefab/Ico", "click Skills/btnSkillUpgrade", "click SkillWindow/btnUpgrade", "wait 1" });
+				commands.AddRange(new[] { "drag Skills/Tree/1/Skill7/SkillFramePrefab/Ico Skills/SkillAnchor_0",
+					"drag Skills/Tree/1/Skill9/SkillFramePrefab/Ico Skills/SkillAnchor_1", "click btnStartGame", "wait 16" });
+				commands.AddRange(SurvivorMatch.Walk(1, 1, 112));
+				commands.AddRange(new[] { "wait 6", "show", SurvivorMatch.abilityButton, "wait 26", "show", SurvivorMatch.abilityButton, "wait 21", "show", "quit" });
+				string[] screens = SurvivorMatch.Screens(game.Run(commands.ToArray()));
+
+				Assert.Contains("character Вы (Survivor): Hanged at", screens[0]);
+				Assert.Matches(@"button .+: \S*FreeSelf\n", screens[0]);
+				Assert.DoesNotMatch(@"button .+: \S*HealSelf\n", screens[0]);
+				Assert.Contains("character Вы (Survivor): Wounded at", screens[1]);
+				Assert.Matches(@"button .+: \S*HealSelf\n", screens[1]);
+				Assert.DoesNotMatch(@"button .+: \S*FreeSelf\n", screens[1]);
+				Assert.Contains("character Вы (Survivor): Normal at", screens[2]);
+				Assert.DoesNotMatch(@"button .+: \S*(HealSelf|FreeSelf)\n", screens[2]);
+			}
+		}
+
 		// ---- rules ----
 
 		/// <summary>
@@ -161,7 +193,7 @@ namespace GameCore.Tests
 
 		/// <summary>
 		/// Self-help offers: HealSelf only to its own wounded carrier holding a first aid kit (or a ready SelfHealing),
-		/// not while another heals him; FreeSelf only to its own hanged carrier with SelfTreatment uses left.
+		/// not while another heals him, still while he heals himself; FreeSelf only to its own hanged carrier with SelfTreatment uses left.
 		/// </summary>
 		[Fact]
 		public void HealSelfAndFreeSelfNeedTheirItemOrSkill()
@@ -181,7 +213,11 @@ namespace GameCore.Tests
 			Assert.False(healSelf.CheckTarget(mate, true));
 			me.timerHealByOther = 1f;
 			Assert.False(healSelf.active);
+			Assert.False(healSelf.CheckCarrier());
 			me.timerHealByOther = 0f;
+			// his own heal going on keeps him able to go on
+			me.timerHealSelf = 0.3f;
+			Assert.True(healSelf.CheckCarrier());
 			me.state.state.value = PlayerState.Normal;
 			Assert.False(healSelf.CheckTarget(me, true));
 

@@ -41,7 +41,7 @@ namespace GameCore.Common.Game.Abilities
 		public override bool CheckCarrier(bool forUse = false)
 		{
 			return base.CheckCarrier(forUse)
-				   && (carrier.CheckActiveFirstAid() || carrier.timerHealSelf <= 0);
+				   && (carrier.CheckActiveFirstAid() || carrier.timerHealByOther <= 0);
 		}
 
 		public override bool CheckDone(IMapObject target)
