@@ -303,6 +303,9 @@ namespace Host
 				sb.Append("character ").Append(c.state.username).Append(" (").Append(c.state.role).Append("): ").Append(c.state.state.value)
 					.Append(" at ").Append(Place(c)).Append('\n');
 			}
+			// the view of the level the screen shows: where the main camera stands (the old view, or the new ones)
+			if (GameObject.Find("/Map") != null && Camera.main != null && Camera.main.transform.parent != null)
+				sb.Append("view ").Append(Camera.main.transform.parent.name).Append('\n');
 			foreach (string line in NGUIDebug.lines)
 				sb.Append("debug ").Append(OneLine(line)).Append('\n');
 			foreach (string clip in PlayingClips())

@@ -34,6 +34,23 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
+		/// Job 27, the camera button: it turns the old top-down view into the new one that follows the player, and back.
+		/// </summary>
+		[Fact]
+		public void CameraButtonSwitchesTheView()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				string[] shows = ManiacTests.Shows(game.Run("click playSurvivorButton", "click btnStartGame", "wait 12", "show",
+					"click btnCamera", "wait 0.2", "show", "click btnCamera", "wait 0.2", "show", "quit"));
+
+				Assert.Contains("view OldContainer\n", shows[0]);
+				Assert.Contains("view NewContainer\n", shows[1]);
+				Assert.Contains("view OldContainer\n", shows[2]);
+			}
+		}
+
+		/// <summary>
 		/// Job 28: exit leaves the match for the main menu, with no rewards and the level gone; the item the
 		/// survivor had equipped is lost from the saved profile.
 		/// </summary>
