@@ -30,15 +30,15 @@ namespace Host
 		/// <summary>
 		/// LevelData values the scene would have set.
 		/// </summary>
-		public static float deathTime = 30f;
-		public static float doorOpenTime = 0.5f;
+		const float deathTime = 30f;
+		const float doorOpenTime = 0.5f;
 
 		/// <summary>
 		/// Character inspector values: survivors and the maniac (a little faster, so that he catches up).
 		/// </summary>
-		public static float survivorSpeed = 4f;
-		public static float maniacSpeed = 4.4f;
-		public static float visionDistance = 20f;
+		const float survivorSpeed = 4f;
+		const float maniacSpeed = 4.4f;
+		const float visionDistance = 20f;
 
 		// the survivors start a step apart; the first generator and chest are close by, the rest lie on the way to the north exit
 		static readonly Vector3[] survivorSpawns = { new Vector3(-41, 0, -40), new Vector3(-40, 0, -41), new Vector3(-39, 0, -40), new Vector3(-40, 0, -39) };

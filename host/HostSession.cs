@@ -18,12 +18,12 @@ namespace Host
 		/// <summary>
 		/// Frames run after each command so the game reacts to it.
 		/// </summary>
-		public int framesPerCommand = 3;
+		const int framesPerCommand = 3;
 
 		/// <summary>
 		/// Longest start-up: frames run until the menu music plays (the audio manifests load over frames).
 		/// </summary>
-		public float startSeconds = 30f;
+		const float startSeconds = 30f;
 
 		public bool finished { get; private set; }
 
@@ -133,19 +133,14 @@ namespace Host
 				}
 				case "stick":
 				{
-					string[] parts = args.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-					if (parts.Length != 2)
-						throw new UsageException("usage: stick X Y");
-					Stick(Number(parts[0]), Number(parts[1]));
+					Vector2 push = Pair(args, "stick X Y");
+					Stick(push.x, push.y);
 					Frames(framesPerCommand);
 					return "";
 				}
 				case "tap":
 				{
-					string[] parts = args.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-					if (parts.Length != 2)
-						throw new UsageException("usage: tap X Y");
-					Vector2 point = new Vector2(Number(parts[0]), Number(parts[1]));
+					Vector2 point = Pair(args, "tap X Y");
 					Input.FeedTouch(finger, point);
 					Input.FeedMouse(point, true);
 					Frames(framesPerCommand);
@@ -260,35 +255,26 @@ namespace Host
 						sb.Append("panel ").Append(panel.name).Append('\n');
 				}
 			}
-			foreach (GameObject root in Roots())
+			foreach (Transform t in Everything())
 			{
-				foreach (Transform t in SceneTools.Walk(root.transform))
-				{
-					UILabel label = t.GetComponent<UILabel>();
-					if (label == null || !label.enabled || !t.gameObject.activeInHierarchy || string.IsNullOrEmpty(label.text) || label.alpha < 0.01f)
-						continue;
-					sb.Append("label ").Append(SceneTools.PathOf(t)).Append(": ").Append(OneLine(label.text)).Append('\n');
-				}
+				UILabel label = t.GetComponent<UILabel>();
+				if (label == null || !label.enabled || !t.gameObject.activeInHierarchy || string.IsNullOrEmpty(label.text) || label.alpha < 0.01f)
+					continue;
+				sb.Append("label ").Append(SceneTools.PathOf(t)).Append(": ").Append(OneLine(label.text)).Append('\n');
 			}
 			// sliders, by where their thumb stands (0..1)
-			foreach (GameObject root in Roots())
+			foreach (Transform t in Everything())
 			{
-				foreach (Transform t in SceneTools.Walk(root.transform))
-				{
-					UISlider slider = t.GetComponent<UISlider>();
-					if (slider != null && t.gameObject.activeInHierarchy)
-						sb.Append("slider ").Append(SceneTools.PathOf(t)).Append(": ").Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture)).Append('\n');
-				}
+				UISlider slider = t.GetComponent<UISlider>();
+				if (slider != null && t.gameObject.activeInHierarchy)
+					sb.Append("slider ").Append(SceneTools.PathOf(t)).Append(": ").Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture)).Append('\n');
 			}
 			// buttons known by their icon (the map's ability and item buttons)
-			foreach (GameObject root in Roots())
+			foreach (Transform t in Everything())
 			{
-				foreach (Transform t in SceneTools.Walk(root.transform))
-				{
-					UIButton button = t.GetComponent<UIButton>();
-					if (button != null && button.normalSprite2D != null && t.gameObject.activeInHierarchy)
-						sb.Append("button ").Append(IndexedPath(t)).Append(": ").Append(button.normalSprite2D.name).Append('\n');
-				}
+				UIButton button = t.GetComponent<UIButton>();
+				if (button != null && button.normalSprite2D != null && t.gameObject.activeInHierarchy)
+					sb.Append("button ").Append(IndexedPath(t)).Append(": ").Append(button.normalSprite2D.name).Append('\n');
 			}
 			// the generators and chests on the level
 			foreach (GameCore.Data.MapObjects.Generator g in GameCore.Server.Game.GameLogic.generators)
@@ -371,6 +357,18 @@ namespace Host
 					roots.Add(t.gameObject);
 			}
 			return roots;
+		}
+
+		/// <summary>
+		/// Every object, root by root, each depth first.
+		/// </summary>
+		static IEnumerable<Transform> Everything()
+		{
+			foreach (GameObject root in Roots())
+			{
+				foreach (Transform t in SceneTools.Walk(root.transform))
+					yield return t;
+			}
 		}
 
 		// ---- paths ----
@@ -475,6 +473,17 @@ namespace Host
 			if (at < 0)
 				throw new UsageException("usage: drag PATH ONTO-PATH");
 			return new[] { args.Substring(0, at).Trim(), args.Substring(at + 1).Trim() };
+		}
+
+		/// <summary>
+		/// Two numbers "X Y".
+		/// </summary>
+		static Vector2 Pair(string args, string usage)
+		{
+			string[] parts = args.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length != 2)
+				throw new UsageException("usage: " + usage);
+			return new Vector2(Number(parts[0]), Number(parts[1]));
 		}
 
 		static float Number(string text)

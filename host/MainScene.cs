@@ -1,8 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.Text.Json;
 using GameCore.Common;
 using GameCore.Common.AudioSystem;
+using GameCore.Data;
 using GameCore.UI;
 using GameCore.UI.CharacterSelection;
 using GameCore.UI.Common;
@@ -29,9 +28,9 @@ namespace Host
 		/// <summary>
 		/// The inspector values of ActionManager, as a test build sets them.
 		/// </summary>
-		public static int versionCode = 1205;
-		public static string versionPostfix = "";
-		public static bool isReleaseVersion = false;
+		const int versionCode = 1205;
+		const string versionPostfix = "";
+		const bool isReleaseVersion = false;
 
 		/// <summary>
 		/// The panels: direct children of /UI Root/Camera, each with its components (JOBS.md §1.3).
@@ -57,6 +56,8 @@ namespace Host
 			GameObject stateMachine = Root("StateMachine");
 			GameObject uiRoot = Root("UI Root");
 			GameObject resources = Root("ResourceCollection");
+			// the scene was laid out after the config (skill tree, item models); the game reads it only once
+			CharactersStorage.Init();
 
 			// /StateMachine: StateMachine itself is added last, once the rest is awake (JOBS.md §1.4)
 			ActionManager actions = Add<ActionManager>(stateMachine);
@@ -258,11 +259,10 @@ namespace Host
 		/// </summary>
 		static void SkillTree(GameObject tree)
 		{
-			foreach (JsonElement character in Config("Characters"))
+			foreach (CharactersStorage.CharacterData character in CharactersStorage.Characters.Values)
 			{
-				GameObject branch = Child(tree, character.GetProperty("id").GetInt32().ToString());
-				string[] skills = character.GetProperty("skills").GetString().Split(',');
-				for (int i = 0; i < skills.Length; i++)
+				GameObject branch = Child(tree, character.id.ToString());
+				for (int i = 0; i < character.skills.Length && character.skills[i] != null; i++)
 				{
 					GameObject element = NewChild(branch, "Skill" + i);
 					element.transform.localPosition = new Vector3(-450f + 170f * (i % 4), 250f - 170f * (i / 4), 0f);
@@ -270,27 +270,6 @@ namespace Host
 					Parts(Child(element, "SkillFramePrefab"), "Ico", "Frame", "Upgrade", "Selected");
 				}
 			}
-		}
-
-		/// <summary>
-		/// A table of Config/config (empty without the file): the scene was laid out after it.
-		/// </summary>
-		public static List<JsonElement> Config(string table)
-		{
-			List<JsonElement> rows = new List<JsonElement>();
-			TextAsset config = Resources.Load<TextAsset>("Config/config");
-			if (config == null)
-				return rows;
-			using (JsonDocument doc = JsonDocument.Parse(config.text))
-			{
-				JsonElement node;
-				if (doc.RootElement.TryGetProperty(table, out node))
-				{
-					foreach (JsonElement row in node.EnumerateArray())
-						rows.Add(row.Clone());
-				}
-			}
-			return rows;
 		}
 
 		/// <summary>

@@ -1,5 +1,6 @@
 using System;
-using System.Text.Json;
+using GameCore.Common.Game.Items;
+using GameCore.Data;
 using GameCore.UI.Map;
 using GameCore.UI.Map.Abilities;
 using GameCore.UI.Prefab;
@@ -47,9 +48,9 @@ namespace Host
 				Template(prefabs, id);
 
 			// the models of the items, by item name (Level.DropItem)
-			foreach (JsonElement row in MainScene.Config("Items"))
+			foreach (ItemData row in CharactersStorage.Items.Values)
 			{
-				string id = row.GetProperty("name").GetString();
+				string id = row.name;
 				if (prefabs.transform.Find(id) == null)
 					Template(prefabs, id);
 			}

@@ -1,10 +1,3 @@
 public class BoolCell : Cell<bool>
 {
-	public BoolCell()
-	{
-	}
-
-	public BoolCell(bool initial) : base(initial)
-	{
-	}
 }

@@ -68,7 +68,7 @@ namespace UnityEngine
 				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!Serialized(f, engineType)) continue;
-					f.SetValue(to, CopyValue(f.GetValue(from), f.FieldType, map, 0));
+					f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
 				}
 			}
 		}
@@ -97,7 +97,7 @@ namespace UnityEngine
 			return (t.Attributes & TypeAttributes.Serializable) != 0;
 		}
 
-		static object CopyValue(object value, Type type, Dictionary<Object, Object> map, int depth)
+		static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
 		{
 			if (value == null) return null;
 			if (value is Object uo) return map.TryGetValue(uo, out var mapped) ? mapped : value;
@@ -105,14 +105,14 @@ namespace UnityEngine
 			if (value is Array array)
 			{
 				var copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
-				for (int i = 0; i < array.Length; i++) copy.SetValue(CopyValue(array.GetValue(i), null, map, depth + 1), i);
+				for (int i = 0; i < array.Length; i++) copy.SetValue(CopyValue(array.GetValue(i), map, depth + 1), i);
 				return copy;
 			}
 			var vt = value.GetType();
 			if (vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>))
 			{
 				var list = (IList)Activator.CreateInstance(vt);
-				foreach (var item in (IList)value) list.Add(CopyValue(item, null, map, depth + 1));
+				foreach (var item in (IList)value) list.Add(CopyValue(item, map, depth + 1));
 				return list;
 			}
 			if (value is IDictionary dict)
@@ -134,7 +134,7 @@ namespace UnityEngine
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!Serialized(f, false)) continue;
-					f.SetValue(result, CopyValue(f.GetValue(value), f.FieldType, map, depth + 1));
+					f.SetValue(result, CopyValue(f.GetValue(value), map, depth + 1));
 				}
 			}
 			return result;

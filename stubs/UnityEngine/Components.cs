@@ -6,10 +6,7 @@ namespace UnityEngine
 {
 	public enum ForceMode
 	{
-		Force = 0,
-		Impulse = 1,
-		VelocityChange = 2,
-		Acceleration = 5
+		VelocityChange = 2
 	}
 
 	public static class Physics
@@ -54,7 +51,6 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 
 		internal override Vector3 LocalSize(Vector3 scale)
@@ -171,7 +167,6 @@ namespace UnityEngine
 
 		public int[] triangles
 		{
-			get { return subMeshes[0]; }
 			set { subMeshes = new[] { value ?? new int[0] }; }
 		}
 
@@ -283,16 +278,6 @@ namespace UnityEngine
 			return new Vector3(local.x / (z * tan * aspect) * 0.5f + 0.5f, local.y / (z * tan) * 0.5f + 0.5f, local.z);
 		}
 
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			var t = transform;
-			float aspect = (float)Screen.width / Screen.height;
-			float nx = position.x * 2f - 1f, ny = position.y * 2f - 1f;
-			float tan = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			var local = new Vector3(nx * tan * aspect * position.z, ny * tan * position.z, position.z);
-			return t.position + t.rotation * local;
-		}
-
 		public Vector3 ScreenToViewportPoint(Vector3 position)
 		{
 			return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
@@ -375,47 +360,10 @@ namespace UnityEngine
 		public void SetInteger(string name, int value) { parameters[name] = value; }
 	}
 
-	[Serializable]
-	public struct Keyframe
-	{
-		public float time;
-		public float value;
-
-		public Keyframe(float time, float value)
-		{
-			this.time = time;
-			this.value = value;
-		}
-	}
-
-	// a curve through its keys, straight between them
+	// only passed around: no curve here has keys, so the tweens run linearly
 	[Serializable]
 	public class AnimationCurve
 	{
-		public Keyframe[] keys;
-
-		public AnimationCurve(params Keyframe[] keys)
-		{
-			this.keys = keys ?? new Keyframe[0];
-		}
-
-		public int length { get { return keys.Length; } }
-
-		public float Evaluate(float time)
-		{
-			if (keys.Length == 0) return 0f;
-			if (time <= keys[0].time) return keys[0].value;
-			for (int i = 1; i < keys.Length; i++)
-			{
-				if (time <= keys[i].time)
-				{
-					var a = keys[i - 1];
-					var b = keys[i];
-					return b.time > a.time ? a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time) : b.value;
-				}
-			}
-			return keys[keys.Length - 1].value;
-		}
 	}
 }
 
@@ -425,7 +373,6 @@ namespace UnityEngine.Rendering
 	{
 		Off,
 		On,
-		TwoSided,
-		ShadowsOnly
+		ShadowsOnly = 3
 	}
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly List<(AsyncOperation op, string scene, bool load)> sceneOps = new List<(AsyncOperation, string, bool)>();
 		static float fixedAccumulator;
-		static float smoothDelta = 1f / 30f;
 
 		class InvokeCall
 		{
@@ -58,12 +57,11 @@ namespace UnityEngine
 
 		public static void Frame()
 		{
-			float dt = frameTime * Time.timeScale;
+			float dt = frameTime;
 			Time.time += dt;
 			Time.realtimeSinceStartup += frameTime;
 			Time.deltaTime = dt;
-			smoothDelta += (dt - smoothDelta) * 0.2f;
-			Time.smoothDeltaTime = smoothDelta;
+			Time.smoothDeltaTime += (dt - Time.smoothDeltaTime) * 0.2f;
 
 			RunSceneOps();
 			RunStarts();
@@ -102,7 +100,6 @@ namespace UnityEngine
 			loadingScene = null;
 			quitRequested = false;
 			fixedAccumulator = 0f;
-			smoothDelta = frameTime;
 			Time.Reset();
 			Input.Reset();
 			PlayerPrefs.Drop();
@@ -143,9 +140,9 @@ namespace UnityEngine
 			invokes.Add(new InvokeCall { target = target, method = method, time = Time.time + delay });
 		}
 
-		internal static void CancelInvoke(MonoBehaviour target, string method)
+		internal static void CancelInvoke(MonoBehaviour target)
 		{
-			invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
+			invokes.RemoveAll(i => i.target == (object)target);
 		}
 
 		static void RunInvokes()
@@ -184,11 +181,6 @@ namespace UnityEngine
 		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (var co in coroutines.Where(c => c.owner == (object)owner).ToArray()) co.Stop();
-		}
-
-		internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (var co in coroutines.Where(c => c.owner == (object)owner && c.Runs(routine)).ToArray()) co.Stop();
 		}
 
 		internal static void Finished(Coroutine co)
@@ -273,7 +265,7 @@ namespace UnityEngine
 			if (c is MonoBehaviour mb)
 			{
 				StopCoroutines(mb);
-				invokes.RemoveAll(i => i.target == (object)mb);
+				CancelInvoke(mb);
 				if (mb.awoken) mb.Send("OnDestroy");
 				behaviours.Remove(mb);
 			}
@@ -351,7 +343,6 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 		public static float smoothDeltaTime { get; internal set; } = EngineLoop.frameTime;
-		public static float timeScale { get; set; } = 1f;
 
 		internal static void Reset()
 		{
@@ -360,7 +351,6 @@ namespace UnityEngine
 			time = 0f;
 			realtimeSinceStartup = 0f;
 			smoothDeltaTime = EngineLoop.frameTime;
-			timeScale = 1f;
 		}
 	}
 
@@ -405,11 +395,6 @@ namespace UnityEngine
 		{
 			this.owner = owner;
 			stack.Push(routine);
-		}
-
-		internal bool Runs(IEnumerator routine)
-		{
-			return stack.Contains(routine);
 		}
 
 		internal void Stop()

@@ -92,19 +92,9 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Cloner.Clone(original, null);
-		}
-
 		public static T Instantiate<T>(T original, Transform parent) where T : Object
 		{
 			return (T)Cloner.Clone(original, parent);
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Cloner.Clone(original, parent);
 		}
 
 		internal Object ShallowCopy()
@@ -188,15 +178,7 @@ namespace UnityEngine
 			foreach (var c in components.ToArray())
 			{
 				if (!(c is Behaviour b) || b.destroyed) continue;
-				if (now)
-				{
-					if (b is MonoBehaviour mb && !mb.awoken)
-					{
-						mb.awoken = true;
-						mb.Send("Awake");
-					}
-					if (b.enabled && activeSent && !b.destroyed) b.Enable(true);
-				}
+				if (now) Wake(b);
 				else
 				{
 					if (b.enabled && b.enableSent) b.Enable(false);
@@ -219,16 +201,19 @@ namespace UnityEngine
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
-			if (activeSent && c is Behaviour b)
-			{
-				if (b is MonoBehaviour mb)
-				{
-					mb.awoken = true;
-					mb.Send("Awake");
-				}
-				if (b.enabled && activeSent && !b.destroyed) b.Enable(true);
-			}
+			if (activeSent && c is Behaviour b) Wake(b);
 			return c;
+		}
+
+		// Awake once, then OnEnable if enabled: a behaviour on an object that has become active
+		void Wake(Behaviour b)
+		{
+			if (b is MonoBehaviour mb && !mb.awoken)
+			{
+				mb.awoken = true;
+				mb.Send("Awake");
+			}
+			if (b.enabled && activeSent && !b.destroyed) b.Enable(true);
 		}
 
 		internal void Attach(Component c)
@@ -290,11 +275,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null);
-		}
-
 		public void SendMessage(string methodName, object value)
 		{
 			foreach (var c in components.ToArray())
@@ -306,31 +286,15 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			if (string.IsNullOrEmpty(name)) return null;
-			if (name.StartsWith("/"))
-			{
-				var parts = name.Substring(1).Split(new[] { '/' }, 2);
-				foreach (var go in EngineLoop.AllGameObjects())
-				{
-					if (go.transform.parent != null || go.name != parts[0] || !go.activeInHierarchy) continue;
-					if (parts.Length == 1) return go;
-					var t = go.transform.Find(parts[1]);
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-				}
-				return null;
-			}
-			int slash = name.IndexOf('/');
+			// "/A/B" starts at a root object, "A/B" at any object named A
+			bool fromRoot = name.StartsWith("/");
+			var parts = (fromRoot ? name.Substring(1) : name).Split(new[] { '/' }, 2);
 			foreach (var go in EngineLoop.AllGameObjects())
 			{
-				if (!go.activeInHierarchy) continue;
-				if (slash < 0)
-				{
-					if (go.name == name) return go;
-				}
-				else if (go.name == name.Substring(0, slash))
-				{
-					var t = go.transform.Find(name.Substring(slash + 1));
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-				}
+				if ((fromRoot && go.transform.parent != null) || go.name != parts[0] || !go.activeInHierarchy) continue;
+				if (parts.Length == 1) return go;
+				var t = go.transform.Find(parts[1]);
+				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 			}
 			return null;
 		}
@@ -348,25 +312,9 @@ namespace UnityEngine
 		public GameObject gameObject { get { return owner; } internal set { owner = value; } }
 		public Transform transform { get { return owner != null ? owner.transform : null; } }
 
-		public string tag
-		{
-			get { return owner.tag; }
-			set { owner.tag = value; }
-		}
-
 		public T GetComponent<T>()
 		{
 			return owner.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return owner.GetComponent(type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return owner.GetComponents<T>();
 		}
 
 		public T GetComponentInChildren<T>()
@@ -377,21 +325,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>()
 		{
 			return owner.GetComponentsInChildren<T>(false);
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
-		{
-			return owner.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName)
-		{
-			owner.SendMessage(methodName, null);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			owner.SendMessage(methodName, value);
 		}
 	}
 
@@ -444,11 +377,6 @@ namespace UnityEngine
 			if (routine != null) routine.Stop();
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			EngineLoop.StopCoroutine(this, routine);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			EngineLoop.AddInvoke(this, methodName, time);
@@ -456,12 +384,7 @@ namespace UnityEngine
 
 		public void CancelInvoke()
 		{
-			EngineLoop.CancelInvoke(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			EngineLoop.CancelInvoke(this, methodName);
+			EngineLoop.CancelInvoke(this);
 		}
 
 		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();

@@ -23,11 +23,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent(Transform p)
-		{
-			SetParent(p, true);
-		}
-
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == parentTransform) return;
@@ -129,11 +124,6 @@ namespace UnityEngine
 			s.Scale(localScale);
 			var local = localPosition + localRotation * s;
 			return parentTransform != null ? parentTransform.TransformPoint(local) : local;
-		}
-
-		public Vector3 TransformPoint(float x, float y, float z)
-		{
-			return TransformPoint(new Vector3(x, y, z));
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 p)

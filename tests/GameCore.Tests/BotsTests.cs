@@ -20,7 +20,7 @@ namespace GameCore.Tests
 			{
 				List<string> commands = new List<string>(ManiacTests.playManiac);
 				commands.Add("wait 2");
-				commands.AddRange(ManiacTests.Every(5, 30));
+				commands.AddRange(Commands.Every(5, 30));
 				commands.Add("quit");
 				string output = game.Run(commands.ToArray());
 
@@ -43,9 +43,9 @@ namespace GameCore.Tests
 			using (GameProcess game = new GameProcess())
 			{
 				List<string> commands = new List<string> { "click playSurvivorButton", "click btnStartGame", "wait 12", "show" };
-				commands.AddRange(ManiacTests.Every(1, 60));
+				commands.AddRange(Commands.Every(1, 60));
 				commands.Add("quit");
-				string[] shows = ManiacTests.Shows(game.Run(commands.ToArray()));
+				string[] shows = Commands.Shows(game.Run(commands.ToArray()));
 				string all = string.Join("", shows);
 
 				Assert.DoesNotMatch(ManiacTests.Sound("heartbeat"), shows[0]);

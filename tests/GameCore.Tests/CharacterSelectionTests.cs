@@ -1,6 +1,9 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using GameCore.Data;
 using Xunit;
+using static GameCore.Tests.MainMenuTests;
 
 namespace GameCore.Tests
 {
@@ -9,28 +12,35 @@ namespace GameCore.Tests
 	/// </summary>
 	public class CharacterSelectionTests
 	{
-		const string menu = "/UI Root/Camera/UIMainMenu/";
-
 		/// <summary>
 		/// Job 9: each side opens character selection with a frame per character of that side, the title, the EXP
 		/// line and the gold; the survivor has the Items tab (open first), the maniac has none and starts on Skills.
+		/// The Items and Skills tabs switch what is shown; Clothes and Shop stay locked and say why (job 8).
 		/// </summary>
 		[Fact]
-		public void EachSideOpensItsCharacters()
+		public void EachSideOpensItsCharactersAndTabs()
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				string survivor = game.Run("click " + menu + "playSurvivorButton", "show", "click Tabs/btnItems/Button", "quit");
+				string output = game.Run("click " + menu + "playSurvivorButton", "show",
+					"click Tabs/btnSkills/Button", "show", "click Tabs/btnItems/Button", "show",
+					"click Tabs/btnClothes/Button", "show", "click Tabs/btnShop/Button", "show", "quit");
+				string[] survivor = Commands.Shows(output);
 				string maniac = game.Run("click " + menu + "playManiacButton", "show", "click Tabs/btnItems/Button", "quit");
 
-				Assert.Contains("panel UICharacterSelection\n", survivor);
-				Assert.Contains("Frames/Frame/labelName: Иван\n", survivor);
-				Assert.Contains("Frames/Frame(Clone)/labelName: Ольга\n", survivor);
-				Assert.Contains("labelTitleText: [8d8d8b]Иван [-]1 уровень\n", survivor);
-				Assert.Contains("expValue: [EXP 0/400]\n", survivor);
-				Assert.Contains("Gold/goldValue: 0\n", survivor);
-				Assert.DoesNotContain("labelSkillDescription", survivor);
-				Assert.DoesNotContain("no object", survivor);
+				Assert.Contains("panel UICharacterSelection\n", survivor[0]);
+				Assert.Contains("Frames/Frame/labelName: Иван\n", survivor[0]);
+				Assert.Contains("Frames/Frame(Clone)/labelName: Ольга\n", survivor[0]);
+				Assert.Contains("labelTitleText: [8d8d8b]Иван [-]1 уровень\n", survivor[0]);
+				Assert.Contains("expValue: [EXP 0/400]\n", survivor[0]);
+				Assert.Contains("Gold/goldValue: 0\n", survivor[0]);
+				Assert.DoesNotContain("labelSkillDescription", survivor[0]);
+				Assert.DoesNotContain("no object", output);
+				Assert.Contains("Skills/labelSkillDescription: ХЛАДНОКРОВИЕ (пас.)", survivor[1]);
+				Assert.DoesNotContain("labelSkillDescription", survivor[2]);
+				Assert.Contains("bubble/text: Одежда доступна с 15 уровня\n", survivor[3]);
+				Assert.DoesNotContain("labelSkillDescription", survivor[3]);
+				Assert.Contains("bubble/text: Магазин откроется позже\n", survivor[4]);
 
 				Assert.Contains("Frames/Frame/labelName: Мясник\n", maniac);
 				Assert.DoesNotContain("Иван", maniac);
@@ -50,7 +60,7 @@ namespace GameCore.Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				string screen = game.Run(
+				string[] shows = Commands.Shows(game.Run(
 					"click " + menu + "playSurvivorButton",
 					"click Frames/Frame(Clone)[0]",
 					"click btnAdminLevelUp",
@@ -61,45 +71,15 @@ namespace GameCore.Tests
 					"click Frames/Frame(Clone)[1]",
 					"show",
 					"click btnBack",
-					"quit");
+					"quit"));
 
-				string[] shows = screen.Split("panel UICharacterSelection\n");
-				Assert.Contains("labelTitleText: [8d8d8b]Иван [-]1 уровень\n", shows[1]);
-				Assert.Contains("expValue: [EXP 0/400]\n", shows[1]);
+				Assert.Contains("labelTitleText: [8d8d8b]Иван [-]1 уровень\n", shows[0]);
+				Assert.Contains("expValue: [EXP 0/400]\n", shows[0]);
+				Assert.Contains("labelTitleText: [8d8d8b]Ольга [-]2 уровень\n", shows[1]);
+				Assert.Contains("expValue: [EXP 0/500]\n", shows[1]);
 				Assert.Contains("labelTitleText: [8d8d8b]Ольга [-]2 уровень\n", shows[2]);
-				Assert.Contains("expValue: [EXP 0/500]\n", shows[2]);
-				Assert.Contains("labelTitleText: [8d8d8b]Ольга [-]2 уровень\n", shows[3]);
-				Assert.Contains("bubble/text: Персонаж вам пока недоступен\n", shows[3]);
+				Assert.Contains("bubble/text: Персонаж вам пока недоступен\n", shows[2]);
 				Assert.Equal(1, SavedGame.Read(game).selectedSurvival);
-			}
-		}
-
-		/// <summary>
-		/// Job 10: the Items and Skills tabs switch what is shown; Clothes and Shop stay locked and say why.
-		/// </summary>
-		[Fact]
-		public void TabsSwitchAndLockedTabsSayWhy()
-		{
-			using (GameProcess game = new GameProcess())
-			{
-				string screen = game.Run(
-					"click " + menu + "playSurvivorButton",
-					"click Tabs/btnSkills/Button",
-					"show",
-					"click Tabs/btnItems/Button",
-					"show",
-					"click Tabs/btnClothes/Button",
-					"show",
-					"click Tabs/btnShop/Button",
-					"show",
-					"quit");
-
-				string[] shows = screen.Split("panel UICharacterSelection\n");
-				Assert.Contains("Skills/labelSkillDescription: ХЛАДНОКРОВИЕ (пас.)", shows[1]);
-				Assert.DoesNotContain("labelSkillDescription", shows[2]);
-				Assert.Contains("bubble/text: Одежда доступна с 15 уровня\n", shows[3]);
-				Assert.DoesNotContain("labelSkillDescription", shows[3]);
-				Assert.Contains("bubble/text: Магазин откроется позже\n", shows[4]);
 			}
 		}
 
@@ -146,16 +126,15 @@ namespace GameCore.Tests
 				game.Run("click " + menu + "playSurvivorButton", "click btnAdminAdditem", "click btnAdminSave", "quit");
 				string title = SavedGame.ItemTitle(SavedGame.Read(game).inventoryItem[0]);
 
-				string screen = game.Run(
+				string[] shows = Commands.Shows(game.Run(
 					"click " + menu + "playSurvivorButton",
 					"press Items/Grid/InventoryElement_0/ItemElement(Clone)/Ico 0.1",
 					"press Items/Grid/InventoryElement_0/ItemElement(Clone)/Ico 0.5",
-					"quit");
+					"quit"));
 
-				string[] shows = screen.Split("panel UICharacterSelection\n");
-				Assert.DoesNotContain("itemDescription", shows[1]);
-				Assert.Contains("itemDescription/widget/name: " + title + "\n", shows[2]);
-				Assert.Matches(@"itemDescription/widget/description: \S", shows[2]);
+				Assert.DoesNotContain("itemDescription", shows[0]);
+				Assert.Contains("itemDescription/widget/name: " + title + "\n", shows[1]);
+				Assert.Matches(@"itemDescription/widget/description: \S", shows[1]);
 			}
 		}
 
@@ -166,29 +145,27 @@ namespace GameCore.Tests
 		[Fact]
 		public void SkillWindowUpgradesOrSaysWhyNot()
 		{
-			string[] upgrade = { "click Skills/btnSkillUpgrade", "click SkillWindow/btnUpgrade", "wait 1" };
 			using (GameProcess game = new GameProcess())
 			{
-				string screen = game.Run(Commands(
-					new[] { "click " + menu + "playSurvivorButton", "click Tabs/btnSkills/Button" },
-					upgrade,
-					new[] { "show" },
-					Repeat(6, "click btnAdminLevelUp"),
-					new[] { "click Skills/Tree/0/Skill3/SkillFramePrefab/Ico" },
-					upgrade,
-					new[] { "show", "click Skills/Tree/0/Skill0/SkillFramePrefab/Ico" },
-					upgrade,
-					new[] { "show" },
-					upgrade, upgrade, upgrade,
-					new[] { "show", "click btnBack", "quit" }));
+				List<string> commands = new List<string> { "click " + menu + "playSurvivorButton", "click Tabs/btnSkills/Button" };
+				commands.AddRange(Commands.upgradeSkill);
+				commands.Add("show");
+				commands.AddRange(Enumerable.Repeat("click btnAdminLevelUp", 6));
+				commands.AddRange(Commands.Learn(0, 3));
+				commands.Add("show");
+				commands.AddRange(Commands.Learn(0, 0));
+				commands.Add("show");
+				for (int i = 0; i < 3; i++)
+					commands.AddRange(Commands.upgradeSkill);
+				commands.AddRange(new[] { "show", "click btnBack", "quit" });
+				string[] shows = Commands.Shows(game.Run(commands.ToArray()));
 
-				string[] shows = screen.Split("panel UICharacterSelection\n");
-				Assert.Contains("bubble/text: Недостаточно очков мастерства\n", shows[1]);
-				Assert.Contains("bubble/text: Улучшите все предыдущие умения до уровня 1\n", shows[2]);
-				Assert.Contains("labelSkillDescription: ХЛАДНОКРОВИЕ-I (пас.)", shows[3]);
-				Assert.Contains("labelSkillPoints: 5\n", shows[3]);
-				Assert.Contains("labelSkillDescription: ХЛАДНОКРОВИЕ-III (пас.)", shows[4]);
-				Assert.Contains("bubble/text: Умение уже имеет максимальный уровень\n", shows[4]);
+				Assert.Contains("bubble/text: Недостаточно очков мастерства\n", shows[0]);
+				Assert.Contains("bubble/text: Улучшите все предыдущие умения до уровня 1\n", shows[1]);
+				Assert.Contains("labelSkillDescription: ХЛАДНОКРОВИЕ-I (пас.)", shows[2]);
+				Assert.Contains("labelSkillPoints: 5\n", shows[2]);
+				Assert.Contains("labelSkillDescription: ХЛАДНОКРОВИЕ-III (пас.)", shows[3]);
+				Assert.Contains("bubble/text: Умение уже имеет максимальный уровень\n", shows[3]);
 				Assert.Equal(new[] { 3, 0, 0, 0 }, SavedGame.Read(game).dictionaryCharacters[0].skillLevels[0..4]);
 			}
 		}
@@ -202,20 +179,19 @@ namespace GameCore.Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				string screen = game.Run(
-					"click " + menu + "playSurvivorButton",
-					"click Tabs/btnSkills/Button",
-					"click btnAdminLevelUp",
-					"click Skills/btnSkillUpgrade",
-					"click SkillWindow/btnUpgrade",
-					"wait 1",
+				List<string> commands = new List<string> { "click " + menu + "playSurvivorButton", "click Tabs/btnSkills/Button", "click btnAdminLevelUp" };
+				commands.AddRange(Commands.upgradeSkill);
+				commands.AddRange(new[]
+				{
 					"drag Skills/Tree/0/Skill0/SkillFramePrefab/Ico Skills/SkillAnchor_1",
 					"drag Skills/Tree/0/Skill0/SkillFramePrefab/Ico Skills/SkillAnchor_2",
 					"drag Skills/Tree/0/Skill1/SkillFramePrefab/Ico Skills/SkillAnchor_0",
 					"click Skills/SkillAnchor_1/SkillFramePrefab(Clone)/Ico",
 					"show",
 					"click btnBack",
-					"quit");
+					"quit",
+				});
+				string screen = game.Run(commands.ToArray());
 
 				Assert.Contains("bubble/text: Перенесите сюда умение, которое\\nхотите использовать в матче\n", screen);
 				Assert.Equal(new[] { -1, -1, 0 }, SavedGame.Read(game).dictionaryCharacters[0].skillSlots);
@@ -279,24 +255,8 @@ namespace GameCore.Tests
 
 				Assert.Contains("panel UIMainMenu\n", screen);
 				Assert.DoesNotContain("panel UICharacterSelection", screen);
-				Assert.True(File.Exists(Path.Combine(game.dataPath, "Characters")));
+				Assert.True(File.Exists(SavedGame.PathOf(game)));
 			}
-		}
-
-		static string[] Repeat(int count, string command)
-		{
-			string[] commands = new string[count];
-			for (int i = 0; i < count; i++)
-				commands[i] = command;
-			return commands;
-		}
-
-		static string[] Commands(params string[][] parts)
-		{
-			System.Collections.Generic.List<string> all = new System.Collections.Generic.List<string>();
-			foreach (string[] part in parts)
-				all.AddRange(part);
-			return all.ToArray();
 		}
 	}
 }

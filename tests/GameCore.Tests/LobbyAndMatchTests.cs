@@ -35,12 +35,7 @@ namespace GameCore.Tests
 		public static string[] Walk(float x, float y, float distance)
 		{
 			float length = (float)System.Math.Sqrt(x * x + y * y);
-			return new[] { "stick " + Number(x / length) + " " + Number(y / length), "wait " + Number(distance / 4f), "stick 0 0" };
-		}
-
-		static string Number(float value)
-		{
-			return value.ToString("0.###", CultureInfo.InvariantCulture);
+			return new[] { "stick " + Commands.Number(x / length) + " " + Commands.Number(y / length), "wait " + Commands.Number(distance / 4f), "stick 0 0" };
 		}
 
 		/// <summary>
@@ -61,11 +56,6 @@ namespace GameCore.Tests
 			commands.AddRange(Walk(-20, 18, 27));
 			commands.AddRange(new[] { "show", "wait 6", "show" });
 			return commands.ToArray();
-		}
-
-		public static string[] Screens(string output)
-		{
-			return MainMenuTests.Screens(output).Where(screen => screen.Length > 0).ToArray();
 		}
 
 		/// <summary>
@@ -92,13 +82,12 @@ namespace GameCore.Tests
 			using (GameProcess game = new GameProcess())
 			{
 				List<string> commands = new List<string> { "click playSurvivorButton", "click btnStartGame", "show" };
-				for (int i = 0; i < 32; i++)
-					commands.AddRange(new[] { "wait 0.5", "show" });
-				string[] screens = SurvivorMatch.Screens(game.Run(commands.ToArray()));
+				commands.AddRange(Commands.Every(0.5f, 32));
+				string[] screens = Commands.Shows(game.Run(commands.ToArray()));
 
 				Assert.Contains("panel UILobby\n", screens[0]);
 				Assert.Matches(@"label /UI Root/Camera/UILobby/playerSurvivals\d/labelPlayerName: Вы\n", screens[0]);
-				Assert.True(File.Exists(Path.Combine(game.dataPath, "Characters")));
+				Assert.True(File.Exists(SavedGame.PathOf(game)));
 				List<int> counts = new List<int>();
 				List<string> timer = new List<string>();
 				foreach (string screen in screens.TakeWhile(s => s.Contains("panel UILobby\n")))
@@ -129,11 +118,9 @@ namespace GameCore.Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				List<string> watch = new List<string>();
-				for (int i = 0; i < 32; i++)
-					watch.AddRange(new[] { "wait 0.5", "show" });
-				string[] survivor = SurvivorMatch.Screens(game.Run(new[] { "click playSurvivorButton", "click btnStartGame" }.Concat(watch).ToArray()));
-				string[] maniac = SurvivorMatch.Screens(game.Run(new[] { "click playManiacButton", "click btnStartGame" }.Concat(watch).ToArray()));
+				string[] watch = Commands.Every(0.5f, 32);
+				string[] survivor = Commands.Shows(game.Run(new[] { "click playSurvivorButton", "click btnStartGame" }.Concat(watch).ToArray()));
+				string[] maniac = Commands.Shows(game.Run(new[] { "click playManiacButton", "click btnStartGame" }.Concat(watch).ToArray()));
 
 				Assert.Contains(survivor, s => s.Contains("panel UILoadingScreen\n") && s.Contains("labelLevelname: [b]Бункер\n"));
 				Assert.Contains(survivor, s => s.Contains("label /UI Root/Camera/UIMap/panelPrepare/labelPrepare: Прячься! Найди выход!\n"));
@@ -165,13 +152,13 @@ namespace GameCore.Tests
 				List<string> stick = new List<string>(SurvivorMatch.botsOff);
 				stick.AddRange(SurvivorMatch.play);
 				stick.AddRange(new[] { "show", "stick 1 0", "wait 2", "stick 0 0", "wait 1", "show", "stick 0 1", "wait 1", "stick 0 0", "wait 1", "show", "quit" });
-				string[] joystick = SurvivorMatch.Screens(game.Run(stick.ToArray()));
+				string[] joystick = Commands.Shows(game.Run(stick.ToArray()));
 				game.Run("click settingsButton", "click btnControlJoyStick", "click closeSaveButton", "quit");
 				List<string> tap = new List<string>(SurvivorMatch.botsOff);
 				tap.AddRange(SurvivorMatch.play);
 				tap.AddRange(new[] { "show", "stick 1 0", "tap 1200 360", "wait 4", "show", "quit" });
 				string touchOutput = game.Run(tap.ToArray());
-				string[] touch = SurvivorMatch.Screens(touchOutput);
+				string[] touch = Commands.Shows(touchOutput);
 
 				float[] start = SurvivorMatch.Position(joystick[0]);
 				float[] east = SurvivorMatch.Position(joystick[1]);

@@ -9,16 +9,8 @@ namespace GameCore.Tests
 	/// </summary>
 	public class MainMenuTests
 	{
-		const string menu = "/UI Root/Camera/UIMainMenu/";
+		internal const string menu = "/UI Root/Camera/UIMainMenu/";
 		const string bubble = "label /UI Root/Tooltip/anchor/bubble/text: ";
-
-		/// <summary>
-		/// The output split into what each `show` printed (each begins with its panel lines), from [1] on.
-		/// </summary>
-		internal static string[] Screens(string output)
-		{
-			return Regex.Split(output, @"(?<=^|\n)(?=panel )(?<!panel [^\n]*\n)");
-		}
 
 		/// <summary>
 		/// Job 2: the exit button ends the program; the commands typed after it are not run.
@@ -44,15 +36,15 @@ namespace GameCore.Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				string[] screens = Screens(game.Run(
+				string[] screens = Commands.Shows(game.Run(
 					"click " + menu + "playWithFriendsButtonFrame/Lock", "show",
 					"click " + menu + "joinClanButtonFrame/Lock", "show", "quit"));
 
-				Assert.Contains(bubble + "Чтобы играть с друзьями требуется 25 уровень\n", screens[1]);
-				Assert.Contains("sound departure_notification\n", screens[1]);
-				Assert.Contains(bubble + "Чтобы вступить в клан требуется 30 уровень\n", screens[2]);
-				Assert.Equal("panel UIMainMenu\n", Regex.Match(screens[2], "(panel .*\n)+").Value);
-				Assert.False(File.Exists(Path.Combine(game.dataPath, "Characters")));
+				Assert.Contains(bubble + "Чтобы играть с друзьями требуется 25 уровень\n", screens[0]);
+				Assert.Contains("sound departure_notification\n", screens[0]);
+				Assert.Contains(bubble + "Чтобы вступить в клан требуется 30 уровень\n", screens[1]);
+				Assert.Equal("panel UIMainMenu\n", Regex.Match(screens[1], "(panel .*\n)+").Value);
+				Assert.False(File.Exists(SavedGame.PathOf(game)));
 			}
 		}
 
@@ -65,7 +57,7 @@ namespace GameCore.Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				string file = Path.Combine(game.dataPath, "Characters");
+				string file = SavedGame.PathOf(game);
 				game.Run("click " + menu + "playSurvivorButton", "click btnAdminLevelUp", "click btnBack", "quit");
 				byte[] saved = File.ReadAllBytes(file);
 				string reset = game.Run("click " + menu + "btnResetSaveFile", "show", "quit");
@@ -86,11 +78,11 @@ namespace GameCore.Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				string[] screens = Screens(game.Run(
+				string[] screens = Commands.Shows(game.Run(
 					"click " + menu + "joinClanButtonFrame/Lock", "wait 1.5", "show", "wait 0.6", "show", "quit"));
 
-				Assert.Contains(bubble + "Чтобы вступить в клан требуется 30 уровень\n", screens[1]);
-				Assert.DoesNotContain("bubble", screens[2]);
+				Assert.Contains(bubble + "Чтобы вступить в клан требуется 30 уровень\n", screens[0]);
+				Assert.DoesNotContain("bubble", screens[1]);
 			}
 		}
 
@@ -103,19 +95,19 @@ namespace GameCore.Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				string[] screens = Screens(game.Run(
+				string[] screens = Commands.Shows(game.Run(
 					"click " + menu + "playSurvivorButton", "wait 2", "show",
 					"click btnStartGame", "wait 25", "show",
 					"click /UI Root/Camera/UIMap/btnExit", "wait 5", "show", "quit"));
 
-				Assert.Contains("panel UICharacterSelection\n", screens[1]);
-				Assert.Matches(@"sound \S*Ambience_Hell_02 \(loop\)\n", screens[1]);
-				Assert.Contains("panel UIMap\n", screens[2]);
-				Assert.Matches(@"sound \S*Ambience_MonstersBelly_00 \(loop\)\n", screens[2]);
-				Assert.DoesNotContain("Ambience_Hell_02", screens[2]);
-				Assert.Contains("panel UIMainMenu\n", screens[3]);
-				Assert.Matches(@"sound \S*Ambience_Hell_02 \(loop\)\n", screens[3]);
-				Assert.DoesNotContain("Ambience_MonstersBelly_00", screens[3]);
+				Assert.Contains("panel UICharacterSelection\n", screens[0]);
+				Assert.Matches(@"sound \S*Ambience_Hell_02 \(loop\)\n", screens[0]);
+				Assert.Contains("panel UIMap\n", screens[1]);
+				Assert.Matches(@"sound \S*Ambience_MonstersBelly_00 \(loop\)\n", screens[1]);
+				Assert.DoesNotContain("Ambience_Hell_02", screens[1]);
+				Assert.Contains("panel UIMainMenu\n", screens[2]);
+				Assert.Matches(@"sound \S*Ambience_Hell_02 \(loop\)\n", screens[2]);
+				Assert.DoesNotContain("Ambience_MonstersBelly_00", screens[2]);
 			}
 		}
 	}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -15,8 +16,6 @@ namespace GameCore.Tests
 		/// </summary>
 		public static readonly string[] playManiac = { "click playManiacButton", "click btnStartGame", "wait 12" };
 
-		const string abilityButton = "anchor/AbilityButton(Clone)/container/button";
-
 		/// <summary>
 		/// Job 23 and the whole match: the maniac walks into the survivors and his auto hit wounds (Adrenaline, then
 		/// Wounded) and catches them (Stunned); each is hanged at a gallows ("Маньяк поймал X") and dies after the
@@ -32,11 +31,11 @@ namespace GameCore.Tests
 				commands.AddRange(SurvivorMatch.botsOff);
 				commands.AddRange(playManiac);
 				commands.AddRange(new[] { "stick -1 -1", "wait 25" });
-				commands.AddRange(Every(0.5f, 4));
+				commands.AddRange(Commands.Every(0.5f, 4));
 				commands.Add("stick 0 0");
-				commands.AddRange(Every(0.5f, 30));
+				commands.AddRange(Commands.Every(0.5f, 30));
 				commands.AddRange(new[] { "wait 10", "show", "wait 44", "show", "click btnClose", "quit" });
-				string[] shows = Shows(game.Run(commands.ToArray()));
+				string[] shows = Commands.Shows(game.Run(commands.ToArray()));
 				string caught = string.Join("", shows, 0, 34);
 
 				Assert.Matches(@"character \S+ \(Survivor\): Adrenaline at", caught);
@@ -68,9 +67,9 @@ namespace GameCore.Tests
 				// to the door at (10, 25)
 				commands.AddRange(new[] { "stick -0.894 -0.447", "wait 7", "stick 0 0", "wait 0.5", "show" });
 				for (int i = 0; i < 6; i++)
-					commands.AddRange(new[] { "click " + abilityButton, "wait 1.1", "show", "wait 1.9" });
+					commands.AddRange(new[] { SurvivorMatch.abilityButton, "wait 1.1", "show", "wait 1.9" });
 				commands.Add("quit");
-				string[] shows = Shows(game.Run(commands.ToArray()));
+				string[] shows = Commands.Shows(game.Run(commands.ToArray()));
 
 				Assert.Matches(Button("BreakDoor"), shows[0]);
 				Assert.Matches(Sound("pvp_attack"), shows[1]);
@@ -94,11 +93,10 @@ namespace GameCore.Tests
 				List<string> commands = new List<string>();
 				commands.AddRange(SurvivorMatch.botsOff);
 				commands.Add("click playManiacButton");
-				for (int i = 0; i < 7; i++)
-					commands.Add("click btnAdminLevelUp");
+				commands.AddRange(Enumerable.Repeat("click btnAdminLevelUp", 7));
 				// Упорство, Костолом, Безумие; Мощный удар, Любимый тесак; Ярость, Звериное чутьё
 				foreach (int skill in new[] { 1, 4, 7, 2, 5, 0, 3 })
-					commands.AddRange(new[] { "click Skills/Tree/100/Skill" + skill + "/SkillFramePrefab/Ico", "click Skills/btnSkillUpgrade", "click SkillWindow/btnUpgrade", "wait 1" });
+					commands.AddRange(Commands.Learn(100, skill));
 				commands.AddRange(new[]
 				{
 					"drag Skills/Tree/100/Skill7/SkillFramePrefab/Ico Skills/SkillAnchor_0",
@@ -113,7 +111,7 @@ namespace GameCore.Tests
 					"click " + Skill(2), "wait 1.2",
 					"stick -1 -1", "wait 1.5", "stick 0 0", "show", "quit",
 				});
-				string[] shows = Shows(game.Run(commands.ToArray()));
+				string[] shows = Commands.Shows(game.Run(commands.ToArray()));
 
 				Assert.Contains("Skills/slot0/SkillButton(Clone)/button: ", shows[0]);
 				Assert.Contains("Skills/slot1/SkillButton(Clone)/button: ", shows[0]);
@@ -137,20 +135,19 @@ namespace GameCore.Tests
 			using (GameProcess game = new GameProcess())
 			{
 				List<string> commands = new List<string> { "click playManiacButton" };
-				for (int i = 0; i < 3; i++)
-					commands.Add("click btnAdminLevelUp");
+				commands.AddRange(Enumerable.Repeat("click btnAdminLevelUp", 3));
 				// Ярость, Звериное чутьё, Разрушитель
 				foreach (int skill in new[] { 0, 3, 6 })
-					commands.AddRange(new[] { "click Skills/Tree/100/Skill" + skill + "/SkillFramePrefab/Ico", "click Skills/btnSkillUpgrade", "click SkillWindow/btnUpgrade", "wait 1" });
+					commands.AddRange(Commands.Learn(100, skill));
 				commands.Add("drag Skills/Tree/100/Skill6/SkillFramePrefab/Ico Skills/SkillAnchor_0");
 				commands.AddRange(new[] { "click btnStartGame", "wait 12" });
 				// to the generator at (-28, -20), then on to the repaired one at (-40, -31)
-				commands.AddRange(new[] { "stick -0.748 -0.664", "wait 20.5", "stick 0 0", "wait 0.3", "show", "click " + abilityButton, "wait 3", "click " + abilityButton, "wait 3", "show" });
+				commands.AddRange(new[] { "stick -0.748 -0.664", "wait 20.5", "stick 0 0", "wait 0.3", "show", SurvivorMatch.abilityButton, "wait 3", SurvivorMatch.abilityButton, "wait 3", "show" });
 				commands.AddRange(new[] { "stick -0.737 -0.676", "wait 3", "stick 0 0", "wait 0.3", "show" });
 				for (int i = 0; i < 5; i++)
-					commands.AddRange(new[] { "click " + abilityButton, "wait 3" });
+					commands.AddRange(new[] { SurvivorMatch.abilityButton, "wait 3" });
 				commands.AddRange(new[] { "show", "quit" });
-				string[] shows = Shows(game.Run(commands.ToArray()));
+				string[] shows = Commands.Shows(game.Run(commands.ToArray()));
 
 				Assert.Contains("generators/counter: 3\n", shows[0]);
 				Assert.Matches(Button("BreakGenerator"), shows[0]);
@@ -177,31 +174,6 @@ namespace GameCore.Tests
 		static string Skill(int slot)
 		{
 			return "Skills/slot" + slot + "/SkillButton(Clone)/button";
-		}
-
-		/// <summary>
-		/// count times: wait seconds, then show.
-		/// </summary>
-		public static string[] Every(float seconds, int count)
-		{
-			List<string> commands = new List<string>();
-			for (int i = 0; i < count; i++)
-				commands.AddRange(new[] { "wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture), "show" });
-			return commands.ToArray();
-		}
-
-		/// <summary>
-		/// The output of each show in a run (all of them start with the active panels).
-		/// </summary>
-		public static string[] Shows(string output)
-		{
-			List<string> shows = new List<string>();
-			foreach (string part in Regex.Split(output, @"(?=^panel UIMap\n)|(?=^panel UIMainMenu\n)|(?=^panel UICharacterSelection\n)", RegexOptions.Multiline))
-			{
-				if (part.Length > 0)
-					shows.Add(part);
-			}
-			return shows.ToArray();
 		}
 	}
 }

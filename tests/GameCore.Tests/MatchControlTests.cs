@@ -9,44 +9,32 @@ namespace GameCore.Tests
 	public class MatchControlTests
 	{
 		/// <summary>
-		/// Job 27: a survivor (bots off, so the maniac bot stands still) walks into the maniac, is caught and
+		/// Job 27: the camera button turns the old top-down view into the new one that follows the player, and back.
+		/// A survivor (bots off, so the maniac bot stands still) walks into the maniac, is caught and
 		/// hanged ("Маньяк поймал вас.\nЖдите помощи."). The switch button does nothing while he lives; once he
 		/// is dead, before the match closes, it shows another survivor ("Вы наблюдаете за игроком X").
 		/// </summary>
 		[Fact]
-		public void DeadSurvivorWatchesAnother()
+		public void CameraButtonAndDeadSurvivorWatchesAnother()
 		{
 			using (GameProcess game = new GameProcess())
 			{
 				List<string> commands = new List<string>(SurvivorMatch.botsOff);
 				commands.AddRange(new[] { "click playSurvivorButton", "click btnStartGame", "wait 12", "click btnSwitch", "wait 0.2", "show" });
+				commands.AddRange(new[] { "click btnCamera", "wait 0.2", "show", "click btnCamera", "wait 0.2", "show" });
 				commands.AddRange(new[] { "stick 1 1", "wait 27.8", "stick 0 0", "wait 8", "show", "wait 30" });
 				for (int i = 0; i < 10; i++)
 					commands.AddRange(new[] { "click btnSwitch", "wait 0.5", "show" });
 				commands.Add("quit");
-				string[] shows = ManiacTests.Shows(game.Run(commands.ToArray()));
-
-				Assert.DoesNotContain("Вы наблюдаете", shows[0]);
-				Assert.Contains("labelGlobalMessage: [F43D3DFF]Маньяк поймал вас.\\nЖдите помощи.\n", shows[1]);
-				Assert.Contains("Вы (Survivor): Hanged at", shows[1]);
-				Assert.Matches(@"labelStateLine: Вы наблюдаете за игроком \S+\n", string.Join("", shows, 2, shows.Length - 2));
-			}
-		}
-
-		/// <summary>
-		/// Job 27, the camera button: it turns the old top-down view into the new one that follows the player, and back.
-		/// </summary>
-		[Fact]
-		public void CameraButtonSwitchesTheView()
-		{
-			using (GameProcess game = new GameProcess())
-			{
-				string[] shows = ManiacTests.Shows(game.Run("click playSurvivorButton", "click btnStartGame", "wait 12", "show",
-					"click btnCamera", "wait 0.2", "show", "click btnCamera", "wait 0.2", "show", "quit"));
+				string[] shows = Commands.Shows(game.Run(commands.ToArray()));
 
 				Assert.Contains("view OldContainer\n", shows[0]);
 				Assert.Contains("view NewContainer\n", shows[1]);
 				Assert.Contains("view OldContainer\n", shows[2]);
+				Assert.DoesNotContain("Вы наблюдаете", shows[0]);
+				Assert.Contains("labelGlobalMessage: [F43D3DFF]Маньяк поймал вас.\\nЖдите помощи.\n", shows[3]);
+				Assert.Contains("Вы (Survivor): Hanged at", shows[3]);
+				Assert.Matches(@"labelStateLine: Вы наблюдаете за игроком \S+\n", string.Join("", shows, 4, shows.Length - 4));
 			}
 		}
 
@@ -59,7 +47,7 @@ namespace GameCore.Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				string[] shows = ManiacTests.Shows(game.Run(
+				string[] shows = Commands.Shows(game.Run(
 					"click playSurvivorButton",
 					"click btnAdminAdditem",
 					"drag Items/Grid/InventoryElement_0/ItemElement(Clone)/Ico Items/ItemAnchor_0",
@@ -92,7 +80,7 @@ namespace GameCore.Tests
 				List<string> commands = new List<string>(SurvivorMatch.botsOff);
 				commands.AddRange(ManiacTests.playManiac);
 				commands.AddRange(new[] { "key W", "wait 1", "show", "key C", "wait 1", "show", "wait 42", "show", "quit" });
-				string[] shows = ManiacTests.Shows(game.Run(commands.ToArray()));
+				string[] shows = Commands.Shows(game.Run(commands.ToArray()));
 
 				Assert.Contains("labelGlobalMessage: [A9F688FF]Генератор починен\n", shows[0]);
 				Assert.Contains("exitsOpenedMessage/Label: Выходы открыты\n", shows[0]);
@@ -116,7 +104,7 @@ namespace GameCore.Tests
 				List<string> commands = new List<string>(SurvivorMatch.botsOff);
 				commands.AddRange(ManiacTests.playManiac);
 				commands.AddRange(new[] { "click btnFinishForce", "wait 1", "show", "key F", "wait 0.5", "show", "wait 5", "show", "quit" });
-				string[] shows = ManiacTests.Shows(game.Run(commands.ToArray()));
+				string[] shows = Commands.Shows(game.Run(commands.ToArray()));
 
 				Assert.Contains("exitsOpenedMessage/Label: Выходы открыты\n", shows[0]);
 				Assert.Contains("Вы (Maniac): Hanged at", shows[1]);

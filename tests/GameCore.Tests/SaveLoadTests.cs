@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text.Json;
@@ -12,9 +13,14 @@ namespace GameCore.Tests
 	/// </summary>
 	static class SavedGame
 	{
+		public static string PathOf(GameProcess game)
+		{
+			return Path.Combine(game.dataPath, "Characters");
+		}
+
 		public static StoragePlayerData Read(GameProcess game)
 		{
-			using (FileStream file = File.OpenRead(Path.Combine(game.dataPath, "Characters")))
+			using (FileStream file = File.OpenRead(PathOf(game)))
 			{
 #pragma warning disable SYSLIB0011
 				return ((CharactersStorage)new BinaryFormatter().Deserialize(file)).storagePlayerDataValue;
@@ -52,21 +58,19 @@ namespace GameCore.Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				game.Run(
+				List<string> commands = new List<string>
+				{
 					"click /UI Root/Camera/UIMainMenu/playSurvivorButton",
 					"click Frames/Frame(Clone)[0]",
 					"click btnAdminLevelUp",
 					"click btnAdminAdditem",
 					"drag Items/Grid/InventoryElement_0/ItemElement(Clone)/Ico Items/ItemAnchor_2",
 					"click Tabs/btnSkills/Button",
-					"click Skills/Tree/1/Skill1/SkillFramePrefab/Ico",
-					"click Skills/btnSkillUpgrade",
-					"click SkillWindow/btnUpgrade",
-					"wait 1",
-					"drag Skills/Tree/1/Skill1/SkillFramePrefab/Ico Skills/SkillAnchor_0",
-					"click btnBack",
-					"quit");
-				Assert.True(File.Exists(Path.Combine(game.dataPath, "Characters")));
+				};
+				commands.AddRange(Commands.Learn(1, 1));
+				commands.AddRange(new[] { "drag Skills/Tree/1/Skill1/SkillFramePrefab/Ico Skills/SkillAnchor_0", "click btnBack", "quit" });
+				game.Run(commands.ToArray());
+				Assert.True(File.Exists(SavedGame.PathOf(game)));
 				string item = SavedGame.Read(game).dictionaryCharacters[1].itemSlots[2];
 				Assert.False(string.IsNullOrEmpty(item));
 

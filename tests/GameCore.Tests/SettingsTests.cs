@@ -5,7 +5,6 @@ using GameCore.UI;
 using Host;
 using UnityEngine;
 using Xunit;
-using static GameCore.Tests.MainMenuTests;
 
 namespace GameCore.Tests
 {
@@ -31,18 +30,18 @@ namespace GameCore.Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				string[] screens = Screens(game.Run(openSettings, "show",
+				string[] screens = Commands.Shows(game.Run(openSettings, "show",
 					"slide sliderMusicBackground 0.2", "slide sliderMusicEffects 0.4", "click closeButton", "wait 1",
 					openSettings, "show",
 					"slide sliderMusicBackground 0.3", "slide sliderMusicEffects 0.5", "click closeSaveButton", "wait 1", "show", "quit"));
 				string prefs = Prefs(game);
 				string restarted = game.Run(openSettings, "show", "quit");
 
-				Assert.Contains("panel UISettings\n", screens[1]);
+				Assert.Contains("panel UISettings\n", screens[0]);
+				Assert.Contains("slider " + settings + "sliderMusicBackground: 0.75\n", screens[0]);
 				Assert.Contains("slider " + settings + "sliderMusicBackground: 0.75\n", screens[1]);
-				Assert.Contains("slider " + settings + "sliderMusicBackground: 0.75\n", screens[2]);
-				Assert.Contains("slider " + settings + "sliderMusicEffects: 0.75\n", screens[2]);
-				Assert.DoesNotContain("panel UISettings\n", screens[3]);
+				Assert.Contains("slider " + settings + "sliderMusicEffects: 0.75\n", screens[1]);
+				Assert.DoesNotContain("panel UISettings\n", screens[2]);
 				Assert.Contains("f\tAudioManager_BackgroundVolume\t0.3\n", prefs);
 				Assert.Contains("f\tAudioManager_EffectsVolume\t0.5\n", prefs);
 				Assert.Contains("slider " + settings + "sliderMusicBackground: 0.3\n", restarted);
@@ -62,20 +61,20 @@ namespace GameCore.Tests
 				string[] match = { "click /UI Root/Camera/UIMainMenu/playSurvivorButton", "click btnStartGame", "wait 25",
 					"show", "stick 1 0", "wait 2", "stick 0 0", "show", "quit" };
 				// bots off (kept in memory only), so that nothing but the stick moves the player
-				string[] touch = Screens(game.Run(new[] { openSettings, "click btnControlBots", "click btnControlJoyStick", "show",
+				string[] touch = Commands.Shows(game.Run(new[] { openSettings, "click btnControlBots", "click btnControlJoyStick", "show",
 					"click closeSaveButton" }.Concat(match).ToArray()));
 				string prefs = Prefs(game);
-				string[] joystick = Screens(game.Run(new[] { openSettings, "click btnControlBots", "show", "click btnControlJoyStick", "show",
+				string[] joystick = Commands.Shows(game.Run(new[] { openSettings, "click btnControlBots", "show", "click btnControlJoyStick", "show",
 					"click closeSaveButton" }.Concat(match).ToArray()));
 
-				Assert.Contains("label " + settings + "btnControlJoyStick/Label:  \n", touch[1]);
+				Assert.Contains("label " + settings + "btnControlJoyStick/Label:  \n", touch[0]);
 				Assert.Contains("i\tControlType_Joystick\t0\n", prefs);
-				Assert.Equal(Player(touch[2]), Player(touch[3]));
-				Assert.NotEqual("", Player(touch[2]));
-				Assert.Contains("label " + settings + "btnControlJoyStick/Label:  \n", joystick[1]);
-				Assert.Contains("label " + settings + "btnControlJoyStick/Label: X\n", joystick[2]);
-				Assert.NotEqual(Player(joystick[3]), Player(joystick[4]));
-				Assert.NotEqual("", Player(joystick[4]));
+				Assert.Equal(Player(touch[1]), Player(touch[2]));
+				Assert.NotEqual("", Player(touch[1]));
+				Assert.Contains("label " + settings + "btnControlJoyStick/Label:  \n", joystick[0]);
+				Assert.Contains("label " + settings + "btnControlJoyStick/Label: X\n", joystick[1]);
+				Assert.NotEqual(Player(joystick[2]), Player(joystick[3]));
+				Assert.NotEqual("", Player(joystick[3]));
 			}
 		}
 
@@ -93,13 +92,13 @@ namespace GameCore.Tests
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				string[] screens = Screens(game.Run(openSettings, "click btnControlBots", "show", "click closeSaveButton",
+				string[] screens = Commands.Shows(game.Run(openSettings, "click btnControlBots", "show", "click closeSaveButton",
 					"click /UI Root/Camera/UIMainMenu/playSurvivorButton", "click btnStartGame", "wait 20", "show", "wait 10", "show", "quit"));
 				string restarted = game.Run(openSettings, "show", "quit");
 
-				Assert.Contains("label " + settings + "btnControlBots/Label:  \n", screens[1]);
-				Assert.Equal(4, Regex.Matches(screens[2], @"character (?!Вы)").Count);
-				Assert.Equal(Characters(screens[2]), Characters(screens[3]));
+				Assert.Contains("label " + settings + "btnControlBots/Label:  \n", screens[0]);
+				Assert.Equal(4, Regex.Matches(screens[1], @"character (?!Вы)").Count);
+				Assert.Equal(Characters(screens[1]), Characters(screens[2]));
 				Assert.Contains("label " + settings + "btnControlBots/Label: X\n", restarted);
 			}
 		}
@@ -143,17 +142,17 @@ namespace GameCore.Tests
 			using (GameProcess game = new GameProcess())
 			{
 				const string logs = "/UI Root/Camera/UILogList/";
-				string[] screens = Screens(game.Run("click /UI Root/Camera/UIMainMenu/playSurvivorButton", "click btnAdminLevelUp",
+				string[] screens = Commands.Shows(game.Run("click /UI Root/Camera/UIMainMenu/playSurvivorButton", "click btnAdminLevelUp",
 					"click btnBack", openSettings, "click btnLogs", "show",
 					"click " + logs + "btnTagPurchase", "show", "click " + logs + "btnTagRequests", "show",
 					"click " + logs + "btnTagNone", "show", "quit"));
 
 				string line = @"label /UI Root/Camera/UILogList/labelForLogs: \[_0_\] \[None\] - Track statistick = 3 // [0-9:]+( [AP]M)?\\n\\n\n";
-				Assert.Contains("panel UILogList\n", screens[1]);
-				Assert.Matches(line, screens[1]);
+				Assert.Contains("panel UILogList\n", screens[0]);
+				Assert.Matches(line, screens[0]);
+				Assert.DoesNotContain("labelForLogs", screens[1]);
 				Assert.DoesNotContain("labelForLogs", screens[2]);
-				Assert.DoesNotContain("labelForLogs", screens[3]);
-				Assert.Matches(line, screens[4]);
+				Assert.Matches(line, screens[3]);
 			}
 		}
 	}

@@ -19,14 +19,17 @@ namespace GameCore.Tests
 		/// <summary>
 		/// Job 20: by each generator its "Repair" button shows; clicked, the player repairs it in 40 s ("Генератор
 		/// починен", the counter drops); after the fourth the exits open; walking to the north exit escapes, the win
-		/// jingle plays and the rewards say "Вы спаслись!".
+		/// jingle plays and the rewards say "Вы спаслись!". Job 29, the match won: the rewards list 4 × 100 + 300 = 700 XP,
+		/// counted up on the screen, with "Забрать награду"; closing adds them (level 1 → 2 at 400, 300 carried over),
+		/// shows the level-up panel, saves and goes back to character selection; a restart shows the saved level.
 		/// </summary>
 		[Fact]
-		public void RepairFourGeneratorsThenEscape()
+		public void RepairFourGeneratorsEscapeAndTakeTheRewards()
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				string[] screens = SurvivorMatch.Screens(game.Run(SurvivorMatch.WholeMatch().Concat(new[] { "quit" }).ToArray()));
+				string[] screens = Commands.Shows(game.Run(SurvivorMatch.WholeMatch().Concat(new[] { "click btnClose", "wait 1", "show", "quit" }).ToArray()));
+				string restarted = game.Run("click playSurvivorButton", "show", "quit");
 
 				for (int i = 0; i < 4; i++)
 				{
@@ -42,6 +45,26 @@ namespace GameCore.Tests
 				Assert.Contains("sound Jingle_Win_00\n", screens[8]);
 				Assert.Contains("panel UIRewards\n", screens[9]);
 				Assert.Contains("label /UI Root/Camera/UIRewards/labelTitle: Вы спаслись!\n", screens[9]);
+
+				string rewards = screens[9];
+				Assert.Contains("label /UI Root/Camera/UIRewards/labelTitleSecond: Но все ваши друзья убиты\n", rewards);
+				Assert.Contains("label /UI Root/Camera/UIRewards/labelReward: Починено генераторов: 4 x 100 Exp = +400 Exp\\n"
+					+ "Вылечено игроков: 0 x 100 Exp = +0 Exp\\nПомощь в лечении игроков (%): 0 x 1 Exp = +0 Exp\\n"
+					+ "Спасено игроков из круга: 0 x 100 Exp = +0 Exp\\nПомощь в спасении игроков из круга (%): 0 x 1 Exp = +0 Exp\\n"
+					+ "Спасся сам: +300 Exp\\nCпаслось союзников: 0 x 100 Exp = +0 Exp\\n\n", rewards);
+				Assert.Contains("label /UI Root/Camera/UIRewards/Rewards/Element/labelValue: x4\n", rewards);
+				Assert.Contains("label /UI Root/Camera/UIRewards/rewardTV: 700\n", rewards);
+				Assert.Contains("label /UI Root/Camera/UIRewards/btnClose/Label: Забрать награду\n", rewards);
+
+				string closed = screens[10];
+				Assert.StartsWith("panel UICharacterSelection\npanel UILevelUp\n", closed);
+				Assert.Contains("label /UI Root/Camera/UILevelUp/characterSurvival/labelLevelNum: 2\n", closed);
+				Assert.Contains("labelTitleText: [8d8d8b]Иван [-]2 уровень\n", closed);
+				Assert.Contains("expValue: [EXP 300/500]\n", closed);
+				StoragePlayerData_Character ivan = SavedGame.Read(game).dictionaryCharacters[0];
+				Assert.Equal(2, ivan.level);
+				Assert.Equal(300, ivan.exp);
+				Assert.Contains("labelTitleText: [8d8d8b]Иван [-]2 уровень\n", restarted);
 			}
 		}
 
@@ -60,7 +83,7 @@ namespace GameCore.Tests
 				commands.AddRange(SurvivorMatch.play);
 				commands.AddRange(new[] { "show", SurvivorMatch.abilityButton, "wait 8", "show", "click " + item, "show",
 					"drag " + item + " panelMain 0.5", "show", "wait 1", "show", "quit" });
-				string[] screens = SurvivorMatch.Screens(game.Run(commands.ToArray()));
+				string[] screens = Commands.Shows(game.Run(commands.ToArray()));
 
 				Assert.Matches(@"button .+/AbilityButton\(Clone\)\[\d+\]/container/button: \S*Unlock\n", screens[0]);
 				Assert.Contains("chest -43.5 -40.0: closed\n", screens[0]);
@@ -107,7 +130,7 @@ namespace GameCore.Tests
 				commands.AddRange(SurvivorMatch.play);
 				commands.AddRange(new[] { "key C", "wait 0.5", "show", SurvivorMatch.abilityButton, "wait 11", "show",
 					SurvivorMatch.abilityButton, "wait 9", "show", "quit" });
-				string[] screens = SurvivorMatch.Screens(game.Run(commands.ToArray()));
+				string[] screens = Commands.Shows(game.Run(commands.ToArray()));
 
 				Assert.Equal(3, Regex.Matches(screens[0], @"^button .+: \S*Free$", RegexOptions.Multiline).Count);
 				Assert.Equal(3, Regex.Matches(screens[0], @"^character \S+ \(Survivor\): Hanged at", RegexOptions.Multiline).Count);
@@ -134,12 +157,12 @@ namespace GameCore.Tests
 				commands.AddRange(new[] { "click playSurvivorButton", "click Frames/Frame(Clone)[0]", "click Tabs/btnSkills/Button" });
 				commands.AddRange(Enumerable.Repeat("click btnAdminLevelUp", 10));
 				for (int skill = 0; skill < 10; skill++)
-					commands.AddRange(new[] { "click Skills/Tree/1/Skill" + skill + "/SkillFramePrefab/Ico", "click Skills/btnSkillUpgrade", "click SkillWindow/btnUpgrade", "wait 1" });
+					commands.AddRange(Commands.Learn(1, skill));
 				commands.AddRange(new[] { "drag Skills/Tree/1/Skill7/SkillFramePrefab/Ico Skills/SkillAnchor_0",
 					"drag Skills/Tree/1/Skill9/SkillFramePrefab/Ico Skills/SkillAnchor_1", "click btnStartGame", "wait 16" });
 				commands.AddRange(SurvivorMatch.Walk(1, 1, 112));
 				commands.AddRange(new[] { "wait 6", "show", SurvivorMatch.abilityButton, "wait 26", "show", SurvivorMatch.abilityButton, "wait 21", "show", "quit" });
-				string[] screens = SurvivorMatch.Screens(game.Run(commands.ToArray()));
+				string[] screens = Commands.Shows(game.Run(commands.ToArray()));
 
 				Assert.Contains("character Вы (Survivor): Hanged at", screens[0]);
 				Assert.Matches(@"button .+: \S*FreeSelf\n", screens[0]);

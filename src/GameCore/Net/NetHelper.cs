@@ -22,10 +22,6 @@ namespace GameCore.Net
 		/// </summary>
 		public static void DisposeWWWInBackground(WWW www)
 		{
-			if (www == null)
-			{
-				return;
-			}
 			global::Net.NetSystem.inst.StartCoroutine(DisposeWhenDone(www));
 		}
 

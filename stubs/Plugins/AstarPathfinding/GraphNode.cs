@@ -16,14 +16,10 @@ namespace Pathfinding
 	/// </summary>
 	public class GridNode : GraphNode
 	{
-		public readonly int x;
-		public readonly int z;
 		public Vector3 position;
 
-		public GridNode(int x, int z, Vector3 position)
+		public GridNode(Vector3 position)
 		{
-			this.x = x;
-			this.z = z;
 			this.position = position;
 		}
 	}

@@ -13,19 +13,15 @@ namespace Pathfinding
 		/// <summary>Called when the path has been computed.</summary>
 		public OnPathDelegate callback;
 
-		private readonly List<object> claimedBy = new List<object>();
-
 		/// <summary>
-		/// Marks the path as in use by o, until o releases it.
+		/// Paths are not pooled here, so claiming and releasing one changes nothing.
 		/// </summary>
 		public void Claim(object o)
 		{
-			claimedBy.Add(o);
 		}
 
 		public void Release(object o)
 		{
-			claimedBy.Remove(o);
 		}
 
 		/// <summary>
@@ -98,7 +94,6 @@ namespace Pathfinding
 			vectorPaths = new List<Vector3>[targetPoints.Length];
 			for (int i = 0; i < targetPoints.Length; i++)
 				vectorPaths[i] = new List<Vector3> { startPoint, targetPoints[i] };
-			vectorPath = vectorPaths.Length > 0 ? vectorPaths[0] : new List<Vector3>();
 		}
 
 		internal override void ReturnPath()

@@ -25,12 +25,9 @@ public class EventDelegate
 	{
 		if (list == null)
 			return null;
-		for (int i = 0; i < list.Count; i++)
-		{
-			EventDelegate del = list[i];
-			if (del != null && del.mCallback != null && del.mCallback.Equals(callback))
-				return del;
-		}
+		int i = IndexOf(list, callback);
+		if (i >= 0)
+			return list[i];
 		EventDelegate added = new EventDelegate(callback);
 		list.Add(added);
 		return added;
@@ -40,16 +37,16 @@ public class EventDelegate
 	{
 		if (list == null)
 			return false;
-		for (int i = 0; i < list.Count; i++)
-		{
-			EventDelegate del = list[i];
-			if (del != null && del.mCallback != null && del.mCallback.Equals(callback))
-			{
-				list.RemoveAt(i);
-				return true;
-			}
-		}
-		return false;
+		int i = IndexOf(list, callback);
+		if (i < 0)
+			return false;
+		list.RemoveAt(i);
+		return true;
+	}
+
+	static int IndexOf(List<EventDelegate> list, Callback callback)
+	{
+		return list.FindIndex(del => del != null && del.mCallback != null && del.mCallback.Equals(callback));
 	}
 
 	/// <summary>

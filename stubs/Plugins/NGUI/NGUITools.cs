@@ -29,7 +29,7 @@ public static class NGUITools
 	{
 		if (prefab == null)
 			return null;
-		GameObject go = parent != null ? Object.Instantiate(prefab, parent.transform) : Object.Instantiate(prefab);
+		GameObject go = Object.Instantiate(prefab, parent != null ? parent.transform : null);
 		if (parent != null)
 			go.layer = parent.layer;
 		go.SetActive(true);
@@ -55,7 +55,7 @@ public static class NGUITools
 	}
 
 	/// <summary>
-	/// The main camera, else the first camera found.
+	/// The first camera found whose culling mask holds the layer; null if none does.
 	/// </summary>
 	public static Camera FindCameraForLayer(int layer)
 	{

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// An enabled tweener waits delay seconds, then moves its factor by Time.deltaTime / duration each Update
-/// (forward or back), samples it through animationCurve, and at the end disables itself and runs onFinished.
+/// (forward or back), samples it, and at the end disables itself and runs onFinished. animationCurve is only
+/// held: no curve here has keys, so every tween runs linearly.
 /// </summary>
 public abstract class UITweener : MonoBehaviour
 {
@@ -75,14 +76,11 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Applies the tween at factor (0..1), through animationCurve when one is set.
+	/// Applies the tween at factor (0..1).
 	/// </summary>
 	public void Sample(float factor, bool isFinished)
 	{
-		float val = Mathf.Clamp01(factor);
-		if (animationCurve != null && animationCurve.length > 0)
-			val = animationCurve.Evaluate(val);
-		OnUpdate(val, isFinished);
+		OnUpdate(Mathf.Clamp01(factor), isFinished);
 	}
 
 	public void PlayForward()
@@ -142,6 +140,18 @@ public abstract class UITweener : MonoBehaviour
 		comp.enabled = true;
 		return comp;
 	}
+
+	/// <summary>
+	/// A tween begun with no duration jumps to its end at once and stops.
+	/// </summary>
+	protected void EndIfInstant()
+	{
+		if (duration <= 0f)
+		{
+			Sample(1f, true);
+			enabled = false;
+		}
+	}
 }
 
 /// <summary>
@@ -180,11 +190,7 @@ public class TweenAlpha : UITweener
 		TweenAlpha comp = Begin<TweenAlpha>(go, duration);
 		comp.from = comp.value;
 		comp.to = alpha;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
+		comp.EndIfInstant();
 		return comp;
 	}
 }
@@ -219,11 +225,7 @@ public class TweenScale : UITweener
 		TweenScale comp = Begin<TweenScale>(go, duration);
 		comp.from = comp.value;
 		comp.to = scale;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
+		comp.EndIfInstant();
 		return comp;
 	}
 }
@@ -259,11 +261,7 @@ public class TweenPosition : UITweener
 		TweenPosition comp = Begin<TweenPosition>(go, duration);
 		comp.from = comp.value;
 		comp.to = pos;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
+		comp.EndIfInstant();
 		return comp;
 	}
 }

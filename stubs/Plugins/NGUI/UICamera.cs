@@ -17,14 +17,6 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Delivers an event from the mouse (touch id -1).
-	/// </summary>
-	public static void Notify(GameObject go, string funcName, object obj)
-	{
-		Notify(go, funcName, obj, -1);
-	}
-
-	/// <summary>
 	/// Sends funcName with obj to the scripts of an active go (as SendMessage), with currentTouchID set to touchID.
 	/// </summary>
 	public static void Notify(GameObject go, string funcName, object obj, int touchID)

@@ -5,13 +5,8 @@ public abstract class UIRect : MonoBehaviour
 {
 	public class AnchorPoint
 	{
-		public Transform target;
 		public float relative;
 		public int absolute;
-
-		public AnchorPoint()
-		{
-		}
 
 		public AnchorPoint(float relative)
 		{

@@ -14,8 +14,7 @@ namespace GameCore.UI.Map
 		public float radius = 100f;
 
 		bool pressed;
-		float offsetX;
-		float offsetY;
+		Vector2 offset;
 
 		/// <summary>
 		/// Zero while the stick is not held.
@@ -26,18 +25,12 @@ namespace GameCore.UI.Map
 			{
 				if (!pressed || radius <= 0)
 				{
-					return new Vector2(0f, 0f);
+					return Vector2.zero;
 				}
 
-				float x = offsetX / radius;
-				float y = offsetY / radius;
-				float length = (float)System.Math.Sqrt(x * x + y * y);
-				if (length > 1f)
-				{
-					x /= length;
-					y /= length;
-				}
-				return new Vector2(x, y);
+				Vector2 position = offset / radius;
+				float length = position.magnitude;
+				return length > 1f ? position / length : position;
 			}
 		}
 
@@ -47,15 +40,13 @@ namespace GameCore.UI.Map
 		public void Reset()
 		{
 			pressed = false;
-			offsetX = 0f;
-			offsetY = 0f;
+			offset = Vector2.zero;
 		}
 
 		void OnPress(bool isDown)
 		{
 			// A new press starts from the stick's centre; a release lets it go.
-			offsetX = 0f;
-			offsetY = 0f;
+			offset = Vector2.zero;
 			pressed = isDown;
 		}
 
@@ -65,8 +56,7 @@ namespace GameCore.UI.Map
 			{
 				return;
 			}
-			offsetX += delta.x;
-			offsetY += delta.y;
+			offset += delta;
 		}
 
 		void OnDisable()
