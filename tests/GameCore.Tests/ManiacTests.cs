@@ -1,6 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using GameCore.Common;
+using GameCore.Data;
+using GameCore.Data.Config;
+using GameCore.Server.Game;
+using GameCore.Server.Game.Actions;
+using GameCore.UI.Rewards;
+using UnityEngine;
 using Xunit;
 
 namespace GameCore.Tests
@@ -174,6 +181,59 @@ namespace GameCore.Tests
 		static string Skill(int slot)
 		{
 			return "Skills/slot" + slot + "/SkillButton(Clone)/button";
+		}
+	}
+
+	/// <summary>
+	/// The damage rules the maniac's hits rest on, in-process on the idle level of SurvivorTests.Stage.
+	/// </summary>
+	[Collection("Game")]
+	public class ManiacRulesTests
+	{
+		/// <summary>
+		/// DamageAction: a hit on Normal counts a wound and gives Adrenaline for its state's duration, then Wounded; a
+		/// hit on Wounded or Adrenaline counts a catch and stuns, death progress starting at 0 on the first catch and
+		/// at 1/3 on the second; Adrenaline running out does not undo a catch made during it.
+		/// </summary>
+		[Fact]
+		public void HitsWoundThenCatchesWithDeathProgressByCatches()
+		{
+			Level level = SurvivorTests.Stage(SurvivorTests.Survivor());
+			PlayerObject survivor = SurvivorTests.Survivor();
+			SurvivorTests.Character(level, survivor);
+			ActionManager manager = new GameObject("StateMachine").AddComponent<ActionManager>();
+			GameObject config = SurvivorTests.Inactive("LevelData");
+			GameLogic.levelData = config.AddComponent<LevelData>();
+			GameLogic.levelData.states = config.AddComponent<StatesList>();
+			StateConfig adrenaline = config.AddComponent<StateConfig>();
+			adrenaline.duration = 2f;
+			GameLogic.levelData.states.states = new Dictionary<int, StateConfig> { { (int)PlayerState.Adrenaline, adrenaline } };
+			UIRewards.maniakHitCount = 0;
+			UIRewards.maniakCatchCount = 0;
+
+			manager.StartCoroutine(DamageAction.Process(survivor, false));
+			Assert.Equal(PlayerState.Adrenaline, survivor.state.state.value);
+			Assert.Equal(1, UIRewards.maniakHitCount);
+			EngineLoop.Run(2.1f);
+			Assert.Equal(PlayerState.Wounded, survivor.state.state.value);
+			manager.StartCoroutine(DamageAction.Process(survivor, false));
+			Assert.Equal(PlayerState.Stunned, survivor.state.state.value);
+			Assert.Equal(0f, survivor.deathProgress.value);
+			Assert.Equal(1, UIRewards.maniakCatchCount);
+
+			// healed, hit and caught again while in Adrenaline
+			survivor.state.state.value = PlayerState.Normal;
+			manager.StartCoroutine(DamageAction.Process(survivor, false));
+			EngineLoop.Run(0.5f);
+			manager.StartCoroutine(DamageAction.Process(survivor, false));
+			Assert.Equal(PlayerState.Stunned, survivor.state.state.value);
+			Assert.Equal(1f / 3f, survivor.deathProgress.value, 4);
+			Assert.Equal(2, UIRewards.maniakHitCount);
+			Assert.Equal(2, UIRewards.maniakCatchCount);
+			EngineLoop.Run(2f);
+			Assert.Equal(PlayerState.Stunned, survivor.state.state.value);
+			// the stunned survivors' hanging (after 3 s) is left to the match tests
+			EngineLoop.Reset();
 		}
 	}
 }

@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using GameCore.Common.Game;
 using GameCore.Common.Game.Abilities;
 using GameCore.Common.Game.Items;
 using GameCore.Common.Game.Skills;
 using GameCore.Data;
 using GameCore.Server.Game;
+using UnityEngine;
 using Xunit;
 
 namespace GameCore.Tests
@@ -259,7 +261,38 @@ namespace GameCore.Tests
 			Assert.False(freeSelf.CheckCarrier());
 		}
 
-		static PlayerObject Survivor()
+		/// <summary>
+		/// MasterOfHealing strengthens the first aid kit: the kit (healDuration -0.5) brings its carrier's "heal.duration"
+		/// to 0.5, with the skill at level 3 (+0.3 on "firstAid.duration") to 1 - 0.5 × 1.3 = 0.35; cancelled, it gives it back.
+		/// </summary>
+		[Fact]
+		public void MasterOfHealingStrengthensTheFirstAidKit()
+		{
+			GameLogic.gameTimer = new GameTimer();
+			Stage(Survivor());
+			PlayerObject plain = Survivor();
+			PlayerObject master = Survivor();
+			SkillData skill = new SkillData { id = 9, effectname = "MasterOfHealing", parameters = new[] { "healDuration=0.1", "healDuration=0.2", "healDuration=0.3" } };
+			SkillFactory.CreateSkill(skill, 3).Activate(master);
+			BaseItem plainKit = Kit(plain);
+			Kit(master);
+
+			Assert.Equal(0.5f, plain.GetModifier("heal.duration"), 4);
+			Assert.Equal(0.35f, master.GetModifier("heal.duration"), 4);
+			plainKit.Cancel();
+			Assert.Equal(1f, plain.GetModifier("heal.duration"), 4);
+		}
+
+		static BaseItem Kit(PlayerObject carrier)
+		{
+			Ability(carrier, "HealSelf", "range=1,duration=15");
+			BaseItem kit = ItemFactory.CreateItem(new ItemData { id = "FirstAid1", name = "FirstAid", resource = 1, parameters = "healDuration=-0.5" });
+			ItemProcessor.AddItem(carrier, kit);
+			kit.Trigger();
+			return kit;
+		}
+
+		internal static PlayerObject Survivor()
 		{
 			PlayerObject player = new PlayerObject();
 			player.state = new PlayerData();
@@ -273,6 +306,38 @@ namespace GameCore.Tests
 			BaseAbility ability = AbilityFactory.CreateAbility(new AbilityData { id = id, title = id, parameters = parameters });
 			AbilityProcessor.AddAbility(carrier, ability);
 			return ability;
+		}
+
+		/// <summary>
+		/// A fresh engine with the idle level the rules reach through Level.instance, its camera following the given
+		/// player; nothing of it runs.
+		/// </summary>
+		internal static Level Stage(PlayerObject followed)
+		{
+			EngineLoop.Reset();
+			Level level = new GameObject("Map").AddComponent<Level>();
+			level.enabled = false;
+			level.cameraController = Inactive("Camera").AddComponent<CameraController>();
+			level.cameraController.currentPlayer = Character(level, followed);
+			return level;
+		}
+
+		/// <summary>
+		/// An idle character for the player, known to the level (so its actions reach the player).
+		/// </summary>
+		internal static CharController Character(Level level, PlayerObject player)
+		{
+			CharController character = Inactive("Character").AddComponent<CharController>();
+			character.playerObject = player;
+			level.characters[player] = character;
+			return character;
+		}
+
+		internal static GameObject Inactive(string name)
+		{
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			return go;
 		}
 	}
 }
