@@ -18,7 +18,7 @@ using AiSurvivor = GameCore.Common.Game.Controller.AI.Actions.Survivor;
 namespace Host
 {
 	/// <summary>
-	/// The "Bunker" scene, loaded additively for a match (JOBS.md §1.5), built in code: open ground of
+	/// The "Bunker" scene, loaded additively for a match by StateMachine.LoadGameScene, built in code: open ground of
 	/// side x side units around the origin, art blank. /Map holds Level, LevelData (characters, states,
 	/// AI actions, steps, drop view), the cameras, the spawn points with their objects and the A* grid.
 	/// Everything is built asleep and woken at once, as Unity wakes a loaded scene.

@@ -15,13 +15,14 @@ using GameCore.UI.Rewards;
 using GameCore.UI.Shop;
 using Galvaro.Tools;
 using ResourceCollection;
+using SimpleJSON;
 using UnityEngine;
 using static Host.SceneTools;
 
 namespace Host
 {
 	/// <summary>
-	/// The main scene (JOBS.md §1): what Unity loads at start, built in code.
+	/// The main scene: what Unity loads at start, built in code.
 	/// </summary>
 	public static class MainScene
 	{
@@ -33,7 +34,7 @@ namespace Host
 		const bool isReleaseVersion = false;
 
 		/// <summary>
-		/// The panels: direct children of /UI Root/Camera, each with its components (JOBS.md §1.3).
+		/// The panels: direct children of /UI Root/Camera, each with its components, as PanelPool.RegisterAll finds them.
 		/// </summary>
 		static readonly Type[][] panels =
 		{
@@ -56,10 +57,10 @@ namespace Host
 			GameObject stateMachine = Root("StateMachine");
 			GameObject uiRoot = Root("UI Root");
 			GameObject resources = Root("ResourceCollection");
-			// the scene was laid out after the config (skill tree, item models); the game reads it only once
-			CharactersStorage.Init();
+			// the scene was laid out after the config (skill tree, item models); the game loads it itself at start
+			JSONNode config = SaveLoad.LoadJSON("Config/config");
 
-			// /StateMachine: StateMachine itself is added last, once the rest is awake (JOBS.md §1.4)
+			// /StateMachine: StateMachine itself is added last, once the rest is awake
 			ActionManager actions = Add<ActionManager>(stateMachine);
 			actions.VersionCode = versionCode;
 			actions.VersionPostfix = versionPostfix;
@@ -82,11 +83,11 @@ namespace Host
 				Dress(panel);
 				panel.SetActive(false);
 			}
-			BuildPanels(camera);
+			BuildPanels(camera, config);
 			foreach (Type[] types in panels)
 				FillAll(camera.transform.Find(types[0].Name).gameObject);
 			GameObject prefabs = Child(camera, "Prefabs");
-			Prefabs.Build(prefabs);
+			Prefabs.Build(prefabs, config);
 			// templates: present but asleep, clones are made active
 			prefabs.SetActive(false);
 
@@ -111,7 +112,7 @@ namespace Host
 			Make(resources, "", typeof(CharactersCollection), typeof(ColorCollection), typeof(ShadersCollection), typeof(TweensCollection));
 			ResourceCollectionData(resources);
 
-			// Awake order of JOBS.md §1.4: ActionManager, then the UI's singletons and AudioManager, then StateMachine
+			// Awake order: ActionManager, then the UI's singletons and AudioManager, then StateMachine
 			stateMachine.SetActive(true);
 			resources.SetActive(true);
 			uiRoot.SetActive(true);
@@ -119,10 +120,10 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The scene's hand-placed parts that code finds by name, walks by position or expects beside it
-		/// (JOBS.md §1.5). Whatever is not placed here gets the default placeholder child.
+		/// The scene's hand-placed parts that code finds by name, walks by position or expects beside it.
+		/// Whatever is not placed here gets the default placeholder child.
 		/// </summary>
-		static void BuildPanels(GameObject camera)
+		static void BuildPanels(GameObject camera, JSONNode config)
 		{
 			// main menu: the locked buttons sit beside a caption and a lock overlay
 			UIMainMenu menu = Panel<UIMainMenu>(camera);
@@ -136,7 +137,7 @@ namespace Host
 			// settings: a popup that hides itself
 			Put(Panel<UISettings>(camera), "popupWindow", "");
 
-			CharacterSelection(camera);
+			CharacterSelection(camera, config);
 			// the admin buttons show only while the admin setting is on (test builds)
 			foreach (string field in new[] { "btnAdminLevelUp", "btnAdminCharReset", "btnAdminAdditem", "btnAdminInventoryClear", "btnAdminSave" })
 				Add<HideAdminElements>(Put(Panel<UICharacterSelection>(camera), field, field));
@@ -191,10 +192,10 @@ namespace Host
 		}
 
 		/// <summary>
-		/// Character selection (JOBS.md §1.5): frames, inventory grid, item and skill slots, the skill tree per
+		/// Character selection: frames, inventory grid, item and skill slots, the skill tree per
 		/// character (from the config, as the scene was laid out after it), tabs and the skill window.
 		/// </summary>
-		static void CharacterSelection(GameObject camera)
+		static void CharacterSelection(GameObject camera, JSONNode config)
 		{
 			UICharacterSelection selection = Panel<UICharacterSelection>(camera);
 			GameObject panel = selection.gameObject;
@@ -240,7 +241,7 @@ namespace Host
 			Put(selection, "labelSkillDescription", "Skills/labelSkillDescription");
 			Put(selection, "labelSkillPoints", "Skills/labelSkillPoints");
 			Put(selection, "btnSkillUpgrade", "Skills/btnSkillUpgrade");
-			SkillTree(selection.anchorSkillTree.gameObject);
+			SkillTree(selection.anchorSkillTree.gameObject, config);
 
 			// the skill window's parts are inside it
 			Put(window, "panel", "SkillWindow");
@@ -257,12 +258,12 @@ namespace Host
 		/// One branch per character, named after its id, holding a skill element per skill position
 		/// (the positions of the character's "skills" list in Config/config).
 		/// </summary>
-		static void SkillTree(GameObject tree)
+		static void SkillTree(GameObject tree, JSONNode config)
 		{
-			foreach (CharactersStorage.CharacterData character in CharactersStorage.Characters.Values)
+			foreach (JSONNode character in config["Characters"].Children)
 			{
-				GameObject branch = Child(tree, character.id.ToString());
-				for (int i = 0; i < character.skills.Length && character.skills[i] != null; i++)
+				GameObject branch = Child(tree, character["id"].Value);
+				for (int i = 0; i < character["skills"].Value.Split(',').Length; i++)
 				{
 					GameObject element = NewChild(branch, "Skill" + i);
 					element.transform.localPosition = new Vector3(-450f + 170f * (i % 4), 250f - 170f * (i / 4), 0f);

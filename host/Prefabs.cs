@@ -1,9 +1,9 @@
 using System;
 using GameCore.Common.Game.Items;
-using GameCore.Data;
 using GameCore.UI.Map;
 using GameCore.UI.Map.Abilities;
 using GameCore.UI.Prefab;
+using SimpleJSON;
 using UnityEngine;
 using static Host.SceneTools;
 
@@ -11,11 +11,11 @@ namespace Host
 {
 	/// <summary>
 	/// The templates the code clones, under /UI Root/Camera/Prefabs, each carrying its PrefabObject id
-	/// (JOBS.md §1.2) and the named children the code looks up.
+	/// and the named children the code looks up.
 	/// </summary>
 	public static class Prefabs
 	{
-		public static void Build(GameObject prefabs)
+		public static void Build(GameObject prefabs, JSONNode config)
 		{
 			// UIDialogs.InitPopup: a fading popup whose first child is its label
 			GameObject popup = Template(prefabs, "Popup", typeof(TweenAlpha));
@@ -48,9 +48,9 @@ namespace Host
 				Template(prefabs, id);
 
 			// the models of the items, by item name (Level.DropItem)
-			foreach (ItemData row in CharactersStorage.Items.Values)
+			foreach (JSONNode row in config["Items"].Children)
 			{
-				string id = row.name;
+				string id = row["name"].Value;
 				if (prefabs.transform.Find(id) == null)
 					Template(prefabs, id);
 			}

@@ -5,7 +5,7 @@ using Xunit;
 namespace GameCore.Tests
 {
 	/// <summary>
-	/// The main menu's buttons, the tooltip bubble and the music, through the start program (JOBS.md jobs 2, 7, 8, 38, 39).
+	/// The main menu's buttons, the tooltip bubble and the music, through the start program.
 	/// </summary>
 	public class MainMenuTests
 	{
@@ -13,7 +13,7 @@ namespace GameCore.Tests
 		const string bubble = "label /UI Root/Tooltip/anchor/bubble/text: ";
 
 		/// <summary>
-		/// Job 2: the exit button ends the program; the commands typed after it are not run.
+		/// UIMainMenu's exit button ends the program; the commands typed after it are not run.
 		/// </summary>
 		[Fact]
 		public void ExitButtonEndsTheProgram()
@@ -28,29 +28,31 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 8: the locks over "play with friends" and "join a clan" give the error sound and their level message;
-		/// nothing opens and nothing is saved.
+		/// UIMainMenu.SetButtonEnableStatus: the locks over "play with friends" and "join a clan" give the error sound
+		/// and their level message; nothing opens and nothing is saved. The bubble shows its text for its time (2 s)
+		/// and then goes.
 		/// </summary>
 		[Fact]
-		public void FriendsAndClanLocksShowTheirLevelMessage()
+		public void FriendsAndClanLocksShowTheirLevelMessageForItsTime()
 		{
 			using (GameProcess game = new GameProcess())
 			{
 				string[] screens = Commands.Shows(game.Run(
 					"click " + menu + "playWithFriendsButtonFrame/Lock", "show",
-					"click " + menu + "joinClanButtonFrame/Lock", "show", "quit"));
+					"click " + menu + "joinClanButtonFrame/Lock", "wait 1.5", "show", "wait 0.6", "show", "quit"));
 
 				Assert.Contains(bubble + "Чтобы играть с друзьями требуется 25 уровень\n", screens[0]);
 				Assert.Contains("sound departure_notification\n", screens[0]);
 				Assert.Contains(bubble + "Чтобы вступить в клан требуется 30 уровень\n", screens[1]);
 				Assert.Equal("panel UIMainMenu\n", Regex.Match(screens[1], "(panel .*\n)+").Value);
+				Assert.DoesNotContain("bubble", screens[2]);
 				Assert.False(File.Exists(SavedGame.PathOf(game)));
 			}
 		}
 
 		/// <summary>
-		/// Job 7: with a level gained and saved, the menu's reset button says so and rewrites the save file with
-		/// defaults: the next start shows the character at level 1 again.
+		/// CharactersStorage.ForceRewriteSaveFile: with a level gained and saved, the menu's reset button says so and
+		/// rewrites the save file with defaults: the next start shows the character at level 1 again.
 		/// </summary>
 		[Fact]
 		public void ResetSaveFileRewritesTheSaveWithDefaults()
@@ -71,24 +73,8 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 39: the tooltip bubble shows its text for its time (2 s) and then goes.
-		/// </summary>
-		[Fact]
-		public void BubbleGoesAfterItsTime()
-		{
-			using (GameProcess game = new GameProcess())
-			{
-				string[] screens = Commands.Shows(game.Run(
-					"click " + menu + "joinClanButtonFrame/Lock", "wait 1.5", "show", "wait 0.6", "show", "quit"));
-
-				Assert.Contains(bubble + "Чтобы вступить в клан требуется 30 уровень\n", screens[0]);
-				Assert.DoesNotContain("bubble", screens[1]);
-			}
-		}
-
-		/// <summary>
-		/// Job 38: the menu music plays in the menu and character selection, the battle music in a match (and not
-		/// the menu's), the menu's again after leaving the match.
+		/// AudioManager.PlayBackground: the menu music plays in the menu and character selection, the battle music in a
+		/// match (and not the menu's), the menu's again after leaving the match.
 		/// </summary>
 		[Fact]
 		public void MusicFollowsTheState()

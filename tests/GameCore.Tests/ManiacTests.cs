@@ -13,7 +13,7 @@ using Xunit;
 namespace GameCore.Tests
 {
 	/// <summary>
-	/// Jobs 23 and 24: a match played as the maniac from the start program, on the Bunker layout of
+	/// A match played as the maniac from the start program, on the Bunker layout of
 	/// host/BunkerScene.cs (the maniac starts at (40, 40), the survivors a step around (-40, -40)).
 	/// </summary>
 	public class ManiacTests
@@ -24,7 +24,7 @@ namespace GameCore.Tests
 		public static readonly string[] playManiac = { "click playManiacButton", "click btnStartGame", "wait 12" };
 
 		/// <summary>
-		/// Job 23 and the whole match: the maniac walks into the survivors and his auto hit wounds (Adrenaline, then
+		/// DamageAction and the whole match: the maniac walks into the survivors and his auto hit wounds (Adrenaline, then
 		/// Wounded) and catches them (Stunned); each is hanged at a gallows ("Маньяк поймал X") and dies after the
 		/// level's deathTime; with all four dead the match ends in the rewards "Вы убили всех!", whose XP the close
 		/// button adds to the maniac's saved profile.
@@ -60,7 +60,7 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 24, doors: near a door the maniac gets its "Выломать" button; each click walks him there and hits it
+		/// BreakDoor: near a door the maniac gets its "Выломать" button; each click walks him there and hits it
 		/// for 0.2 of its hp; the sixth hit (five leave a rounding crumb) knocks it off and the button goes.
 		/// </summary>
 		[Fact]
@@ -87,8 +87,8 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 24, skills: the admin level-up gives the points; the chainsaw (Безумие), the cleaver (Любимый тесак)
-		/// and the map (Звериное чутьё) learned with their parent skills and put in the three slots become the
+		/// The maniac's skills: the admin level-up gives the points; the chainsaw (Безумие), the cleaver (Любимый
+		/// тесак) and the map (Звериное чутьё) learned with their parent skills and put in the three slots become the
 		/// match's skill buttons. The cleaver with no survivor in range says so, in range it is thrown; the chainsaw
 		/// makes the next hit catch at once (no Adrenaline).
 		/// </summary>
@@ -131,10 +131,10 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 24, generators: with bots on, the survivors repair the generator beside them, then start the next one
-		/// and run from the coming maniac. His "Сломать" button (a quarter a hit) takes their part-done repair back to nothing; with the
-		/// Разрушитель skill in a slot, "Разрушить" hit five times undoes the repaired one: "Маньяк сломал один из
-		/// генераторов" and the counter goes back up.
+		/// BreakGenerator and DestroyGenerator: with bots on, the survivors repair the generator beside them, then
+		/// start the next one and run from the coming maniac. His "Сломать" button (a quarter a hit) takes their
+		/// part-done repair back to nothing; with the Разрушитель skill in a slot, "Разрушить" hit five times undoes
+		/// the repaired one: "Маньяк сломал один из генераторов" and the counter goes back up.
 		/// </summary>
 		[Fact]
 		public void ManiacBreaksAndDestroysGenerators()

@@ -4,15 +4,16 @@ using Xunit;
 namespace GameCore.Tests
 {
 	/// <summary>
-	/// Jobs 27, 28 and 30: spectating, leaving a match, the debug keys and the force-repair admin button.
+	/// Spectating, leaving a match, the debug keys and the force-repair admin button.
 	/// </summary>
 	public class MatchControlTests
 	{
 		/// <summary>
-		/// Job 27: the camera button turns the old top-down view into the new one that follows the player, and back.
-		/// A survivor (bots off, so the maniac bot stands still) walks into the maniac, is caught and
-		/// hanged ("Маньяк поймал вас.\nЖдите помощи."). The switch button does nothing while he lives; once he
-		/// is dead, before the match closes, it shows another survivor ("Вы наблюдаете за игроком X").
+		/// CameraController.NextPlayer and UIMap's camera button: the camera button turns the old top-down view into
+		/// the new one that follows the player, and back. A survivor (bots off, so the maniac bot stands still) walks
+		/// into the maniac, is caught and hanged ("Маньяк поймал вас.\nЖдите помощи."). The switch button does nothing
+		/// while he lives; once he is dead, before the match closes, it shows another survivor ("Вы наблюдаете за
+		/// игроком X").
 		/// </summary>
 		[Fact]
 		public void CameraButtonAndDeadSurvivorWatchesAnother()
@@ -39,7 +40,7 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 28: exit leaves the match for the main menu, with no rewards and the level gone; the item the
+		/// UIMap's exit button leaves the match for the main menu, with no rewards and the level gone; the item the
 		/// survivor had equipped is lost from the saved profile.
 		/// </summary>
 		[Fact]
@@ -69,8 +70,8 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 30, W and C: W repairs every generator (the exits open); C hangs the survivor bots where they stand,
-		/// and when they have died the match ends.
+		/// The debug keys W and C (GeneratorController.Update, Level.Update): W repairs every generator (the exits
+		/// open); C hangs the survivor bots where they stand, and when they have died the match ends.
 		/// </summary>
 		[Fact]
 		public void KeysWRepairAllAndCHangsTheBots()
@@ -92,7 +93,7 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 30, the force-repair admin button and F: the button repairs every generator as W does; F hangs the
+		/// The force-repair admin button (UIMapTopLine) and F: the button repairs every generator as W does; F hangs the
 		/// player's own maniac, which ends the match (no maniac left standing), with the title the rewards code
 		/// gives a maniac when no survivor escaped.
 		/// </summary>

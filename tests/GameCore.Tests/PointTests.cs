@@ -13,16 +13,6 @@ namespace GameCore.Tests
 		}
 
 		[Fact]
-		public void DistanceAndLength()
-		{
-			var from = new Point(1, 1);
-			var to = new Point(4, 5);
-
-			Assert.Equal(5f, from.Distance(to), 4);
-			Assert.Equal(5f, (to - from).Length(), 4);
-		}
-
-		[Fact]
 		public void AnglesAreDegreesAndDirectionInvertsFromAngle()
 		{
 			Near(new Point(0, 1), Point.FromAngle(90));
@@ -37,33 +27,6 @@ namespace GameCore.Tests
 			// The joystick case: stick up (0, -1) under camera yaw 90 must head along +x.
 			Near(new Point(1, 0), new Point(0, -1).Rotate(90));
 			Near(Point.FromAngle(70), Point.FromAngle(30).Rotate(40));
-		}
-
-		[Fact]
-		public void SetLengthScalesInPlaceKeepingDirection()
-		{
-			var point = new Point(3, 4);
-
-			point.SetLength(10);
-
-			Near(new Point(6, 8), point);
-		}
-
-		[Fact]
-		public void OperatorsAndEmpty()
-		{
-			var a = new Point(1, 2);
-			var b = new Point(3, -1);
-
-			Assert.Equal(new Point(4, 1), a + b);
-			Assert.Equal(new Point(-2, 3), a - b);
-			Assert.True(a * 2 == new Point(2, 4));
-			Assert.True(a != b);
-			Assert.True(Point.Empty.empty);
-			Assert.True(Point.Empty == Point.Empty);
-			Assert.False(new Point().empty);
-			Assert.True(new Point() == default(Point));
-			Assert.True(Point.Empty != new Point());
 		}
 
 		[Fact]

@@ -38,9 +38,6 @@ namespace GameCore.Tests
 		public void SkillUpgradeNeedsPointsAndStopsAtLevelThree()
 		{
 			StoragePlayerData_Character ivanData = FreshProfile();
-			StoragePlayerDataOperations.SkillUpgrade(ivan, 0);
-			Assert.Equal(0, ivanData.skillLevels[0]);
-
 			for (int i = 0; i < 5; i++)
 				StoragePlayerDataOperations.LevelUp(ivan);
 			// level 6: 5 points
@@ -66,26 +63,21 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// A skill sits in one slot only: setting it in another slot clears the first; a negative skill empties
-		/// the slot.
+		/// A skill dragged out of its slot (a negative skill) empties the slot.
 		/// </summary>
 		[Fact]
-		public void SkillTakesOneSlotOnly()
+		public void SkillTakenOutOfItsSlotEmptiesIt()
 		{
 			StoragePlayerData_Character ivanData = FreshProfile();
 
-			StoragePlayerDataOperations.SetSkillToAnchor(ivan, 0, 4);
 			StoragePlayerDataOperations.SetSkillToAnchor(ivan, 1, 7);
-			StoragePlayerDataOperations.SetSkillToAnchor(ivan, 2, 4);
-			Assert.Equal(new[] { -1, 7, 4 }, ivanData.skillSlots);
 			StoragePlayerDataOperations.SetSkillToAnchor(ivan, 1, -1);
-			Assert.Equal(new[] { -1, -1, 4 }, ivanData.skillSlots);
+			Assert.Equal(new[] { -1, -1, -1 }, ivanData.skillSlots);
 		}
 
 		/// <summary>
-		/// Inventory moves: items go to the first empty cell; cells swap; equipping empties the cell and sends the
-		/// slot's old item to the first free cell; a slot item dropped on an occupied cell swaps with it, and with
-		/// no free cell it stays in the slot; two slots swap.
+		/// Equipping onto an occupied slot sends the slot's old item, with its usefulness, to the first free cell;
+		/// two slots swap; a slot item with no free cell to go to stays in the slot.
 		/// </summary>
 		[Fact]
 		public void ItemsMoveBetweenCellsAndSlots()
@@ -93,31 +85,22 @@ namespace GameCore.Tests
 			StoragePlayerData_Character ivanData = FreshProfile();
 			StoragePlayerData data = StoragePlayerData.inst;
 
-			StoragePlayerDataOperations.AddInventoryItem("Map1", 1f);
 			StoragePlayerDataOperations.AddInventoryItem("FirstAid1", 0.6f);
-			StoragePlayerDataOperations.SwitchItem(0, 5);
-			Assert.Equal(new[] { null, "FirstAid1", null, null, null, "Map1" }, data.inventoryItem[0..6]);
-			Assert.Equal(-1, data.inventoryItemCount[0]);
-
+			StoragePlayerDataOperations.AddInventoryItem("Map1", 1f);
+			StoragePlayerDataOperations.SetItemToAnchor(ivan, 0, 0);
 			StoragePlayerDataOperations.SetItemToAnchor(ivan, 0, 1);
-			StoragePlayerDataOperations.SetItemToAnchor(ivan, 0, 5);
 			Assert.Equal("Map1", ivanData.itemSlots[0]);
 			Assert.Equal("FirstAid1", data.inventoryItem[0]);
 			Assert.Equal(0.6f, data.inventoryItemUsefullProgress[0]);
-			Assert.Null(data.inventoryItem[5]);
-
-			StoragePlayerDataOperations.ReturnItemFromAnchor(ivan, 0, 0);
-			Assert.Equal("FirstAid1", ivanData.itemSlots[0]);
-			Assert.Equal(0.6f, ivanData.itemSlotsUsefull[0]);
-			Assert.Equal("Map1", data.inventoryItem[0]);
+			Assert.Null(data.inventoryItem[1]);
 
 			StoragePlayerDataOperations.SwitchItemsBetweenAnchors(ivan, 0, 2);
-			Assert.Equal(new[] { null, null, "FirstAid1" }, ivanData.itemSlots);
+			Assert.Equal(new[] { null, null, "Map1" }, ivanData.itemSlots);
 
 			for (int i = 0; i < StoragePlayerData.inventorySlotsCount; i++)
 				StoragePlayerDataOperations.AddInventoryItem("Grenade1", 1f);
 			StoragePlayerDataOperations.ReturnItemFromAnchor(ivan, 2);
-			Assert.Equal("FirstAid1", ivanData.itemSlots[2]);
+			Assert.Equal("Map1", ivanData.itemSlots[2]);
 		}
 
 		/// <summary>

@@ -9,7 +9,7 @@ using Xunit;
 namespace GameCore.Tests
 {
 	/// <summary>
-	/// The player's saved profile as the program left it: the file persistentDataPath/Characters (JOBS.md §3.7).
+	/// The player's saved profile as the program left it: the file persistentDataPath/Characters (SaveLoad.SaveData).
 	/// </summary>
 	static class SavedGame
 	{
@@ -49,9 +49,9 @@ namespace GameCore.Tests
 	public class SaveLoadTests
 	{
 		/// <summary>
-		/// Job 31: what a session changes (the chosen survivor, its level, an equipped item, an equipped skill) is
-		/// saved when the player goes back to the menu, and is there when the program is started again on the same
-		/// save folder.
+		/// CharactersStorage.Save and Load: what a session changes (the chosen survivor, its level, an equipped item,
+		/// an equipped skill) is saved when the player goes back to the menu, and is there when the program is started
+		/// again on the same save folder.
 		/// </summary>
 		[Fact]
 		public void ProgressIsThereAfterARestart()

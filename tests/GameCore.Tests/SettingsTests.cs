@@ -9,7 +9,7 @@ using Xunit;
 namespace GameCore.Tests
 {
 	/// <summary>
-	/// The settings popup and the log list, through the start program (JOBS.md jobs 3-6, 31 settings, 35, 38 volumes).
+	/// The settings popup and the log list, through the start program.
 	/// </summary>
 	public class SettingsTests
 	{
@@ -22,8 +22,8 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 3: the sliders set the volumes; close puts the volumes the popup opened with back, close-and-save keeps
-		/// the new ones. Job 38/31: the next start takes the volumes from PlayerPrefs.
+		/// UISettings: the sliders set the volumes; close puts the volumes the popup opened with back, close-and-save keeps
+		/// the new ones. The next start takes the volumes from PlayerPrefs.
 		/// </summary>
 		[Fact]
 		public void SlidersSetVolumesCloseRevertsSaveKeeps()
@@ -50,8 +50,8 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 4: the joystick box goes blank and PlayerPrefs keeps touch control; in the next match the stick no
-		/// longer moves the player. Job 31: after a restart the box is still blank; ticking it again brings the stick back.
+		/// UISettings: the joystick box goes blank and PlayerPrefs keeps touch control; in the next match the stick no
+		/// longer moves the player. After a restart the box is still blank; ticking it again brings the stick back.
 		/// </summary>
 		[Fact]
 		public void JoystickToggleSwitchesControlAndIsKept()
@@ -84,8 +84,8 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 5: with the bots box cleared the bots of the next match get no AI and stay where they spawned; the
-		/// setting is held in memory only (JOBS.md 1.1), so after a restart the box is ticked again.
+		/// UISettings: with the bots box cleared the bots of the next match get no AI and stay where they spawned; the
+		/// setting is held in SettingsController only, so after a restart the box is ticked again.
 		/// </summary>
 		[Fact]
 		public void BotsToggleLeavesBotsIdleAndIsNotKept()
@@ -109,8 +109,8 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 6: the admin box hides the admin buttons of character selection and shows them again; the logs-on-screen
-		/// box is ticked. Job 31: both are still so after a restart.
+		/// UISettings: the admin box hides the admin buttons of character selection and shows them again; the logs-on-screen
+		/// box is ticked. Both are still so after a restart.
 		/// </summary>
 		[Fact]
 		public void AdminAndLogsOnScreenTogglesAreKept()
@@ -133,7 +133,7 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Jobs 6 and 35: a statistics event (the admin level-up sends lvlUp) is in the log list under All and None,
+		/// UILogList: a statistics event (the admin level-up sends lvlUp) is in the log list under All and None,
 		/// and not under Purchase or Request.
 		/// </summary>
 		[Fact]
@@ -196,8 +196,8 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 35: a statistics event is logged under None (event 14 under Purchase too); a repeat of the same id
-		/// within 0.25 s is dropped, a later one is logged; without a token nothing is sent.
+		/// Net.StatisticRequest.Send: a statistics event is logged under None (event 14 under Purchase too); a repeat
+		/// of the same id within 0.25 s is dropped, a later one is logged; without a token nothing is sent.
 		/// </summary>
 		[Fact]
 		public void StatisticsEventRepeatsWithinAQuarterSecondAreDropped()

@@ -14,7 +14,7 @@ namespace GameCore.Tests
 	public class StartTests
 	{
 		/// <summary>
-		/// Job 1: the start command, fed "show" then "quit", shows the main menu with the test build's
+		/// StateMachine.Awake: the start command, fed "show" then "quit", shows the main menu with the test build's
 		/// version label and plays the menu music.
 		/// </summary>
 		[Fact]
