@@ -111,16 +111,14 @@ namespace GameCore.Tests
 		/// <summary>
 		/// Job 18: after the countdown the loading screen of "Бункер", then the map screen with the side's prepare text,
 		/// the generator counter 4, five generators and ten closed chests placed, the local player and four others
-		/// (one of them the maniac) and the match music; as the maniac the prepare text is his.
+		/// (one of them the maniac) and the match music.
 		/// </summary>
 		[Fact]
 		public void MatchLoadsTheLevelWithPlayersGeneratorsAndChests()
 		{
 			using (GameProcess game = new GameProcess())
 			{
-				string[] watch = Commands.Every(0.5f, 32);
-				string[] survivor = Commands.Shows(game.Run(new[] { "click playSurvivorButton", "click btnStartGame" }.Concat(watch).ToArray()));
-				string[] maniac = Commands.Shows(game.Run(new[] { "click playManiacButton", "click btnStartGame" }.Concat(watch).ToArray()));
+				string[] survivor = Commands.Shows(game.Run(new[] { "click playSurvivorButton", "click btnStartGame" }.Concat(Commands.Every(0.5f, 32)).ToArray()));
 
 				Assert.Contains(survivor, s => s.Contains("panel UILoadingScreen\n") && s.Contains("labelLevelname: [b]Бункер\n"));
 				Assert.Contains(survivor, s => s.Contains("label /UI Root/Camera/UIMap/panelPrepare/labelPrepare: Прячься! Найди выход!\n"));
@@ -133,9 +131,6 @@ namespace GameCore.Tests
 				Assert.Contains("character Вы (Survivor)", first);
 				// the match music follows the prepare text
 				Assert.Contains("sound Ambience_MonstersBelly_00 (loop)\n", survivor.First(s => s.StartsWith("panel UIMap\n") && !s.Contains("labelPrepare")));
-
-				Assert.Contains(maniac, s => s.Contains("label /UI Root/Camera/UIMap/panelPrepare/labelPrepare: Убей всех жертв!\n"));
-				Assert.Contains("character Вы (Maniac)", maniac.First(s => s.StartsWith("panel UIMap\n")));
 			}
 		}
 

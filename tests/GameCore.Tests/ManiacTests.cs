@@ -60,8 +60,9 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// BreakDoor: near a door the maniac gets its "Выломать" button; each click walks him there and hits it
-		/// for 0.2 of its hp; the sixth hit (five leave a rounding crumb) knocks it off and the button goes.
+		/// BreakDoor: the match starts with the maniac's prepare text; near a door the maniac gets its "Выломать"
+		/// button; each click walks him there and hits it for 0.2 of its hp; the sixth hit (five leave a rounding
+		/// crumb) knocks it off and the button goes.
 		/// </summary>
 		[Fact]
 		public void ManiacBreaksADoorDown()
@@ -70,14 +71,17 @@ namespace GameCore.Tests
 			{
 				List<string> commands = new List<string>();
 				commands.AddRange(SurvivorMatch.botsOff);
-				commands.AddRange(playManiac);
+				commands.AddRange(new[] { "click playManiacButton", "click btnStartGame" });
+				commands.AddRange(Commands.Every(0.5f, 24));
 				// to the door at (10, 25)
 				commands.AddRange(new[] { "stick -0.894 -0.447", "wait 7", "stick 0 0", "wait 0.5", "show" });
 				for (int i = 0; i < 6; i++)
 					commands.AddRange(new[] { SurvivorMatch.abilityButton, "wait 1.1", "show", "wait 1.9" });
 				commands.Add("quit");
-				string[] shows = Commands.Shows(game.Run(commands.ToArray()));
+				string[] screens = Commands.Shows(game.Run(commands.ToArray()));
+				string[] shows = screens.Skip(24).ToArray();
 
+				Assert.Contains(screens.Take(24), s => s.Contains("label /UI Root/Camera/UIMap/panelPrepare/labelPrepare: Убей всех жертв!\n"));
 				Assert.Matches(Button("BreakDoor"), shows[0]);
 				Assert.Matches(Sound("pvp_attack"), shows[1]);
 				Assert.Matches(Button("BreakDoor"), shows[5]);

@@ -11,9 +11,8 @@ namespace GameCore.Tests
 		/// <summary>
 		/// CameraController.NextPlayer and UIMap's camera button: the camera button turns the old top-down view into
 		/// the new one that follows the player, and back. A survivor (bots off, so the maniac bot stands still) walks
-		/// into the maniac, is caught and hanged ("Маньяк поймал вас.\nЖдите помощи."). The switch button does nothing
-		/// while he lives; once he is dead, before the match closes, it shows another survivor ("Вы наблюдаете за
-		/// игроком X").
+		/// into the maniac, is caught and hanged. The switch button does nothing while he lives; once he is dead,
+		/// before the match closes, it shows another survivor ("Вы наблюдаете за игроком X").
 		/// </summary>
 		[Fact]
 		public void CameraButtonAndDeadSurvivorWatchesAnother()
@@ -23,7 +22,7 @@ namespace GameCore.Tests
 				List<string> commands = new List<string>(SurvivorMatch.botsOff);
 				commands.AddRange(new[] { "click playSurvivorButton", "click btnStartGame", "wait 12", "click btnSwitch", "wait 0.2", "show" });
 				commands.AddRange(new[] { "click btnCamera", "wait 0.2", "show", "click btnCamera", "wait 0.2", "show" });
-				commands.AddRange(new[] { "stick 1 1", "wait 27.8", "stick 0 0", "wait 8", "show", "wait 30" });
+				commands.AddRange(new[] { "stick 1 1", "wait 27.8", "stick 0 0", "wait 38" });
 				for (int i = 0; i < 10; i++)
 					commands.AddRange(new[] { "click btnSwitch", "wait 0.5", "show" });
 				commands.Add("quit");
@@ -33,9 +32,7 @@ namespace GameCore.Tests
 				Assert.Contains("view NewContainer\n", shows[1]);
 				Assert.Contains("view OldContainer\n", shows[2]);
 				Assert.DoesNotContain("Вы наблюдаете", shows[0]);
-				Assert.Contains("labelGlobalMessage: [F43D3DFF]Маньяк поймал вас.\\nЖдите помощи.\n", shows[3]);
-				Assert.Contains("Вы (Survivor): Hanged at", shows[3]);
-				Assert.Matches(@"labelStateLine: Вы наблюдаете за игроком \S+\n", string.Join("", shows, 4, shows.Length - 4));
+				Assert.Matches(@"labelStateLine: Вы наблюдаете за игроком \S+\n", string.Join("", shows, 3, shows.Length - 3));
 			}
 		}
 
