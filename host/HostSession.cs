@@ -258,7 +258,7 @@ namespace Host
 			foreach (Transform t in Everything())
 			{
 				UILabel label = t.GetComponent<UILabel>();
-				if (label == null || !label.enabled || !t.gameObject.activeInHierarchy || string.IsNullOrEmpty(label.text) || label.alpha < 0.01f)
+				if (label == null || !label.enabled || !t.gameObject.activeInHierarchy || string.IsNullOrEmpty(label.text) || Alpha(t) < 0.01f)
 					continue;
 				sb.Append("label ").Append(SceneTools.PathOf(t)).Append(": ").Append(OneLine(label.text)).Append('\n');
 			}
@@ -327,6 +327,21 @@ namespace Host
 				path = "/" + p.name + (index > 0 ? "[" + index + "]" : "") + path;
 			}
 			return path;
+		}
+
+		/// <summary>
+		/// The alpha a widget is drawn with: NGUI multiplies its own by those of the widgets and panels above it.
+		/// </summary>
+		static float Alpha(Transform t)
+		{
+			float alpha = 1f;
+			for (; t != null; t = t.parent)
+			{
+				UIRect rect = t.GetComponent<UIRect>();
+				if (rect != null)
+					alpha *= rect.alpha;
+			}
+			return alpha;
 		}
 
 		static string OneLine(string text)

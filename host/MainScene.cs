@@ -85,6 +85,9 @@ namespace Host
 			BuildPanels(camera);
 			foreach (Type[] types in panels)
 				FillAll(camera.transform.Find(types[0].Name).gameObject);
+			// the lobby's cards and countdown fade in from nothing
+			foreach (TweenAlpha fade in Panel<UILobby>(camera).gameObject.GetComponentsInChildren<TweenAlpha>(true))
+				fade.from = 0f;
 			GameObject prefabs = Child(camera, "Prefabs");
 			Prefabs.Build(prefabs);
 			// templates: present but asleep, clones are made active

@@ -199,8 +199,9 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 15: the admin buttons level up (with the level-up panel), add an item, save; then, after a restart,
-		/// reset the character, clear the inventory and the item slots, and save again.
+		/// Job 15: the admin buttons level up (with the level-up panel; the title and the EXP line follow), add an item,
+		/// save; then, after a restart, reset the character (title and EXP line back to level 1), clear the inventory and
+		/// the item slots, and save again.
 		/// </summary>
 		[Fact]
 		public void AdminButtonsChangeAndSaveTheProfile()
@@ -221,6 +222,7 @@ namespace GameCore.Tests
 				Assert.Contains("panel UILevelUp\n", screen);
 				Assert.Contains("UILevelUp/characterSurvival/labelLevelNum: 2\n", screen);
 				Assert.Contains("labelTitleText: [8d8d8b]Иван [-]2 уровень\n", screen);
+				Assert.Contains("expValue: [EXP 0/500]\n", screen);
 				Assert.Equal(2, saved.dictionaryCharacters[0].level);
 				Assert.NotNull(saved.inventoryItem[1]);
 				Assert.NotNull(saved.dictionaryCharacters[0].itemSlots[0]);
@@ -236,6 +238,7 @@ namespace GameCore.Tests
 				saved = SavedGame.Read(game);
 
 				Assert.Contains("labelTitleText: [8d8d8b]Иван [-]1 уровень\n", screen);
+				Assert.Contains("expValue: [EXP 0/400]\n", screen);
 				Assert.Contains("no object Items/Grid/InventoryElement_1/ItemElement(Clone)/Ico\n", screen);
 				Assert.Equal(1, saved.dictionaryCharacters[0].level);
 				Assert.All(saved.inventoryItem, Assert.Null);

@@ -73,8 +73,9 @@ namespace GameCore.Tests
 	{
 		/// <summary>
 		/// Job 17: the start button saves and opens the lobby with "Вы" among the cards; bots join over time and the
-		/// counter "Игроков в очереди: n из 5" climbs to 5; only then does the countdown show, 2, 1, 0 (test build) with
-		/// heartbeats, and the match starts by itself.
+		/// counter "Игроков в очереди: n из 5" climbs to 5, a card showing nothing until its player has joined; only then
+		/// does the countdown show, 2, 1, 0 (test build) with heartbeats, and the match starts by itself. Watched frame by
+		/// frame.
 		/// </summary>
 		[Fact]
 		public void LobbyFillsCountsDownAndStartsTheMatch()
@@ -82,7 +83,7 @@ namespace GameCore.Tests
 			using (GameProcess game = new GameProcess())
 			{
 				List<string> commands = new List<string> { "click playSurvivorButton", "click btnStartGame", "show" };
-				commands.AddRange(Commands.Every(0.5f, 32));
+				commands.AddRange(Commands.Every(1f / 30f, 480));
 				string[] screens = Commands.Shows(game.Run(commands.ToArray()));
 
 				Assert.Contains("panel UILobby\n", screens[0]);
@@ -90,10 +91,13 @@ namespace GameCore.Tests
 				Assert.True(File.Exists(SavedGame.PathOf(game)));
 				List<int> counts = new List<int>();
 				List<string> timer = new List<string>();
+				int cards = 0;
 				foreach (string screen in screens.TakeWhile(s => s.Contains("panel UILobby\n")))
 				{
 					int count = int.Parse(Regex.Match(screen, @"labelCounter: Игроков в очереди: (\d) из 5\n").Groups[1].Value);
 					counts.Add(count);
+					cards = Regex.Matches(screen, @"playerSurvivals\d/labelPlayerName: ").Count;
+					Assert.True(cards <= count, screen);
 					Match t = Regex.Match(screen, @"objTimerAnchor/labelTimer: (\d)\n");
 					Assert.True(count == 5 || !t.Success, screen);
 					if (t.Success && (timer.Count == 0 || timer[timer.Count - 1] != t.Groups[1].Value))
@@ -102,6 +106,7 @@ namespace GameCore.Tests
 				Assert.True(counts[0] < 5);
 				Assert.Equal(counts.OrderBy(c => c), counts);
 				Assert.Equal(5, counts[counts.Count - 1]);
+				Assert.Equal(4, cards);
 				Assert.Equal(new[] { "2", "1", "0" }, timer);
 				Assert.Contains(screens, s => s.Contains("sound heartbeat\n"));
 				Assert.Contains("panel UIMap\n", screens[screens.Length - 1]);

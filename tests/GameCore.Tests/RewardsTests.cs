@@ -14,7 +14,8 @@ namespace GameCore.Tests
 		/// <summary>
 		/// A lost match: the player walks into the (idle) maniac, whose auto hit wounds then catches him; hanged, he
 		/// dies after the level's time and the match ends with the maniac's laugh and "Вас убили"; nothing was earned, so
-		/// the button says "Далее" and closing leaves level and XP as they were, with no level-up panel.
+		/// the button says "Далее" and closing leaves level and XP as they were, with no level-up panel. A second match
+		/// in a row (the maniac's, ended at once with F) lists only its own rewards.
 		/// </summary>
 		[Fact]
 		public void LostMatchEarnsNothing()
@@ -26,7 +27,8 @@ namespace GameCore.Tests
 				commands.AddRange(SurvivorMatch.Walk(1, 1, 112));
 				commands.AddRange(new[] { "wait 6", "show", "wait 30", "show" });
 				commands.AddRange(Commands.Every(1, 14));
-				commands.AddRange(new[] { "click btnClose", "wait 1", "show", "quit" });
+				commands.AddRange(new[] { "click btnClose", "wait 1", "show" });
+				commands.AddRange(new[] { "click btnBack", "click playManiacButton", "click btnStartGame", "wait 16", "key F", "wait 6", "show", "quit" });
 				string[] screens = Commands.Shows(game.Run(commands.ToArray()));
 				string end = string.Join("", screens.Skip(2).Take(14));
 				string rewards = screens[15];
@@ -44,6 +46,8 @@ namespace GameCore.Tests
 				Assert.StartsWith("panel UICharacterSelection\n", closed);
 				Assert.DoesNotContain("panel UILevelUp\n", closed);
 				Assert.Contains("expValue: [EXP 0/400]\n", closed);
+				Assert.Contains("labelReward: Ранено игроков: ", screens[17]);
+				Assert.DoesNotContain("Починено генераторов", screens[17]);
 				StoragePlayerData_Character ivan = SavedGame.Read(game).dictionaryCharacters[0];
 				Assert.Equal(1, ivan.level);
 				Assert.Equal(0, ivan.exp);

@@ -307,11 +307,11 @@ namespace GameCore.UI.CharacterSelection
                     AudioManager.Play(AudioList.MenuClick);
                     DeselectSkill();
                     StoragePlayerDataOperations.LevelUp(characterSelected.charId);
-                    // The level label is refreshed before UpdateCharacterTitle, because the title
+                    // The level label is refreshed before SelectCharacter, because the title
                     // is built from that label's text.
                     characterSelected.labelLevel.text = StoragePlayerDataOperations.GetCharLevel(characterSelected.charId).ToString();
                     instance.PrepareSkillDescription();
-                    instance.UpdateCharacterTitle();
+                    instance.SelectCharacter(characterSelected);
                     UICharacterSelection_SkillElement.TotalUpdate();
                     UILevelUp.instance.Init(characterSelected.charId);
                 }));
@@ -325,7 +325,7 @@ namespace GameCore.UI.CharacterSelection
                     StoragePlayerDataOperations.SetNull(characterSelected.charId);
                     characterSelected.labelLevel.text = StoragePlayerDataOperations.GetCharLevel(characterSelected.charId).ToString();
                     instance.PrepareSkillDescription();
-                    instance.UpdateCharacterTitle();
+                    instance.SelectCharacter(characterSelected);
                     UICharacterSelection_SkillElement.TotalUpdate();
                     UICharacterSelection_SkillAnchor.TotalReset();
                 }));

@@ -125,6 +125,7 @@ namespace GameCore.UI.Rewards
             // this id.
             charId = Level.playerCharacter.state.character.id;
             totalRewardExp = 0;
+            labelReward.text = "";
 
 			// Обработка сразу текста, в котором будет написана награда
 			// Обработка очков в процессе работы
