@@ -8,14 +8,15 @@ using static GameCore.Tests.MainMenuTests;
 namespace GameCore.Tests
 {
 	/// <summary>
-	/// Jobs 9-16: the character selection screen as a user runs it from the start program.
+	/// UICharacterSelection: the character selection screen as a user runs it from the start program.
 	/// </summary>
 	public class CharacterSelectionTests
 	{
 		/// <summary>
-		/// Job 9: each side opens character selection with a frame per character of that side, the title, the EXP
-		/// line and the gold; the survivor has the Items tab (open first), the maniac has none and starts on Skills.
-		/// The Items and Skills tabs switch what is shown; Clothes and Shop stay locked and say why (job 8).
+		/// UICharacterSelection.InitScreen: each side opens character selection with a frame per character of that
+		/// side, the title, the EXP line and the gold; the survivor has the Items tab (open first), the maniac has none
+		/// and starts on Skills. The Items and Skills tabs switch what is shown; Clothes and Shop stay locked and say
+		/// why.
 		/// </summary>
 		[Fact]
 		public void EachSideOpensItsCharactersAndTabs()
@@ -52,8 +53,8 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 10: a click on a frame selects that character (title, EXP line of its level) and stores the choice;
-		/// a closed frame only says it is not available.
+		/// UICharacterSelection.SelectCharacter: a click on a frame selects that character (title, EXP line of its
+		/// level) and stores the choice; a closed frame only says it is not available.
 		/// </summary>
 		[Fact]
 		public void PickingACharacterShowsAndStoresIt()
@@ -84,8 +85,8 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 11: an item dragged to another inventory cell, onto an item slot, and from the slot onto an occupied
-		/// cell (the two swap) is moved in the saved data.
+		/// StoragePlayerDataOperations' item moves: an item dragged to another inventory cell, onto an item slot, and
+		/// from the slot onto an occupied cell (the two swap) is moved in the saved data.
 		/// </summary>
 		[Fact]
 		public void DraggedItemsMoveInTheSavedData()
@@ -116,7 +117,8 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 12: a long press on an item shows its title and description from the config; a short tap does not.
+		/// TooltipManager.ShowItemDescription: a long press on an item shows its title and description from the config;
+		/// a short tap does not.
 		/// </summary>
 		[Fact]
 		public void LongPressShowsItemDescription()
@@ -139,8 +141,8 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 13: the skill window upgrades the selected skill when the rules allow and otherwise says why: no
-		/// points, a parent skill not higher, the level cap.
+		/// UICharacterSelection_SkillWindow.Upgrade: the skill window upgrades the selected skill when the rules allow
+		/// and otherwise says why: no points, a parent skill not higher, the level cap.
 		/// </summary>
 		[Fact]
 		public void SkillWindowUpgradesOrSaysWhyNot()
@@ -171,8 +173,8 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 14: a learned skill dragged onto a slot is equipped there, and moved when dragged onto another slot
-		/// (one slot only); a skill not learned yet cannot be dragged.
+		/// StoragePlayerDataOperations.SetSkillToAnchor: a learned skill dragged onto a slot is equipped there, and
+		/// moved when dragged onto another slot (one slot only); a skill not learned yet cannot be dragged.
 		/// </summary>
 		[Fact]
 		public void DraggedSkillTakesOneSlot()
@@ -199,9 +201,9 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 15: the admin buttons level up (with the level-up panel; the title and the EXP line follow), add an item,
-		/// save; then, after a restart, reset the character (title and EXP line back to level 1), clear the inventory and
-		/// the item slots, and save again.
+		/// UICharacterSelection.InitButtons: the admin buttons level up (with the level-up panel; the title and the EXP
+		/// line follow), add an item, save; then, after a restart, reset the character (title and EXP line back to
+		/// level 1), clear the inventory and the item slots, and save again.
 		/// </summary>
 		[Fact]
 		public void AdminButtonsChangeAndSaveTheProfile()
@@ -247,7 +249,7 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 16: back returns to the main menu and saves.
+		/// UICharacterSelection's back button returns to the main menu and saves.
 		/// </summary>
 		[Fact]
 		public void BackReturnsToTheMenu()

@@ -72,10 +72,10 @@ namespace GameCore.Tests
 	public class LobbyAndMatchTests
 	{
 		/// <summary>
-		/// Job 17: the start button saves and opens the lobby with "Вы" among the cards; bots join over time and the
-		/// counter "Игроков в очереди: n из 5" climbs to 5, a card showing nothing until its player has joined; only then
-		/// does the countdown show, 2, 1, 0 (test build) with heartbeats, and the match starts by itself. Watched frame by
-		/// frame.
+		/// UILobby: the start button saves and opens the lobby with "Вы" among the cards; bots join over time and the
+		/// counter "Игроков в очереди: n из 5" climbs to 5, a card showing nothing until its player has joined; only
+		/// then does the countdown show, 2, 1, 0 (test build) with heartbeats, and the match starts by itself. Watched
+		/// frame by frame.
 		/// </summary>
 		[Fact]
 		public void LobbyFillsCountsDownAndStartsTheMatch()
@@ -114,9 +114,9 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 18: after the countdown the loading screen of "Бункер", then the map screen with the side's prepare text,
-		/// the generator counter 4, five generators and ten closed chests placed, the local player and four others
-		/// (one of them the maniac) and the match music.
+		/// StateMachine.LoadGameScene and Level.StartLevel: after the countdown the loading screen of "Бункер", then
+		/// the map screen with the side's prepare text, the generator counter 4, five generators and ten closed chests
+		/// placed, the local player and four others (one of them the maniac) and the match music.
 		/// </summary>
 		[Fact]
 		public void MatchLoadsTheLevelWithPlayersGeneratorsAndChests()
@@ -140,9 +140,9 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 19: with the joystick (the default) the stick walks the player the way it is pushed; with touch control
-		/// chosen in the settings (kept for the next start) there is no stick and a tap right of the screen's middle walks
-		/// the player east.
+		/// MoveController: with the joystick (the default) the stick walks the player the way it is pushed; with touch
+		/// control chosen in the settings (kept for the next start) there is no stick and a tap right of the screen's
+		/// middle walks the player east.
 		/// </summary>
 		[Fact]
 		public void StickAndTapMoveThePlayer()

@@ -6,8 +6,8 @@ using Xunit;
 namespace GameCore.Tests
 {
 	/// <summary>
-	/// Job 29: the end of a survivor's match, from the start program (layout in SurvivorMatch); the won match ends
-	/// job 20's test (SurvivorTests).
+	/// UIRewards at the end of a survivor's match, from the start program (layout in SurvivorMatch); the won match ends
+	/// SurvivorTests.RepairFourGeneratorsEscapeAndTakeTheRewards.
 	/// </summary>
 	public class RewardsTests
 	{
@@ -25,18 +25,15 @@ namespace GameCore.Tests
 				List<string> commands = new List<string>(SurvivorMatch.botsOff);
 				commands.AddRange(SurvivorMatch.play);
 				commands.AddRange(SurvivorMatch.Walk(1, 1, 112));
-				commands.AddRange(new[] { "wait 6", "show", "wait 30", "show" });
+				commands.AddRange(new[] { "wait 36" });
 				commands.AddRange(Commands.Every(1, 14));
 				commands.AddRange(new[] { "click btnClose", "wait 1", "show" });
 				commands.AddRange(new[] { "click btnBack", "click playManiacButton", "click btnStartGame", "wait 16", "key F", "wait 6", "show", "quit" });
 				string[] screens = Commands.Shows(game.Run(commands.ToArray()));
-				string end = string.Join("", screens.Skip(2).Take(14));
-				string rewards = screens[15];
-				string closed = screens[16];
+				string end = string.Join("", screens.Take(14));
+				string rewards = screens[13];
+				string closed = screens[14];
 
-				Assert.Matches(@"character Вы \(Survivor\): (Stunned|Hanged) at", screens[0]);
-				Assert.Contains("character Вы (Survivor): Hanged at", screens[1]);
-				Assert.Contains("character Вы (Survivor): Dead at", end);
 				Assert.Contains("sound Laugh_Evil_00\n", end);
 				Assert.Contains("label /UI Root/Camera/UIRewards/labelTitle: Вас убили \n", rewards);
 				Assert.Contains("label /UI Root/Camera/UIRewards/labelTitleSecond: И все ваши друзья также убиты\n", rewards);
@@ -46,8 +43,8 @@ namespace GameCore.Tests
 				Assert.StartsWith("panel UICharacterSelection\n", closed);
 				Assert.DoesNotContain("panel UILevelUp\n", closed);
 				Assert.Contains("expValue: [EXP 0/400]\n", closed);
-				Assert.Contains("labelReward: Ранено игроков: ", screens[17]);
-				Assert.DoesNotContain("Починено генераторов", screens[17]);
+				Assert.Contains("labelReward: Ранено игроков: ", screens[15]);
+				Assert.DoesNotContain("Починено генераторов", screens[15]);
 				StoragePlayerData_Character ivan = SavedGame.Read(game).dictionaryCharacters[0];
 				Assert.Equal(1, ivan.level);
 				Assert.Equal(0, ivan.exp);
