@@ -19,7 +19,7 @@ namespace Host
 {
 	/// <summary>
 	/// The "Bunker" scene, loaded additively for a match (JOBS.md §1.5), built in code: open ground of
-	/// side x side units around the origin, art blank. /Map holds Level, LevelData (characters, states,
+	/// side x side units around the origin, walled round, art blank. /Map holds Level, LevelData (characters, states,
 	/// AI actions, steps, drop view), the cameras, the spawn points with their objects and the A* grid.
 	/// Everything is built asleep and woken at once, as Unity wakes a loaded scene.
 	/// </summary>
@@ -47,7 +47,7 @@ namespace Host
 		static readonly Vector3[] chestSpots =
 		{
 			new Vector3(-43.5f, 0, -40), new Vector3(-15, 0, -35), new Vector3(-25, 0, -5), new Vector3(-10, 0, 20), new Vector3(0, 0, -20),
-			new Vector3(10, 0, 10), new Vector3(20, 0, -40), new Vector3(25, 0, 20), new Vector3(35, 0, -15), new Vector3(10, 0, 40),
+			new Vector3(12, 0, 6), new Vector3(20, 0, -40), new Vector3(25, 0, 20), new Vector3(35, 0, -15), new Vector3(10, 0, 40),
 		};
 		static readonly Vector3[] gallowsSpots = { new Vector3(0, 0, 20), new Vector3(20, 0, -10), new Vector3(-20, 0, -15), new Vector3(25, 0, 30) };
 		static readonly Vector3[] doorSpots = { new Vector3(-10, 0, -30), new Vector3(10, 0, 25), new Vector3(-30, 0, -5), new Vector3(35, 0, -35) };
@@ -247,6 +247,14 @@ namespace Host
 			Add<BoxCollider>(ground).size = new Vector3(side, 0.2f, side);
 			Add<MeshRenderer>(ground);
 
+			// the level is walled all round
+			GameObject walls = NewChild(map, "Walls");
+			for (int i = 0; i < 4; i++)
+			{
+				Quaternion rotation = Quaternion.Euler(0f, 90f * i, 0f);
+				Wall(walls, "Wall" + i, rotation * new Vector3(0f, 0f, side * 0.5f + 0.25f), rotation, side + 1f);
+			}
+
 			// one walkable node per unit over the ground (AIMemory reads graphs[0] as a GridGraph)
 			GridGraph grid = new GridGraph();
 			grid.center = Vector3.zero;
@@ -322,7 +330,7 @@ namespace Host
 			for (int i = 0; i < doorSpots.Length; i++)
 				Door(doors, i, doorSpots[i]);
 
-			// two gates near the edges, each with its exit just beyond (far enough that one escapes only past the gate)
+			// two gates near the edges, each in a wall across the level with its exit just beyond: one escapes only through the gate
 			GameObject gates = NewChild(spawns, "Gates");
 			GameObject exits = NewChild(spawns, "Exits");
 			float edge = side * 0.5f;
@@ -393,6 +401,7 @@ namespace Host
 			go.transform.position = position;
 			DoorController door = Add<DoorController>(go);
 			GameObject leaf = NewChild(go, "Leaf");
+			leaf.transform.localPosition = Vector3.zero;
 			Box(leaf, new Vector3(2f, 3f, 0.2f), "Doors");
 			TweenRotation tween = Add<TweenRotation>(leaf);
 			tween.to = new Vector3(0f, 90f, 0f);
@@ -403,7 +412,19 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A gate (rotated by yaw) and, 7 units beyond it, the exit tagged "Exit" (EscapeAction: within 5 units).
+		/// A wall along the rotation's x axis, centred at position: length long, 4 high, 0.5 thick.
+		/// </summary>
+		static void Wall(GameObject parent, string name, Vector3 position, Quaternion rotation, float length)
+		{
+			GameObject wall = NewChild(parent, name);
+			wall.transform.position = position;
+			wall.transform.rotation = rotation;
+			Box(wall, new Vector3(length, 4f, 0.5f), "Walls");
+		}
+
+		/// <summary>
+		/// A gate (rotated by yaw), the wall on both sides of it out past the level's edge and, 7 units beyond it,
+		/// the exit tagged "Exit" (EscapeAction: within 5 units).
 		/// </summary>
 		static void Gate(GameObject gates, GameObject exits, int index, Vector3 position, float yaw)
 		{
@@ -412,6 +433,8 @@ namespace Host
 			go.transform.rotation = rotation;
 			GateController gate = Add<GateController>(go);
 			gate.collider = Box(go, new Vector3(6f, 4f, 0.5f), "Walls");
+			Wall(gates, "Gate" + index + "WallLeft", position + rotation * new Vector3(-3f - side * 0.5f, 0f, 0f), rotation, side);
+			Wall(gates, "Gate" + index + "WallRight", position + rotation * new Vector3(3f + side * 0.5f, 0f, 0f), rotation, side);
 			gate.animator = Add<Animator>(NewChild(go, "Leaves"));
 			gate.duration = 10f;
 

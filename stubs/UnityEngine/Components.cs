@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: physics, rendering, audio, animation and camera components that hold what is set.
+// Stand-in for the Unity engine: physics (a character controller stops at colliders), rendering, audio, animation and camera components that hold what is set.
 using System;
 using System.Collections.Generic;
 
@@ -31,21 +31,32 @@ namespace UnityEngine
 
 		public static void IgnoreCollision(Collider collider1, Collider collider2)
 		{
+			collider1.ignored.Add(collider2);
+			collider2.ignored.Add(collider1);
 		}
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
+		internal readonly HashSet<Collider> ignored = new HashSet<Collider>();
+		// every collider made, for the character controllers' moves (which drop the destroyed ones)
+		internal static readonly List<Collider> all = new List<Collider>();
+
+		public Collider()
+		{
+			all.Add(this);
+		}
 
 		public Bounds bounds
 		{
-			get { return new Bounds(transform.position, LocalSize(transform.lossyScale)); }
+			get { return new Bounds(transform.position, WorldSize()); }
 		}
 
-		internal virtual Vector3 LocalSize(Vector3 scale)
+		// an upright shape, its scale for size: turning it round doesn't change its box
+		internal virtual Vector3 WorldSize()
 		{
-			return scale;
+			return transform.lossyScale;
 		}
 	}
 
@@ -53,11 +64,16 @@ namespace UnityEngine
 	{
 		public Vector3 size = Vector3.one;
 
-		internal override Vector3 LocalSize(Vector3 scale)
+		// the box scaled and turned by its transform, then boxed along the world axes
+		internal override Vector3 WorldSize()
 		{
 			var s = size;
-			s.Scale(scale);
-			return s;
+			s.Scale(transform.lossyScale);
+			var r = transform.rotation;
+			var x = r * new Vector3(s.x, 0f, 0f);
+			var y = r * new Vector3(0f, s.y, 0f);
+			var z = r * new Vector3(0f, 0f, s.z);
+			return new Vector3(Math.Abs(x.x) + Math.Abs(y.x) + Math.Abs(z.x), Math.Abs(x.y) + Math.Abs(y.y) + Math.Abs(z.y), Math.Abs(x.z) + Math.Abs(y.z) + Math.Abs(z.z));
 		}
 	}
 
@@ -67,12 +83,43 @@ namespace UnityEngine
 
 	public class CharacterController : Collider
 	{
-		// moves along the ground at speed * Time.deltaTime; y is ignored
+		// moves along the ground at speed * Time.deltaTime (y is ignored), along x and then along z; each part is
+		// taken only if it brings the controller's box into no solid box it was not in already, so it stops at
+		// walls and slides along them
 		public bool SimpleMove(Vector3 speed)
 		{
-			speed.y = 0f;
-			transform.position += speed * Time.deltaTime;
+			if (speed.x == 0f && speed.z == 0f) return true;
+			var solid = new List<Bounds>();
+			int decors = LayerMask.NameToLayer("Decors");
+			all.RemoveAll(c => c.destroyed);
+			foreach (var c in all)
+			{
+				// other characters are no obstacle here; the "Decors" layer collides with nothing
+				if (c.enabled && !(c is CharacterController) && c.gameObject.layer != decors && !ignored.Contains(c) && c.gameObject.activeInHierarchy)
+					solid.Add(c.bounds);
+			}
+			Step(new Vector3(speed.x * Time.deltaTime, 0f, 0f), solid);
+			Step(new Vector3(0f, 0f, speed.z * Time.deltaTime), solid);
 			return true;
+		}
+
+		void Step(Vector3 step, List<Bounds> solid)
+		{
+			var from = bounds;
+			var to = new Bounds(from.center + step, from.size);
+			foreach (var b in solid)
+			{
+				if (Overlap(b, to) && !Overlap(b, from)) return;
+			}
+			transform.position += step;
+		}
+
+		// the boxes share some volume (touching faces don't)
+		static bool Overlap(Bounds a, Bounds b)
+		{
+			var d = a.center - b.center;
+			var s = (a.size + b.size) * 0.5f;
+			return Math.Abs(d.x) < s.x && Math.Abs(d.y) < s.y && Math.Abs(d.z) < s.z;
 		}
 	}
 

@@ -10,7 +10,9 @@ namespace GameCore.Tests
 	/// <summary>
 	/// Commands of a survivor's match from the start program, on the Bunker layout of host/BunkerScene.cs: the survivors
 	/// start a step around (-40, -40), a chest lies 2.5 to 4.5 units west of them, the first generator at (-40, -31),
-	/// the next ones at (-28, -20), (-20, 10) and (-5, 30), the north exit at (-25, 48) beyond its gate.
+	/// the next ones at (-28, -20), (-20, 10) and (-5, 30), the north exit at (-25, 48) beyond its gate at z = 41. Walls
+	/// close the level at ±50 and on both sides of the gate; walls, gates, closed doors, generators and chests stop a walk,
+	/// so a walk into a corner (or a generator) ends in the same place from each start.
 	/// </summary>
 	static class SurvivorMatch
 	{
@@ -30,30 +32,45 @@ namespace GameCore.Tests
 		public const string abilityButton = "click anchor/AbilityButton(Clone)/container/button";
 
 		/// <summary>
-		/// Pushes the stick along (x, y) for the time it takes to cover distance units at the survivor's speed (4).
+		/// Pushes the stick along (x, y) for the time it takes to cover distance units at the survivor's speed (4), for
+		/// each (x, y, distance) given in turn.
 		/// </summary>
-		public static string[] Walk(float x, float y, float distance)
+		public static string[] Walk(params float[] legs)
 		{
-			float length = (float)System.Math.Sqrt(x * x + y * y);
-			return new[] { "stick " + Commands.Number(x / length) + " " + Commands.Number(y / length), "wait " + Commands.Number(distance / 4f), "stick 0 0" };
+			List<string> commands = new List<string>();
+			for (int i = 0; i < legs.Length; i += 3)
+			{
+				float x = legs[i], y = legs[i + 1];
+				float length = (float)System.Math.Sqrt(x * x + y * y);
+				commands.AddRange(new[] { "stick " + Commands.Number(x / length) + " " + Commands.Number(y / length), "wait " + Commands.Number(legs[i + 2] / 4f), "stick 0 0" });
+			}
+			return commands.ToArray();
 		}
 
 		/// <summary>
-		/// With the bots off: to each of the four generators by stick, its button, 40 s of repair (a show after each
-		/// repair), then the stick to the north exit and a show on the rewards screen.
+		/// Into the level's south-west corner, from each start.
+		/// </summary>
+		public static readonly float[] toCorner = { -1, -1, 20 };
+
+		/// <summary>
+		/// With the bots off: from the south-west corner east and north into each of the four generators by stick, its
+		/// button, 40 s of repair (a show after each repair), then 10 s for the gate to open, the stick west and north
+		/// through it to the exit and a show on the rewards screen.
 		/// </summary>
 		public static string[] WholeMatch()
 		{
 			List<string> commands = new List<string>();
 			commands.AddRange(botsOff);
 			commands.AddRange(play);
-			float[][] legs = { new float[] { 0, 1, 8 }, new float[] { 12, 11, 16.3f }, new float[] { 8, 30, 31 }, new float[] { 15, 20, 25 } };
+			float[][] legs = { toCorner.Concat(new float[] { 1, 0, 9.5f, 0, 1, 20 }).ToArray(), new float[] { 1, 0, 11, 0, 1, 12 },
+				new float[] { 1, 0, 7.5f, 0, 1, 31 }, new float[] { 1, 0, 14.5f, 0, 1, 21 } };
 			foreach (float[] leg in legs)
 			{
-				commands.AddRange(Walk(leg[0], leg[1], leg[2]));
+				commands.AddRange(Walk(leg));
 				commands.AddRange(new[] { "show", abilityButton, "wait 41", "show" });
 			}
-			commands.AddRange(Walk(-20, 18, 27));
+			commands.Add("wait 10");
+			commands.AddRange(Walk(-1, 0, 20, 0, 1, 18));
 			commands.AddRange(new[] { "show", "wait 6", "show" });
 			return commands.ToArray();
 		}

@@ -148,9 +148,9 @@ namespace GameCore.Tests
 					commands.AddRange(Commands.Learn(100, skill));
 				commands.Add("drag Skills/Tree/100/Skill6/SkillFramePrefab/Ico Skills/SkillAnchor_0");
 				commands.AddRange(new[] { "click btnStartGame", "wait 12" });
-				// to the generator at (-28, -20), then on to the repaired one at (-40, -31)
+				// to the generator at (-28, -20), then south round it and on to the repaired one at (-40, -31)
 				commands.AddRange(new[] { "stick -0.748 -0.664", "wait 20.5", "stick 0 0", "wait 0.3", "show", SurvivorMatch.abilityButton, "wait 3", SurvivorMatch.abilityButton, "wait 3", "show" });
-				commands.AddRange(new[] { "stick -0.737 -0.676", "wait 3", "stick 0 0", "wait 0.3", "show" });
+				commands.AddRange(new[] { "stick 0 -1", "wait 0.4", "stick -0.834 -0.552", "wait 3", "stick 0 0", "wait 0.3", "show" });
 				for (int i = 0; i < 5; i++)
 					commands.AddRange(new[] { SurvivorMatch.abilityButton, "wait 3" });
 				commands.AddRange(new[] { "show", "quit" });

@@ -71,7 +71,36 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 21: the chest's "Unlock" button opens it in 5 s (after a step there); its item is picked up by itself ("Найден предмет") into the
+		/// Job 20, the gate: with no generator repaired, the walk north to the exit stops at the closed gate (walls close
+		/// the way round it) and nobody escapes; the debug key W repairs every generator, the gate opens in 10 s and the
+		/// same walk escapes: "Вы спаслись!".
+		/// </summary>
+		[Fact]
+		public void TheClosedGateStopsTheWayOutTillTheGeneratorsAreRepaired()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				List<string> commands = new List<string>(SurvivorMatch.botsOff);
+				commands.AddRange(SurvivorMatch.play);
+				// into the north-west corner, east along the wall to the gate, then north
+				commands.AddRange(SurvivorMatch.Walk(-1, 1, 120, 1, 0, 24.5f, 0, 1, 8));
+				commands.AddRange(new[] { "show", "key W", "wait 11" });
+				commands.AddRange(SurvivorMatch.Walk(0, 1, 8));
+				commands.AddRange(new[] { "wait 6", "show", "quit" });
+				string[] screens = Commands.Shows(game.Run(commands.ToArray()));
+
+				float[] atGate = SurvivorMatch.Position(screens[0]);
+				Assert.InRange(atGate[0], -27.5f, -22.5f);
+				Assert.InRange(atGate[1], 39.5f, 41f);
+				Assert.Contains("character Вы (Survivor): Normal at", screens[0]);
+				Assert.Contains("label /UI Root/Camera/UIMap/generators/counter: 4\n", screens[0]);
+				Assert.Contains("panel UIRewards\n", screens[1]);
+				Assert.Contains("label /UI Root/Camera/UIRewards/labelTitle: Вы спаслись!\n", screens[1]);
+			}
+		}
+
+		/// <summary>
+		/// Job 21: the chest's "Unlock" button opens it in 5 s (the player walked to its side); its item is picked up by itself ("Найден предмет") into the
 		/// first item button; a click uses it (each kind answers its own way); a long press dragged away drops it, and
 		/// standing by it the player picks it up again.
 		/// </summary>
@@ -83,6 +112,8 @@ namespace GameCore.Tests
 				const string item = "Items/slot0/ItemButton(Clone)/button";
 				List<string> commands = new List<string>(SurvivorMatch.botsOff);
 				commands.AddRange(SurvivorMatch.play);
+				// from the corner to the chest's east side, where its item drops
+				commands.AddRange(SurvivorMatch.Walk(SurvivorMatch.toCorner.Concat(new float[] { 1, 0, 7.1f, 0, 1, 9.3f }).ToArray()));
 				commands.AddRange(new[] { "show", SurvivorMatch.abilityButton, "wait 8", "show", "click " + item, "show",
 					"drag " + item + " panelMain 0.5", "show", "wait 1", "show", "quit" });
 				string[] screens = Commands.Shows(game.Run(commands.ToArray()));

@@ -1,5 +1,5 @@
 // Stand-in for the A* Pathfinding Project: paths (Path, ABPath, MultiTargetPath, RandomPath, FleePath).
-// No grid search: a path is the straight line between its end points.
+// A path from a point to a point goes straight, or round the unwalkable cells of the level's grid (GridGraph.Route).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -45,7 +45,8 @@ namespace Pathfinding
 	}
 
 	/// <summary>
-	/// A path from startPoint straight to endPoint.
+	/// A path from startPoint to endPoint: over the first graph when it is a grid (GridGraph.Route), else
+	/// or when the grid has no walk there, straight.
 	/// </summary>
 	public class ABPath : Path
 	{
@@ -63,7 +64,8 @@ namespace Pathfinding
 
 		internal override void Calculate()
 		{
-			vectorPath = new List<Vector3> { startPoint, endPoint };
+			GridGraph grid = AstarPath.active != null && AstarPath.active.graphs.Length > 0 ? AstarPath.active.graphs[0] as GridGraph : null;
+			vectorPath = (grid != null ? grid.Route(startPoint, endPoint) : null) ?? new List<Vector3> { startPoint, endPoint };
 		}
 	}
 
