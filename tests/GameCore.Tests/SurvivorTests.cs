@@ -13,17 +13,18 @@ using Xunit;
 namespace GameCore.Tests
 {
 	/// <summary>
-	/// Jobs 20 to 22, a survivor's match from the start program (layout in SurvivorMatch), and the rules they rest on.
+	/// A survivor's match from the start program (layout in SurvivorMatch), and the rules they rest on.
 	/// </summary>
 	[Collection("Game")]
 	public class SurvivorTests
 	{
 		/// <summary>
-		/// Job 20: by each generator its "Repair" button shows; clicked, the player repairs it in 40 s ("Генератор
-		/// починен", the counter drops); after the fourth the exits open; walking to the north exit escapes, the win
-		/// jingle plays and the rewards say "Вы спаслись!". Job 29, the match won: the rewards list 4 × 100 + 300 = 700 XP,
-		/// counted up on the screen, with "Забрать награду"; closing adds them (level 1 → 2 at 400, 300 carried over),
-		/// shows the level-up panel, saves and goes back to character selection; a restart shows the saved level.
+		/// Repair and EscapeAction: by each generator its "Repair" button shows; clicked, the player repairs it in 40 s
+		/// ("Генератор починен", the counter drops); after the fourth the exits open; walking to the north exit
+		/// escapes, the win jingle plays and the rewards say "Вы спаслись!". UIRewards, the match won: the rewards list
+		/// 4 × 100 + 300 = 700 XP, counted up on the screen, with "Забрать награду"; closing adds them (level 1 → 2 at
+		/// 400, 300 carried over), shows the level-up panel, saves and goes back to character selection; a restart
+		/// shows the saved level.
 		/// </summary>
 		[Fact]
 		public void RepairFourGeneratorsEscapeAndTakeTheRewards()
@@ -71,9 +72,9 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 20, the gate: with no generator repaired, the walk north to the exit stops at the closed gate (walls close
-		/// the way round it) and nobody escapes; the debug key W repairs every generator, the gate opens in 10 s and the
-		/// same walk escapes: "Вы спаслись!".
+		/// GateController, the gate: with no generator repaired, the walk north to the exit stops at the closed gate
+		/// (walls close the way round it) and nobody escapes; the debug key W repairs every generator, the gate opens
+		/// in 10 s and the same walk escapes: "Вы спаслись!".
 		/// </summary>
 		[Fact]
 		public void TheClosedGateStopsTheWayOutTillTheGeneratorsAreRepaired()
@@ -100,9 +101,9 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 21: the chest's "Unlock" button opens it in 5 s (the player walked to its side); its item is picked up by itself ("Найден предмет") into the
-		/// first item button; a click uses it (each kind answers its own way); a long press dragged away drops it, and
-		/// standing by it the player picks it up again.
+		/// Unlock, Collect and the items: the chest's "Unlock" button opens it in 5 s (the player walked to its side);
+		/// its item is picked up by itself ("Найден предмет") into the first item button; a click uses it (each kind
+		/// answers its own way); a long press dragged away drops it, and standing by it the player picks it up again.
 		/// </summary>
 		[Fact]
 		public void OpenChestPickUpUseAndDropTheItem()
@@ -151,8 +152,9 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 22: the debug key C hangs the three bots beside the player; the "Free" button over one frees it in 10 s
-		/// (Hanged → Wounded), then its "Heal" button heals it in 8 s (Wounded → Normal); the others stay hanged.
+		/// Free and Heal: the debug key C hangs the three bots beside the player; the "Free" button over one frees it
+		/// in 10 s (Hanged → Wounded), then its "Heal" button heals it in 8 s (Wounded → Normal); the others stay
+		/// hanged.
 		/// </summary>
 		[Fact]
 		public void FreeThenHealATeammate()
@@ -177,7 +179,7 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// Job 22, self-help: Ольга raised to level 11 by the admin button learns her ten skills and puts
+		/// FreeSelf and HealSelf: Ольга raised to level 11 by the admin button learns her ten skills and puts
 		/// Самоосвобождение and Самолечение in slots; caught by the idle maniac and hanged, her "FreeSelf" button frees
 		/// her in 25 s (Hanged → Wounded), then her "HealSelf" button heals her in 20 s (Wounded → Normal).
 		/// </summary>
