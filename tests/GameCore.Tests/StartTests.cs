@@ -1,3 +1,6 @@
+using System;
+using GameCore.Data;
+using Host;
 using Xunit;
 
 namespace GameCore.Tests
@@ -11,11 +14,12 @@ namespace GameCore.Tests
 	{
 	}
 
+	[Collection("Game")]
 	public class StartTests
 	{
 		/// <summary>
 		/// StateMachine.Awake: the start command, fed "show" then "quit", shows the main menu with the test build's
-		/// version label and plays the menu music.
+		/// version label and plays the menu music; the start has the game read its config (Config/config) itself.
 		/// </summary>
 		[Fact]
 		public void StartShowsMainMenuWithTestVersionAndMusic()
@@ -27,6 +31,20 @@ namespace GameCore.Tests
 				Assert.Contains("panel UIMainMenu\n", screen);
 				Assert.Matches(@"label /UI Root/Camera/UIMainMenu/labelVersion: v 12\.05 \(TEST\)\n", screen);
 				Assert.Matches(@"sound \S*Ambience_Hell_02 \(loop\)\n", screen);
+
+				// the same start in this process, with the config not read yet
+				CharactersStorage.isInited = false;
+				CharactersStorage.Characters = null;
+				Environment.SetEnvironmentVariable("GAME_DATA_PATH", game.dataPath);
+				try
+				{
+					new HostSession().Start();
+					Assert.Equal("Иван", CharactersStorage.Characters[0].name);
+				}
+				finally
+				{
+					Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+				}
 			}
 		}
 	}
