@@ -195,6 +195,11 @@ namespace Host
 			AIActionsList survivor = Add<AIActionsList>(NewChild(actions.gameObject, "Survivor"));
 			AddAction<AiCommon.AIStunnedAction>(survivor, 100, 0, 100);
 			AddAction<AiSurvivor.AIEscapeLevelAction>(survivor, 95, 0, 95);
+			// a hurt bot that sees a teammate walks to where the teammate stood and waits there to be healed: one
+			// path (repathTime 0), since within 2 units it only stops asking for paths, not the path under way, and
+			// a Heal fired at a moving target is dropped for good. Above the flight, which at a corner can circle
+			// its last waypoint and never end.
+			AddAction<AiSurvivor.AINeedHealAction>(survivor, 92, 0, 92);
 			AiSurvivor.AIEscapeAction flee = AddAction<AiSurvivor.AIEscapeAction>(survivor, 90, 5, 90, 1f);
 			flee.distance = 10f;
 			AiSurvivor.AIFindSafePlaceAction hide = AddAction<AiSurvivor.AIFindSafePlaceAction>(survivor, 70, 5, 70, 1f);
@@ -203,7 +208,6 @@ namespace Host
 			AddAction<AiSurvivor.AIFreeAction>(survivor, 60, 5, 60);
 			AddAction<AiSurvivor.AIHealSelfAction>(survivor, 55, 5, 55);
 			AddAction<AiSurvivor.AIHealAction>(survivor, 50, 5, 50);
-			AddAction<AiSurvivor.AINeedHealAction>(survivor, 40, 5, 40, 1f);
 			AddAction<AiSurvivor.AICollectDrop>(survivor, 35, 5, 35, 1f);
 			AddAction<AiSurvivor.AIRepairAction>(survivor, 30, 5, 30);
 			AddAction<AiSurvivor.AIUnlockChestAction>(survivor, 25, 5, 25);

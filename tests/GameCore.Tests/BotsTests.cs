@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace GameCore.Tests
@@ -30,6 +32,29 @@ namespace GameCore.Tests
 				Assert.Matches(@"character \S+ \(Survivor\): Escaped at", output);
 				Assert.Contains("labelTitle: Вы упустили всех\n", output);
 				Assert.DoesNotContain("(Survivor): Hanged", output);
+			}
+		}
+
+		/// <summary>
+		/// The player is a maniac who drives the fleeing survivor bots into the south-west corner, hits one once
+		/// (Adrenaline, then Wounded) and walks away: its teammates heal it (Normal) and nobody is caught.
+		/// </summary>
+		[Fact]
+		public void SurvivorBotsHealTheOneTheManiacWounds()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				List<string> commands = new List<string>(ManiacTests.playManiac);
+				commands.AddRange(new[] { "stick -0.748 -0.664", "wait 25", "stick -0.414 -0.91", "wait 3.7", "stick 0 0", "wait 0.8", "stick 0.414 0.91" });
+				commands.AddRange(Commands.Every(2, 12));
+				commands.Add("quit");
+				string[] shows = Commands.Shows(game.Run(commands.ToArray()));
+
+				int wounded = Array.FindIndex(shows, show => show.Contains(" (Survivor): Wounded at"));
+				Assert.True(wounded >= 0, string.Join("", shows));
+				string name = Regex.Match(shows[wounded], @"character (\S+) \(Survivor\): Wounded at").Groups[1].Value;
+				Assert.Contains("character " + name + " (Survivor): Normal at", shows[shows.Length - 1]);
+				Assert.DoesNotMatch(@"\(Survivor\): (Stunned|Hanged)", string.Join("", shows));
 			}
 		}
 
