@@ -200,7 +200,9 @@ namespace Host
 			// a Heal fired at a moving target is dropped for good. Above the flight, which at a corner can circle
 			// its last waypoint and never end.
 			AddAction<AiSurvivor.AINeedHealAction>(survivor, 92, 0, 92);
-			AiSurvivor.AIEscapeAction flee = AddAction<AiSurvivor.AIEscapeAction>(survivor, 90, 5, 90, 1f);
+			// the flight takes one flee path (repathTime 0) and ends where it stops: a new flee path every second
+			// would never let it stop, so a bot would run from a maniac long gone
+			AiSurvivor.AIEscapeAction flee = AddAction<AiSurvivor.AIEscapeAction>(survivor, 90, 5, 90);
 			flee.distance = 10f;
 			AiSurvivor.AIFindSafePlaceAction hide = AddAction<AiSurvivor.AIFindSafePlaceAction>(survivor, 70, 5, 70, 1f);
 			hide.fearThreshold = 0.5f;

@@ -6,7 +6,7 @@ using Xunit;
 namespace GameCore.Tests
 {
 	/// <summary>
-	/// Jobs 25 and 26: with the bots setting on (the default) the bots play either side by themselves; fear and
+	/// AIController: with the bots setting on (the default) the bots play either side by themselves; fear and
 	/// screams drive the survivor's heartbeat and the maniac's minimap marks.
 	/// </summary>
 	public class BotsTests
@@ -36,8 +36,9 @@ namespace GameCore.Tests
 		}
 
 		/// <summary>
-		/// The player is a maniac who drives the fleeing survivor bots into the south-west corner, hits one once
-		/// (Adrenaline, then Wounded) and walks away: its teammates heal it (Normal) and nobody is caught.
+		/// AIHealAction and AINeedHealAction: the player is a maniac who drives the fleeing survivor bots into the
+		/// south-west corner, hits one once (Adrenaline, then Wounded) and walks away: its teammates heal it (Normal)
+		/// and nobody is caught.
 		/// </summary>
 		[Fact]
 		public void SurvivorBotsHealTheOneTheManiacWounds()
@@ -45,8 +46,9 @@ namespace GameCore.Tests
 			using (GameProcess game = new GameProcess())
 			{
 				List<string> commands = new List<string>(ManiacTests.playManiac);
-				commands.AddRange(new[] { "stick -0.748 -0.664", "wait 25", "stick -0.414 -0.91", "wait 3.7", "stick 0 0", "wait 0.8", "stick 0.414 0.91" });
-				commands.AddRange(Commands.Every(2, 12));
+				// round the chest by the west wall, down to the corner, a stop there, and away
+				commands.AddRange(new[] { "stick -0.748 -0.664", "wait 25", "stick -1 0", "wait 3", "stick 0 -1", "wait 3.3", "stick 0 0", "wait 0.8", "stick 0.414 0.91" });
+				commands.AddRange(Commands.Every(4, 10));
 				commands.Add("quit");
 				string[] shows = Commands.Shows(game.Run(commands.ToArray()));
 

@@ -47,7 +47,7 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
         protected override bool CheckTarget(IMapObject target)
         {
             var survivor = (PlayerObject)target;
-            if (survivor.timerHealSelf > 0) return false;
+            if (survivor != null && survivor.timerHealSelf > 0) return false;
             return player != target && base.CheckTarget(target) &&
                    survivor.CheckState(PlayerState.Adrenaline, PlayerState.Wounded);
         }
