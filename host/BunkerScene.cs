@@ -195,10 +195,8 @@ namespace Host
 			AIActionsList survivor = Add<AIActionsList>(NewChild(actions.gameObject, "Survivor"));
 			AddAction<AiCommon.AIStunnedAction>(survivor, 100, 0, 100);
 			AddAction<AiSurvivor.AIEscapeLevelAction>(survivor, 95, 0, 95);
-			// a hurt bot that sees a teammate walks to where the teammate stood and waits there to be healed: one
-			// path (repathTime 0), since within 2 units it only stops asking for paths, not the path under way, and
-			// a Heal fired at a moving target is dropped for good. Above the flight, which at a corner can circle
-			// its last waypoint and never end.
+			// a hurt bot that sees a teammate walks once (repathTime 0) to where the teammate stood and waits there,
+			// before anything but the stun and the exit: a Heal fired at it while it still walks is dropped for good
 			AddAction<AiSurvivor.AINeedHealAction>(survivor, 92, 0, 92);
 			// the flight takes one flee path (repathTime 0) and ends where it stops: a new flee path every second
 			// would never let it stop, so a bot would run from a maniac long gone
