@@ -167,8 +167,14 @@ public class StoragePlayerDataOperations : MonoBehaviour
                 SetInventoryItem(inventorySlotId, null, -1, 0f);
             else
                 SetInventoryItem(inventorySlotId, itemTag, itemCount, itemUsefull);
-            // The old item returns first, so it can take the slot this item just freed.
+            // The old item returns first, so it can take the slot this item just freed. With no
+            // free slot for it the old item stays and the item goes back to its stack.
             ReturnItemFromAnchor(characterId, anchorId);
+            if (!string.IsNullOrEmpty(GetItemAnchor(characterId, anchorId)))
+            {
+                SetInventoryItem(inventorySlotId, itemTag, itemCount + 1, itemUsefull);
+                return;
+            }
             SetItemAnchor(characterId, anchorId, itemTag, itemUsefull);
         }
         else

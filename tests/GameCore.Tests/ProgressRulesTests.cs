@@ -77,7 +77,8 @@ namespace GameCore.Tests
 
 		/// <summary>
 		/// Equipping onto an occupied slot sends the slot's old item, with its usefulness, to the first free cell;
-		/// two slots swap; a slot item with no free cell to go to stays in the slot.
+		/// two slots swap; a slot item with no free cell to go to stays in the slot, also when one of a stack of two
+		/// is equipped onto it (the stack keeps both).
 		/// </summary>
 		[Fact]
 		public void ItemsMoveBetweenCellsAndSlots()
@@ -101,6 +102,10 @@ namespace GameCore.Tests
 				StoragePlayerDataOperations.AddInventoryItem("Grenade1", 1f);
 			StoragePlayerDataOperations.ReturnItemFromAnchor(ivan, 2);
 			Assert.Equal("Map1", ivanData.itemSlots[2]);
+			data.inventoryItemCount[5] = 2;
+			StoragePlayerDataOperations.SetItemToAnchor(ivan, 2, 5);
+			Assert.Equal("Map1", ivanData.itemSlots[2]);
+			Assert.Equal(2, data.inventoryItemCount[5]);
 		}
 
 		/// <summary>
