@@ -1,6 +1,13 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using GameCore.Net;
 using GameCore.UI;
 using Host;
 using UnityEngine;
@@ -158,7 +165,7 @@ namespace GameCore.Tests
 	}
 
 	/// <summary>
-	/// The rules the log list and the statistics events rest on, in-process.
+	/// The rules the log list, the statistics events and the server requests rest on, in-process.
 	/// </summary>
 	[Collection("Game")]
 	public class LogListRulesTests
@@ -216,6 +223,74 @@ namespace GameCore.Tests
 			Assert.StartsWith("14 = Track statistick = 14 // ", UILogList.listOfLogs[1].text);
 			Assert.DoesNotContain(UILogList.listOfLogs, log => log.tag == UILogList.Tag.Request);
 			UILogList.listOfLogs.Clear();
+		}
+
+		/// <summary>
+		/// JSONWWW.processing stays true until the reply has come (a listener on this machine holds it back), and the
+		/// reply is then read.
+		/// </summary>
+		[Fact]
+		public void JsonRequestWaitsForTheReply()
+		{
+			EngineLoop.Reset();
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+			probe.Stop();
+			using (HttpListener server = new HttpListener())
+			{
+				server.Prefixes.Add(url);
+				server.Start();
+				Task<HttpListenerContext> request = server.GetContextAsync();
+				JSONWWW www = new JSONWWW(url + "api/shop", null, JSONWWW.Options.SkipCollisionCheck);
+				Assert.True(www.processing);
+				using (HttpListenerResponse reply = request.Result.Response)
+				{
+					byte[] body = Encoding.UTF8.GetBytes("{\"shop\":1}");
+					reply.OutputStream.Write(body, 0, body.Length);
+				}
+				Assert.True(SpinWait.SpinUntil(() => !www.processing, 5000));
+				Assert.Equal(1, www.GetResponse().GetInt("shop"));
+			}
+		}
+
+		/// <summary>
+		/// The shop requests, which fail here (no session, relative paths): ShopMainRequest.Send runs its continuation
+		/// after the reply; ShopBuyBusterRequest.Send names the booster; a second restore of purchases while the first
+		/// is under way ends quietly.
+		/// </summary>
+		[Fact]
+		public void ShopRequestsRunTheContinuationNameTheBoosterAndRestoreOnce()
+		{
+			EngineLoop.Reset();
+			string dataPath = Path.Combine(Path.GetTempPath(), "gamecore-" + Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+			TextWriter stderr = Console.Error;
+			StringWriter log = new StringWriter();
+			Console.SetError(log);
+			try
+			{
+				GameObject go = new GameObject("Shop");
+				bool done = false;
+				go.AddComponent<ShopMainRequest>().Send(() => done = true);
+				go.AddComponent<ShopBuyBusterRequest>().Send(7);
+				PlayerPrefs.SetInt("Player.id_purchase", 1);
+				RestorePaymentRequest restore = go.AddComponent<RestorePaymentRequest>();
+				restore.RestorePayments();
+				restore.RestorePayments();
+				EngineLoop.Run(1f);
+
+				Assert.True(done);
+				Assert.Contains("/api/shop/buy_booster?booster_id=7", log.ToString());
+				Assert.DoesNotContain("Exception", log.ToString());
+			}
+			finally
+			{
+				Console.SetError(stderr);
+				Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+				if (Directory.Exists(dataPath))
+					Directory.Delete(dataPath, true);
+			}
 		}
 	}
 }

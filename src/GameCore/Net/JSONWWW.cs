@@ -161,6 +161,11 @@ namespace GameCore.Net
 					return false;
 				}
 
+				if (!downloader.isDone)
+				{
+					return true;
+				}
+
 				if (!(downloader.error == null || downloader.error == ""))
 				{
 

@@ -30,6 +30,9 @@ namespace GameCore.Net
         IEnumerator ProcessRequest(string url) {
             url = JSONWWW.UrlFinalizer(url);
             var www_ = QueueWWW.GetInstance("GP_payment_restore", url);
+            if (www_ == null) {
+                yield break;
+            }
             while (www_.processing) {
                 yield return 0;
             }

@@ -10,6 +10,7 @@ namespace GameCore.Net
     {
         public void Send(int id) {
             string url = "/api/shop/buy_booster";
+            url = NetHelper.AddGetParam(url, "booster_id", id.ToString());
             StartCoroutine(ProcessRequest(url));
         }
 

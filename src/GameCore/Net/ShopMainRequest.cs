@@ -89,6 +89,10 @@ namespace GameCore.Net
 			var response = www.GetResponse();
 			www.Dispose();
 			in_process = false;
+			if (end_action != null)
+			{
+				end_action();
+			}
 		}
 	}
 }

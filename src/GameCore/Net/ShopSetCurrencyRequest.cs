@@ -27,6 +27,9 @@ namespace GameCore.Net
         private IEnumerator ProcessRequest(string url) {
             Debug.Log($"ShopSetCurrencyRequest, url = {url}");
             var www = QueueWWW.GetInstance("shop_set_currency", url);
+            if (www == null) {
+                yield break;
+            }
             while (www.processing) {
                 yield return 0;
             }
