@@ -73,9 +73,9 @@ namespace ResourceCollection {
 		
 		public static int GetRandomAvatarNum(){
 			AvatarsPrepareData();
-			// The pool refills once more than 50 names have been drawn, counted against the full
-			// manifest length.
-			if(avatarsNums.Count<avatarNames.Length-50){
+			// The pool refills when empty, or once more than 50 names have been drawn, counted
+			// against the full manifest length.
+			if(avatarsNums.Count==0||avatarsNums.Count<avatarNames.Length-50){
 				SetNullAvatarsList();				
 			}
 			// Assumes NGUI's RandomRange includes both ends, so every remaining index can be
