@@ -14,10 +14,10 @@ namespace GameCore.Data
         {
             BinaryFormatter bf = new BinaryFormatter();
             // File.Create overwrites any existing save at this path.
-            FileStream file = File.Create(Application.persistentDataPath + "/" + path);
-
-            bf.Serialize(file, data);
-            file.Close();
+            using (FileStream file = File.Create(Application.persistentDataPath + "/" + path))
+            {
+                bf.Serialize(file, data);
+            }
         }
 
         public static object LoadData(string path)
@@ -29,11 +29,10 @@ namespace GameCore.Data
             BinaryFormatter bf = new BinaryFormatter();
             // The binder limits which types the save file may create.
             bf.Binder = new SaveDataBinder();
-            FileStream file = File.Open(Application.persistentDataPath + "/" + path, FileMode.Open);
-            object data = bf.Deserialize(file);
-            file.Close();
-
-            return data;
+            using (FileStream file = File.Open(Application.persistentDataPath + "/" + path, FileMode.Open))
+            {
+                return bf.Deserialize(file);
+            }
         }
 
         public static JSONNode LoadJSON(string path)

@@ -175,6 +175,7 @@ namespace GameCore.Net
 					if (retry_counter > 0)
 					{
 						retry_counter--;
+						this.downloader.Dispose();
 						if (form_copy != null)
 						{
 							this.downloader = new WWW(this.url_copy, this.form_copy);

@@ -185,6 +185,7 @@ namespace GameCore.Net
 					try_counter--;
 
 
+					downloader.Dispose();
 					downloader = form != null ? new WWW(url, form) : new WWW(url);
 				}
 

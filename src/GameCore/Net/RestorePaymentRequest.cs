@@ -38,6 +38,7 @@ namespace GameCore.Net
             }
             if (!string.IsNullOrEmpty(www_.error)) {
                 Debug.Log(www_.error);
+                www_.Dispose();
                 yield break;
             }
             JSONObject json = JSONObject.Parse(www_.text);
