@@ -30,11 +30,15 @@ namespace GameCore.Net
         IEnumerator ProcessRequest(string url) {
             url = JSONWWW.UrlFinalizer(url);
             var www_ = QueueWWW.GetInstance("GP_payment_restore", url);
+            if (www_ == null) {
+                yield break;
+            }
             while (www_.processing) {
                 yield return 0;
             }
             if (!string.IsNullOrEmpty(www_.error)) {
                 Debug.Log(www_.error);
+                www_.Dispose();
                 yield break;
             }
             JSONObject json = JSONObject.Parse(www_.text);
