@@ -238,7 +238,7 @@ public class TooltipManager : MonoBehaviour
 		{
 			// Moves the sprite right so its left edge sits on limit_left. The right check below
 			// then uses the updated position.
-			temp = transform.InverseTransformPoint(limit_left, transform.position.y, transform.position.z);
+			temp = parent.InverseTransformPoint(limit_left, parent.position.y, parent.position.z);
 			bubble_sprite.transform.localPosition = new Vector3(temp.x + bubble_sprite.width / 2, temp.y, temp.z);
 		}
 		parent = anchor;
@@ -248,7 +248,7 @@ public class TooltipManager : MonoBehaviour
 
 		if (point_right.x > limit_right) // если правый край выходит за границы
 		{
-			temp = transform.InverseTransformPoint(limit_right, transform.position.y, transform.position.z);
+			temp = parent.InverseTransformPoint(limit_right, parent.position.y, parent.position.z);
 			bubble_sprite.transform.localPosition = new Vector3(temp.x - bubble_sprite.width / 2, temp.y, temp.z);
 		}
 	}

@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GameCore.Data;
+using Galvaro.Tools;
+using Host;
+using UnityEngine;
 using Xunit;
 using static GameCore.Tests.MainMenuTests;
 
@@ -262,6 +265,67 @@ namespace GameCore.Tests
 				Assert.DoesNotContain("panel UICharacterSelection", screen);
 				Assert.True(File.Exists(SavedGame.PathOf(game)));
 			}
+		}
+	}
+
+	/// <summary>
+	/// The tools character selection places, words and explains with, in-process.
+	/// </summary>
+	[Collection("Game")]
+	public class CharacterSelectionToolsTests
+	{
+		/// <summary>
+		/// GalvaroComonTool.GetRelativeLocalPosition, which drops near a cell or anchor rest on: where an item lies
+		/// within the anchor, the anchor's own position left out.
+		/// </summary>
+		[Fact]
+		public void RelativePositionLeavesTheAnchorOut()
+		{
+			EngineLoop.Reset();
+			GameObject anchor = new GameObject("anchor");
+			anchor.transform.localPosition = new Vector3(300, 40, 0);
+			GameObject cell = SceneTools.Child(anchor, "cell");
+			cell.transform.localPosition = new Vector3(10, 20, 0);
+			SceneTools.Child(cell, "item").transform.localPosition = new Vector3(5, 0, 0);
+
+			Assert.Equal(new Vector3(10, 20, 0), GalvaroComonTool.GetRelativeLocalPosition(cell.transform, anchor.transform));
+			Assert.Equal(new Vector3(15, 20, 0), GalvaroComonTool.GetRelativeLocalPosition(cell.transform.Find("item"), anchor.transform));
+		}
+
+		/// <summary>
+		/// GalvaroTextTool.CheckNumericValues, on skill descriptions: a number just before [m] or [m-rp] gets the word
+		/// for metres; a tag with no number just before it is left as it is.
+		/// </summary>
+		[Fact]
+		public void MeterTagsNameTheNumberJustBeforeThem()
+		{
+			Assert.Equal("на 21 метр", GalvaroTextTool.CheckNumericValues("на 21[m]"));
+			Assert.Equal("до 5 метров", GalvaroTextTool.CheckNumericValues("до 5[m-rp]"));
+			Assert.Equal("на 15 [m]", GalvaroTextTool.CheckNumericValues("на 15 [m]"));
+		}
+
+		/// <summary>
+		/// TooltipManager.SetSpeachText: a bubble over a target near the screen's left edge is moved right till its left
+		/// edge lies on the limit (-0.55 in world units, the UI root scaled as NGUI scales it).
+		/// </summary>
+		[Fact]
+		public void BubbleAtTheScreenEdgeStopsOnTheLimit()
+		{
+			EngineLoop.Reset();
+			GameObject root = new GameObject("UI Root");
+			TooltipManager tooltips = SceneTools.Add<TooltipManager>(SceneTools.Child(root, "Tooltip"));
+			SceneTools.Put(tooltips, "anchor", "anchor");
+			SceneTools.Put(tooltips, "bubble_sprite", "anchor/bubble");
+			SceneTools.Put(tooltips, "bubble_text", "anchor/bubble/text");
+			SceneTools.Put(tooltips, "bubble_tail", "anchor/tail");
+			GameObject target = SceneTools.Child(root, "target");
+			target.transform.localPosition = new Vector3(-600, 0, 0);
+			root.transform.localScale = Vector3.one * (2f / 720);
+
+			tooltips.SetSpeachText(target, "Перенесите сюда предмет", 2f, TooltipManager.BubbleDir.UpRight);
+
+			Transform bubble = tooltips.bubble_sprite.transform;
+			Assert.Equal(-0.55f, bubble.TransformPoint(Vector3.left * (tooltips.bubble_sprite.width / 2)).x, 3);
 		}
 	}
 }

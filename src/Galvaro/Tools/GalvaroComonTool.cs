@@ -39,9 +39,9 @@ namespace Galvaro.Tools
 			string n = item.gameObject.name;
 			Vector3 pos = item.localPosition;
 
-			// Adds up local positions up to the anchor or the root; rotation and scale are
-			// ignored.
-			while(item != null && item != relativeAnchor)
+			// Adds up local positions up to the anchor (not its own) or the root; rotation and
+			// scale are ignored.
+			while(item != null && item.parent != relativeAnchor)
 			{
 				if(item.parent == null)
 				{

@@ -20,8 +20,9 @@ namespace Galvaro.Tools
 				}
 
 				string digits = CheckNumericValuesHalper(value, tag);
-				// If no digits precede the tag, int.Parse gets an empty string and throws.
-				value = value.Replace(digits + tag, digits + " " + NumericValue_Meter(int.Parse(digits)));
+				// Without digits just before the tag there is no number to name, so the text stays.
+				if(digits != string.Empty)
+					value = value.Replace(digits + tag, digits + " " + NumericValue_Meter(int.Parse(digits)));
 			}
 
 			tag = "[m-rp]";
@@ -34,7 +35,8 @@ namespace Galvaro.Tools
 				}
 
 				string digits = CheckNumericValuesHalper(value, tag);
-				value = value.Replace(digits + tag, digits + " " + NumericValue_MeterRP(int.Parse(digits)));
+				if(digits != string.Empty)
+					value = value.Replace(digits + tag, digits + " " + NumericValue_MeterRP(int.Parse(digits)));
 			}
 
 			return value;
