@@ -7,6 +7,9 @@ using GameCore.Common.Game.Items;
 using GameCore.Common.Game.Skills;
 using GameCore.Data;
 using GameCore.Server.Game;
+using GameCore.UI.Map;
+using GameCore.UI.Prefab;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -339,6 +342,48 @@ namespace GameCore.Tests
 			BaseAbility ability = AbilityFactory.CreateAbility(new AbilityData { id = id, title = id, parameters = parameters });
 			AbilityProcessor.AddAbility(carrier, ability);
 			return ability;
+		}
+
+		/// <summary>
+		/// Level.DropItem's parts, in the started program: PrefabObject clones the item's model from its template, and a
+		/// template destroyed with its scene gives way to the one made again; the DropView, set going as soon as it is
+		/// made (before its Start), is gone after its 20 s.
+		/// </summary>
+		[Fact]
+		public void DropsCloneTheLiveModelAndGoAfterTwentySeconds()
+		{
+			using (GameProcess game = new GameProcess())
+			{
+				System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", game.dataPath);
+				try
+				{
+					new HostSession().Start();
+					Object.DestroyImmediate(Template("ModelA"));
+					Template("ModelB");
+					DropView drop = new GameObject("Drop").AddComponent<DropView>();
+					GameObject model = PrefabObject.InstantiatePrefab("Model", drop.transform);
+					drop.Init();
+					EngineLoop.Run(19);
+					bool lying = drop != null;
+					EngineLoop.Run(2);
+
+					Assert.Equal("ModelB(Clone)", model.name);
+					Assert.True(lying);
+					Assert.True(drop == null);
+				}
+				finally
+				{
+					System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
+				}
+			}
+		}
+
+		static GameObject Template(string name)
+		{
+			GameObject template = Inactive(name);
+			template.AddComponent<PrefabObject>().id = "Model";
+			template.SetActive(true);
+			return template;
 		}
 
 		/// <summary>

@@ -25,13 +25,15 @@ namespace GameCore.UI.Map
             _spriteRenderers = GetComponentsInChildren<SpriteRenderer>();
             _particles = GetComponentsInChildren<ParticleSystem>();
 
-            // Disabled until Init, so the countdown does not run for drops never initialised.
-            enabled = false;
+            // Disabled until Init, so the countdown does not run for drops never initialised; a
+            // drop initialised as soon as it is made keeps counting.
+            enabled = inited;
         }
 
         public void Init()
         {
             timer = dropsMaxTimer;
+            inited = true;
             enabled = true;
         }
 

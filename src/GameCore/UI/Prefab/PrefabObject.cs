@@ -59,5 +59,13 @@ namespace GameCore.UI.Prefab
         {
             InitInstance();
         }
+
+        private void OnDestroy()
+        {
+            // A destroyed template leaves the registry, so one made again under its id can take
+            // its place; a clone's component, destroyed at once, leaves its template registered.
+            if (prefabs.ContainsKey(id) && prefabs[id] == gameObject)
+                prefabs.Remove(id);
+        }
     }
 }
