@@ -33,6 +33,12 @@ public class HideAdminElements : MonoBehaviour
         GameTools.SetObjActive(gameObject, checkVisible);
     }
 
+    void OnDestroy()
+    {
+        // A destroyed element leaves the list, so reapplying visibility reaches only live ones.
+        listOfElements.Remove(this);
+    }
+
     /// <summary>
     /// Проверка возможности отображения
     /// </summary>

@@ -158,7 +158,7 @@ namespace GameCore.Tests
 	}
 
 	/// <summary>
-	/// The rules the log list and the statistics events rest on, in-process.
+	/// The rules the log list, the statistics events and the admin elements rest on, in-process.
 	/// </summary>
 	[Collection("Game")]
 	public class LogListRulesTests
@@ -216,6 +216,23 @@ namespace GameCore.Tests
 			Assert.StartsWith("14 = Track statistick = 14 // ", UILogList.listOfLogs[1].text);
 			Assert.DoesNotContain(UILogList.listOfLogs, log => log.tag == UILogList.Tag.Request);
 			UILogList.listOfLogs.Clear();
+		}
+
+		/// <summary>
+		/// HideAdminElements: an element destroyed with its scene leaves the list, so reapplying the admin setting
+		/// reaches only live ones.
+		/// </summary>
+		[Fact]
+		public void DestroyedAdminElementsLeaveTheList()
+		{
+			EngineLoop.Reset();
+			new GameObject("StateMachine").AddComponent<GameCore.Common.ActionManager>();
+			HideAdminElements gone = new GameObject("gone").AddComponent<HideAdminElements>();
+			HideAdminElements kept = new GameObject("kept").AddComponent<HideAdminElements>();
+			Object.DestroyImmediate(gone.gameObject);
+
+			Assert.DoesNotContain(gone, HideAdminElements.listOfElements);
+			Assert.Contains(kept, HideAdminElements.listOfElements);
 		}
 	}
 }
