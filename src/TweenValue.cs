@@ -44,9 +44,9 @@ public class TweenValue : UITweener {
 	/// </summary>
 	protected override void OnUpdate (float factor, bool isFinished) { value = (int)Mathf.Lerp(from, to, factor); }
 
-	static public TweenAlpha Begin (GameObject go, float duration, int value, float delay = 0)
+	static public TweenValue Begin (GameObject go, float duration, int value, float delay = 0)
     {
-		TweenAlpha comp = UITweener.Begin<TweenAlpha>(go, duration, delay);
+		TweenValue comp = UITweener.Begin<TweenValue>(go, duration, delay);
 		comp.from = comp.value;
 		comp.to = value;
 

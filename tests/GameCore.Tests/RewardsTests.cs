@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using GameCore.Data;
+using UnityEngine;
 using Xunit;
 
 namespace GameCore.Tests
@@ -49,6 +50,30 @@ namespace GameCore.Tests
 				Assert.Equal(1, ivan.level);
 				Assert.Equal(0, ivan.exp);
 			}
+		}
+	}
+
+	/// <summary>
+	/// The rewards screen's counter, in-process.
+	/// </summary>
+	[Collection("Game")]
+	public class RewardsCounterTests
+	{
+		/// <summary>
+		/// TweenValue.Begin: the label's number runs up to the value within the duration.
+		/// </summary>
+		[Fact]
+		public void BeginRunsTheLabelsNumberToTheValue()
+		{
+			EngineLoop.Reset();
+			UILabel counter = new GameObject("rewardTV").AddComponent<UILabel>();
+			TweenValue.Begin(counter.gameObject, 1f, 700);
+			EngineLoop.Run(0.5f);
+			string halfway = counter.text;
+			EngineLoop.Run(1f);
+
+			Assert.InRange(int.Parse(halfway), 1, 699);
+			Assert.Equal("700", counter.text);
 		}
 	}
 }
