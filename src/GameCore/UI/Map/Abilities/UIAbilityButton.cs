@@ -94,6 +94,7 @@ namespace GameCore.UI.Map.Abilities
 		void OnDestroy()
 		{
 			EventDelegate.Remove(button.onClick, OnClick);
+			tails.Dispose();
 		}
 
 		private void OnClick()

@@ -46,7 +46,11 @@ namespace GameCore.UI.Map.Minimap
 
         public void Reset()
         {
+            // The player is looked up again, so the notifications shown against the old one go
+            // with it.
             _player = null;
+            notifications.Clear();
+            StopAllCoroutines();
             tails.Dispose();
         }
 
