@@ -253,8 +253,11 @@ namespace GameCore.Tools
     {
       if (verb.Length < 3)
         return string.Empty;
-      // Mod 20 only, so 21 gives verb[0] but 11 gives verb[2] and 25 gives verb[2].
-      value %= 20;
+      // By the last two digits, and past 20 by the last one: 21 and 31 give verb[0], 11 gives
+      // verb[2], 32 gives verb[1] and 25 gives verb[2].
+      value %= 100;
+      if (value > 20)
+        value %= 10;
       if (value == 1)
         return verb[0];
       return value > 0 && value <= 4 ? verb[1] : verb[2];

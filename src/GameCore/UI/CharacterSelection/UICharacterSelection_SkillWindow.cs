@@ -47,13 +47,11 @@ namespace GameCore.UI.CharacterSelection
 
             EventDelegate.Add(btnClose.onClick, () =>
             {
-                AudioManager.Play(AudioList.MenuClick);
                 Close();
             });
 
             EventDelegate.Add(btnCloseBackGround.onClick, () =>
             {
-                AudioManager.Play(AudioList.MenuClick);
                 Close();
             });
         }

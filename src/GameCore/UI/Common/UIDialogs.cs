@@ -148,6 +148,7 @@ namespace GameCore.UI.Common
             // tween update.
             labelGlobalMessage.GetComponent<TweenAlpha>().Sample(0, true);
             labelGlobalMessage.GetComponent<TweenAlpha>().enabled = false;
+            labelGlobalMessage.gameObject.SetActive(false);
 
             listOfMessages.Clear();
         }

@@ -313,7 +313,7 @@ namespace GameCore.UI.Rewards
 					    labelReward.text += "Cпаслось союзников: " + allFree + " x 100 Exp = +" + (allFree * 100).ToString() + " Exp\n";
 					    totalRewardExp += 100 * allFree;
                         if (allFree > 0)
-                            listOfElements[nowNum++].Init(10, allFree, "Союзников спаслось", nowNum);
+                            listOfElements[nowNum++].Init(10, allFree, "Союзников спаслось", nowNum - 1);
 					}
 				}
 				else

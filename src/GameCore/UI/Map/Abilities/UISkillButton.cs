@@ -66,6 +66,11 @@ namespace GameCore.UI.Map.Abilities
 			}
 		}
 
+		void OnDestroy()
+		{
+			Clear();
+		}
+
 		private void OnClick()
 		{
 			AudioManager.Play(AudioList.MenuClick);
