@@ -165,7 +165,7 @@ namespace GameCore.Tests
 	}
 
 	/// <summary>
-	/// The rules the log list, the statistics events and the server requests rest on, in-process.
+	/// The rules the log list, the statistics events, the server requests and the admin elements rest on, in-process.
 	/// </summary>
 	[Collection("Game")]
 	public class LogListRulesTests
@@ -291,6 +291,23 @@ namespace GameCore.Tests
 				if (Directory.Exists(dataPath))
 					Directory.Delete(dataPath, true);
 			}
+		}
+
+		/// <summary>
+		/// HideAdminElements: an element destroyed with its scene leaves the list, so reapplying the admin setting
+		/// reaches only live ones.
+		/// </summary>
+		[Fact]
+		public void DestroyedAdminElementsLeaveTheList()
+		{
+			EngineLoop.Reset();
+			new GameObject("StateMachine").AddComponent<GameCore.Common.ActionManager>();
+			HideAdminElements gone = new GameObject("gone").AddComponent<HideAdminElements>();
+			HideAdminElements kept = new GameObject("kept").AddComponent<HideAdminElements>();
+			UnityEngine.Object.DestroyImmediate(gone.gameObject);
+
+			Assert.DoesNotContain(gone, HideAdminElements.listOfElements);
+			Assert.Contains(kept, HideAdminElements.listOfElements);
 		}
 	}
 }
