@@ -47,11 +47,13 @@ namespace GameCore.UI.CharacterSelection
 
             EventDelegate.Add(btnClose.onClick, () =>
             {
+                AudioManager.Play(AudioList.MenuClick);
                 Close();
             });
 
             EventDelegate.Add(btnCloseBackGround.onClick, () =>
             {
+                AudioManager.Play(AudioList.MenuClick);
                 Close();
             });
         }
