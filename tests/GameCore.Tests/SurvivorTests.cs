@@ -316,9 +316,40 @@ namespace GameCore.Tests
 			Assert.Equal(1f, plain.GetModifier("heal.duration"), 4);
 		}
 
+		/// <summary>
+		/// Items wait until they can be used: a toolbox only while its carrier repairs; a grenade stuns the maniac for its
+		/// stunDuration, the unmodified carrier's and target's "stun.duration" (1 each) multiplied. A skill parameter line
+		/// with no name reads as its bare number.
+		/// </summary>
+		[Fact]
+		public void ItemsWaitForTheirUseAndTheGrenadeStunsForItsDuration()
+		{
+			GameLogic.gameTimer = new GameTimer();
+			PlayerObject me = Survivor();
+			PlayerObject maniac = Survivor();
+			GameLogic.maniacs.Clear();
+			GameLogic.maniacs.Add(maniac);
+			BaseItem toolBox = ItemFactory.CreateItem(new ItemData { id = "ToolBox1", name = "ToolBox", resource = 1, parameters = "repairDuration=10" });
+			ItemProcessor.AddItem(me, toolBox);
+			toolBox.Trigger();
+			Assert.False(toolBox.active.value);
+
+			BaseItem grenade = ItemFactory.CreateItem(new ItemData { id = "Grenade1", name = "Grenade", resource = 2, parameters = "stunDuration=2" });
+			grenade.carrier = me;
+			grenade.Apply();
+			GameLogic.gameTimer.deltaTime.Send(1.5f);
+			Assert.True(maniac.HasEffect<GameCore.Common.Game.Effects.StunEffect>());
+			GameLogic.gameTimer.deltaTime.Send(1f);
+			Assert.False(maniac.HasEffect<GameCore.Common.Game.Effects.StunEffect>());
+			// a skill parameter given as a bare number
+			Assert.Equal(0.3f, new SkillData().GetParamValue("0.3"), 4);
+		}
+
 		static BaseItem Kit(PlayerObject carrier)
 		{
 			Ability(carrier, "HealSelf", "range=1,duration=15");
+			// the kit is used while its carrier heals someone
+			typeof(BaseAbility).GetProperty("busy").SetValue(Ability(carrier, "Heal", "range=1,duration=8"), true);
 			BaseItem kit = ItemFactory.CreateItem(new ItemData { id = "FirstAid1", name = "FirstAid", resource = 1, parameters = "healDuration=-0.5" });
 			ItemProcessor.AddItem(carrier, kit);
 			kit.Trigger();

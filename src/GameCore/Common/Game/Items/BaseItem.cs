@@ -61,8 +61,9 @@ namespace GameCore.Common.Game.Items {
         }
 
         public void Apply() {
-            // Apply is ignored while the item is active, so it cannot be restacked.
-            if (active.value) return;
+            // Apply is ignored while the item is active, so it cannot be restacked, and while it is
+            // not usable (cooldown running, or the ability it needs not busy).
+            if (active.value || !CheckUsable()) return;
             ApplyInner();
         }
 

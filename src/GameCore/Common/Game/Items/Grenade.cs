@@ -46,9 +46,9 @@ namespace GameCore.Common.Game.Items
 		protected override void ApplyInner()
 		{
 			PlayerObject playerObject = GameLogic.maniacs.First<PlayerObject>();
-			// The carrier's and target's modifiers are added to 1, not multiplied. With both at
-			// the default 1, num is 3, so the stun lasts three times stunDuration.
-			float num = 1f + this.carrier.GetModifier("stun.duration", 1f) + playerObject.GetModifier("stun.duration", 1f);
+			// The carrier's and target's modifiers are multiplied. With both at the default 1, the
+			// stun lasts stunDuration.
+			float num = this.carrier.GetModifier("stun.duration", 1f) * playerObject.GetModifier("stun.duration", 1f);
 			EffectProcessor.ApplyEffect(playerObject, new StunEffect(), this.stunDuration * num, 0f);
 			base.ApplyInner();
 		}

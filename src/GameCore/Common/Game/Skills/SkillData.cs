@@ -95,9 +95,8 @@ namespace GameCore.Common.Game.Skills{
         public float GetParamValue(string paramLine){
             string param = string.Empty;
             var isNegative = false;
-            // If there is no '=', IndexOf gives -1, so start is -1 and the loop would index
-            // paramLine[-1].
-            var start = paramLine.IndexOf("=")+0;
+            // Starts after the first '='; with none, IndexOf gives -1 and the whole line is read.
+            var start = paramLine.IndexOf("=")+1;
             for(int i = start; i < paramLine.Length; i++)
                 if(paramLine[i].Equals('=') == true)
                     continue;
