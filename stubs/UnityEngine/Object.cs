@@ -377,6 +377,11 @@ namespace UnityEngine
 			if (routine != null) routine.Stop();
 		}
 
+		public void StopAllCoroutines()
+		{
+			EngineLoop.StopCoroutines(this);
+		}
+
 		public void Invoke(string methodName, float time)
 		{
 			EngineLoop.AddInvoke(this, methodName, time);

@@ -101,6 +101,8 @@ namespace GameCore.Common.Game.Controller {
         }
 
         private void OnPathComplete(Path p) {
+            // A search that Stop dropped while it ran delivers nothing.
+            if (!isSearching) return;
             // Each path is claimed for pooling and must be released before it is replaced or
             // cleared.
             if (_path != null) _path.Release(this);
@@ -118,6 +120,9 @@ namespace GameCore.Common.Game.Controller {
         }
 
         public void Stop() {
+            // A search still waiting to start is dropped too, so no path arrives after the stop.
+            StopAllCoroutines();
+            isSearching = false;
             ClearPath();
             _finalTarget = Point.Empty;
             _currentTarget = Point.Empty;

@@ -174,9 +174,9 @@ namespace GameCore.Common.Game.Controller.AI
             Stop();
             Destroy(action.gameObject);
             action = null;
-            // Resetting reaction to 0 lets the next choice happen without waiting once the current
-            // action ends.
-            reaction = 0;
+            // The reaction time is drawn anew from the min/max range, so the bot waits it out once
+            // idle before choosing again.
+            reaction = UnityEngine.Random.Range(reactionTimeMin, reactionTimeMax);
         }
 
         protected virtual List<AI.Actions.AIBaseAction> GetActions()

@@ -25,9 +25,8 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
         {
             var source = GeomUtils.Convert2DToTopDown(player.GetPosition());
             var dest = GeomUtils.Convert2DToTopDown(point);
-            // The cast applies before the multiply, so a distance of 2.7 gives 2000 and not 2700.
-            // A spread of 2.7 gives 1080.
-            var path = FleePath.Construct(source, dest, (int)distance * 1000);
+            // A distance of 2.7 gives 2700, and a spread of 1080.
+            var path = FleePath.Construct(source, dest, (int)(distance * 1000));
             path.aimStrength = 1f;
             path.spread = (int)(distance * 400);
             controller.Input(path);

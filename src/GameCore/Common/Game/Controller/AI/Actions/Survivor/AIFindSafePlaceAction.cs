@@ -35,9 +35,8 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
         {
             var source = GeomUtils.HeightRaycast(player.GetPosition());
             var dest = GeomUtils.HeightRaycast(point);
-            // As with escaping, the distance is truncated to an integer before the multiply by
-            // 1000.
-            var path = FleePath.Construct(source, dest, (int) distance * 1000);
+            // As with escaping, the distance is multiplied by 1000 before the cast.
+            var path = FleePath.Construct(source, dest, (int) (distance * 1000));
             path.aimStrength = 1f;
             path.spread = (int) (distance * 400);
             controller.Input(path);
