@@ -619,8 +619,8 @@ public class Level : UnityEngine.MonoBehaviour
 
 	private void Update()
 	{
-		// The F key sets the local maniac's state to Hanged.
-		if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.F) == true)
+		// The F key sets the local maniac's state to Hanged, in test builds only.
+		if (!GameCore.Common.ActionManager.Instance.isReleaseVersion && UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.F) == true)
 		{
 			System.Collections.Generic.List<GameCore.Data.IMapObject> keys = characters.Keys.ToList();
 
@@ -629,7 +629,7 @@ public class Level : UnityEngine.MonoBehaviour
 			{
 				if (characters[playerObj].playerObject.state.role == GameCore.Data.Role.Maniac)
 				{
-					if (characters[playerObj].playerObject == cameraController.currentPlayer.playerObject)
+					if (cameraController.currentPlayer != null && characters[playerObj].playerObject == cameraController.currentPlayer.playerObject)
 					{
 						characters[playerObj].playerObject.state.state.value = GameCore.Data.PlayerState.Hanged;
 					}
@@ -673,14 +673,16 @@ public class Level : UnityEngine.MonoBehaviour
 			}
 			else
 			{
+				// A survivor left with no maniac standing wins.
 				if (deathFlag == false)
 				{
-					this.PlayerDeadFinish();
+					this.PlayerEscapedFinish();
 				}
 			}
 		}
 
-		if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.C) == true)
+		// The C key hangs the survivor bots, in test builds only.
+		if (!GameCore.Common.ActionManager.Instance.isReleaseVersion && UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.C) == true)
 		{
 			GameCore.Server.Game.GameLogic.KillAllBots();
 		}

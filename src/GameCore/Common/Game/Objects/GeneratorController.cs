@@ -72,8 +72,8 @@ namespace GameCore.Common.Game.Objects
 
 		private void Update()
 		{
-			// Every generator forces a repair when W is pressed.
-			if (Input.GetKeyDown(KeyCode.W))
+			// Every generator forces a repair when W is pressed, in test builds only.
+			if (!ActionManager.Instance.isReleaseVersion && Input.GetKeyDown(KeyCode.W))
 				ForceRepair();
 		}
 
@@ -90,9 +90,9 @@ namespace GameCore.Common.Game.Objects
 
         public void EnableWalkability()
         {
-            // Reuses the object built by DisableWalkability. Calling this first leaves
-            // _graphUpdate null.
-            _graphUpdate.addPenalty = 0;
+            // Reuses the object built by DisableWalkability and takes its 1000 penalty off again.
+            // Calling this first leaves _graphUpdate null.
+            _graphUpdate.addPenalty = -1000;
             AstarPath.active.UpdateGraphs (_graphUpdate);
         }
 
