@@ -11,9 +11,9 @@ public class TriangleExplosion : MonoBehaviour
   /// </summary>
   public IEnumerator SplitMesh (bool destroy)
   {
-    // yield return null only waits a frame; execution continues after it.
-    if (GetComponent<MeshFilter>() == null || GetComponent<SkinnedMeshRenderer>() == null)
-      yield return null;
+    // Without a mesh filter or a skinned mesh renderer there is nothing to split.
+    if (GetComponent<MeshFilter>() == null && GetComponent<SkinnedMeshRenderer>() == null)
+      yield break;
     if (GetComponent<Collider>()) {
       GetComponent<Collider>().enabled = false;
     }

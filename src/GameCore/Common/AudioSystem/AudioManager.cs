@@ -487,8 +487,8 @@ public class AudioManager : MonoBehaviour {
 			{
 				timeOfDumpFx -= Time.deltaTime;
 				// Stops ducking early once the remaining time is just enough to ramp back to 1: at
-				// FX 0.25 that is (1 - 0.25) * 2 = 1.5 seconds.
-				if (timeOfDumpFx < (1f - bgAudioDumperFX) * bgAudioDumperFX_speed)
+				// FX 0.25 that is (1 - 0.25) / 2 = 0.375 seconds.
+				if (timeOfDumpFx < (1f - bgAudioDumperFX) / bgAudioDumperFX_speed)
 				{
 					timeOfDumpFx = 0f;
 				}
@@ -539,8 +539,9 @@ public class AudioManager : MonoBehaviour {
 		if(sound_background.clip != null && dataBG.ContainsKey(sound_background.clip.name))
 			bgActualLevel = (float)dataBG[sound_background.clip.name].volume * 0.01f;
 		
-		// The volume setting is squared to give a softer curve: 0.75 becomes about 0.56.
-		sound_background.volume = bgAudioDumper * backgroundVolumeSettings * backgroundVolumeSettings * bgAudioDumperFX * this.totalBGAudioDumper;
+		// The volume setting is squared to give a softer curve: 0.75 becomes about 0.56. The
+		// track's manifest level scales it.
+		sound_background.volume = bgActualLevel * bgAudioDumper * backgroundVolumeSettings * backgroundVolumeSettings * bgAudioDumperFX * this.totalBGAudioDumper;
 	}
 
 	/// <summary>

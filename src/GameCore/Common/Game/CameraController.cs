@@ -32,6 +32,7 @@ namespace GameCore.Common.Game
 		private FollowPlayerController _followPlayer;
 		private Cell<int> cameraState = new Cell<int>();
 		private Cell<int> minimapCameraState = new Cell<int>();
+		private ConnectionCollector playerTails = new ConnectionCollector();
 
 		private void Awake()
 		{
@@ -110,7 +111,8 @@ namespace GameCore.Common.Game
 
 			PlayerStatusbarManager.inst.SetCurrentPlayer(player.playerObject);
 
-			// A new listener is added on every ShowPlayer call and none is removed here.
+			// Only the shown player's distance drives the camera: the last one's listener goes.
+			this.playerTails.Dispose();
 			this.currentPlayer.playerObject.cameraDistance.ListenUpdates(val =>
 			{
 				// With the map effect on, hidden characters are also drawn; otherwise that layer
@@ -122,7 +124,7 @@ namespace GameCore.Common.Game
 				Vector3 target = this.dynamicCamera.transform.localPosition;
 				target.y = val;
 				TweenPosition.Begin(this.dynamicCamera.gameObject, 0.5f, target);
-			});
+			}).AddTo(this.playerTails);
 
 			// Moving the shown player to the end means NextPlayer picks another survivor first.
 			players.Remove(player);

@@ -100,7 +100,7 @@ namespace GameCore.Common.Game
 
 	        playerObject.abilities.ToList().ForEach(ability =>
 	            {
-	                ability.recoverStream.Listen(Recover);
+	                ability.recoverStream.Listen(Recover).AddTo(this.tails);
 	            });
 
 	        // When the stun ends, the spawn point used by Hang is released for reuse.
@@ -136,7 +136,7 @@ namespace GameCore.Common.Game
 				                        {
 					                        DisableWalkability();
 				                        }
-			                        });
+			                        }).AddTo(this.tails);
 
 			this.visible.Bind(val =>
 			                  {
@@ -258,9 +258,8 @@ namespace GameCore.Common.Game
 
 			var angle = Mathf.DeltaAngle(state.rotation.value, _targetRotation);
 
-			// Turning more than 30 degrees from the target cuts speed to 15 percent; turns the
-			// other way are not slowed.
-			var slowDown = angle > 30 ? 0.15f : 1;
+			// Turning more than 30 degrees from the target, either way, cuts speed to 15 percent.
+			var slowDown = System.Math.Abs(angle) > 30 ? 0.15f : 1;
 
 			var position = state.position.value;
 

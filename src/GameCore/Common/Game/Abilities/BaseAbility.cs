@@ -73,6 +73,7 @@ namespace GameCore.Common.Game.Abilities
 		private Coroutine mainCoro;
 		private Coroutine innerCoro;
 		private ConnectionCollector tails = new ConnectionCollector();
+		private ConnectionCollector timerTails = new ConnectionCollector();
 
 		public BaseAbility(AbilityData data)
 		{
@@ -141,7 +142,7 @@ namespace GameCore.Common.Game.Abilities
 
 			// Cooldown counts down on the game timer, not Unity time; the value keeps falling
 			// below zero, and CheckAbility only tests for <= 0.
-			GameLogic.gameTimer.deltaTime.Listen(val => cooldownTime.value -= val, Priority.Normal);
+			GameLogic.gameTimer.deltaTime.Listen(val => cooldownTime.value -= val, Priority.Normal).AddTo(timerTails);
 		}
 		#endregion
 
@@ -349,6 +350,7 @@ namespace GameCore.Common.Game.Abilities
 			// Cancel runs first so no coroutine keeps working on an ability that has already left
 			// the carrier.
 			Cancel();
+			timerTails.Dispose();
 			carrier.abilities.Remove(this);
 		}
 	}

@@ -9,6 +9,7 @@ namespace GameCore.Common.Game.Abilities
 	public class ShowMap : BaseAbility
 	{
 		public float mapDistance;
+		private ConnectionCollector moveTails = new ConnectionCollector();
 
 		public ShowMap(AbilityData data) : base(data)
 		{
@@ -40,15 +41,15 @@ namespace GameCore.Common.Game.Abilities
 			// The map effect lasts for the ability's duration, but any movement of the carrier
 			// removes it early.
 			EffectProcessor.ApplyEffect(carrier, new MapEffect(mapDistance), duration);
-			// This listener is registered on every use and is never removed here, so each
-			// activation adds another subscription.
+			// Each use replaces the last use's listener.
+			moveTails.Dispose();
 			carrier.moved.ListenUpdates(val =>
 			                                {
 				                                if (val)
 				                                {
 					                                EffectProcessor.RemoveEffect<MapEffect>(carrier);
 				                                }
-			                                });
+			                                }).AddTo(moveTails);
 			yield break;
 		}
 

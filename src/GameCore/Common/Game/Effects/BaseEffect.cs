@@ -97,6 +97,7 @@ namespace GameCore.Common.Game.Effects {
         private void Dispose() {
             if (!active) return;
             Revoke();
+            applied = false;
             if (timerDisposable != null) {
                 timerDisposable.Dispose();    
                 timerDisposable = null;
