@@ -103,7 +103,8 @@ namespace GameCore.Tests
 		/// <summary>
 		/// Unlock, Collect and the items: the chest's "Unlock" button opens it in 5 s (the player walked to its side);
 		/// its item is picked up by itself ("Найден предмет") into the first item button; a click uses it (each kind
-		/// answers its own way); a long press dragged away drops it, and standing by it the player picks it up again.
+		/// answers its own way; a first aid kit or a toolbox only while its carrier heals or repairs); a long press
+		/// dragged away drops it, and standing by it the player picks it up again.
 		/// </summary>
 		[Fact]
 		public void OpenChestPickUpUseAndDropTheItem()
@@ -134,6 +135,9 @@ namespace GameCore.Tests
 					Assert.Contains("sound departure_notification\n", used);
 					Assert.Contains("labelInfoLine: [A5A5A5FF]Сейчас гранату использовать нельзя\n", screens[3]);
 				}
+				else if (kind == "FirstAid" || kind == "ToolBox")
+					// not healing or repairing now: the kit waits for its use
+					Assert.DoesNotContain("sound menu_click\n", used);
 				else
 					Assert.Contains("sound menu_click\n", used);
 				if (kind == "EnergyDrink")
