@@ -106,7 +106,8 @@ namespace GameCore.Tests
 		/// <summary>
 		/// Unlock, Collect and the items: the chest's "Unlock" button opens it in 5 s (the player walked to its side);
 		/// its item is picked up by itself ("Найден предмет") into the first item button; a click uses it (each kind
-		/// answers its own way); a long press dragged away drops it, and standing by it the player picks it up again.
+		/// answers its own way; a first aid kit or a toolbox only while its carrier heals or repairs); a long press
+		/// dragged away drops it, and standing by it the player picks it up again.
 		/// </summary>
 		[Fact]
 		public void OpenChestPickUpUseAndDropTheItem()
@@ -137,6 +138,9 @@ namespace GameCore.Tests
 					Assert.Contains("sound departure_notification\n", used);
 					Assert.Contains("labelInfoLine: [A5A5A5FF]Сейчас гранату использовать нельзя\n", screens[3]);
 				}
+				else if (kind == "FirstAid" || kind == "ToolBox")
+					// not healing or repairing now: the kit waits for its use
+					Assert.DoesNotContain("sound menu_click\n", used);
 				else
 					Assert.Contains("sound menu_click\n", used);
 				if (kind == "EnergyDrink")
@@ -319,9 +323,40 @@ namespace GameCore.Tests
 			Assert.Equal(1f, plain.GetModifier("heal.duration"), 4);
 		}
 
+		/// <summary>
+		/// Items wait until they can be used: a toolbox only while its carrier repairs; a grenade stuns the maniac for its
+		/// stunDuration, the unmodified carrier's and target's "stun.duration" (1 each) multiplied. A skill parameter line
+		/// with no name reads as its bare number.
+		/// </summary>
+		[Fact]
+		public void ItemsWaitForTheirUseAndTheGrenadeStunsForItsDuration()
+		{
+			GameLogic.gameTimer = new GameTimer();
+			PlayerObject me = Survivor();
+			PlayerObject maniac = Survivor();
+			GameLogic.maniacs.Clear();
+			GameLogic.maniacs.Add(maniac);
+			BaseItem toolBox = ItemFactory.CreateItem(new ItemData { id = "ToolBox1", name = "ToolBox", resource = 1, parameters = "repairDuration=10" });
+			ItemProcessor.AddItem(me, toolBox);
+			toolBox.Trigger();
+			Assert.False(toolBox.active.value);
+
+			BaseItem grenade = ItemFactory.CreateItem(new ItemData { id = "Grenade1", name = "Grenade", resource = 2, parameters = "stunDuration=2" });
+			grenade.carrier = me;
+			grenade.Apply();
+			GameLogic.gameTimer.deltaTime.Send(1.5f);
+			Assert.True(maniac.HasEffect<GameCore.Common.Game.Effects.StunEffect>());
+			GameLogic.gameTimer.deltaTime.Send(1f);
+			Assert.False(maniac.HasEffect<GameCore.Common.Game.Effects.StunEffect>());
+			// a skill parameter given as a bare number
+			Assert.Equal(0.3f, new SkillData().GetParamValue("0.3"), 4);
+		}
+
 		static BaseItem Kit(PlayerObject carrier)
 		{
 			Ability(carrier, "HealSelf", "range=1,duration=15");
+			// the kit is used while its carrier heals someone
+			typeof(BaseAbility).GetProperty("busy").SetValue(Ability(carrier, "Heal", "range=1,duration=8"), true);
 			BaseItem kit = ItemFactory.CreateItem(new ItemData { id = "FirstAid1", name = "FirstAid", resource = 1, parameters = "healDuration=-0.5" });
 			ItemProcessor.AddItem(carrier, kit);
 			kit.Trigger();
