@@ -22,7 +22,7 @@ namespace GameCore.Tests
 			{
 				List<string> commands = new List<string>(ManiacTests.playManiac);
 				commands.Add("wait 2");
-				commands.AddRange(Commands.Every(5, 30));
+				commands.AddRange(Commands.Every(5, 36));
 				commands.Add("quit");
 				string output = game.Run(commands.ToArray());
 

@@ -158,7 +158,7 @@ namespace GameCore.Tests
 
 		/// <summary>
 		/// MoveController: with the joystick (the default) the stick walks the player the way it is pushed (from the
-		/// south-west corner, facing it, half a second east or north goes as far: a sharp turn slows either way); with touch
+		/// south-west corner, turning east and north by turns goes as far each way: a sharp turn slows either way); with touch
 		/// control chosen in the settings (kept for the next start) there is no stick and a tap right of the screen's
 		/// middle walks the player east.
 		/// </summary>
@@ -170,9 +170,10 @@ namespace GameCore.Tests
 				List<string> stick = new List<string>(SurvivorMatch.botsOff);
 				stick.AddRange(SurvivorMatch.play);
 				stick.AddRange(new[] { "show", "stick 1 0", "wait 2", "stick 0 0", "wait 1", "show", "stick 0 1", "wait 1", "stick 0 0", "wait 1", "show" });
-				foreach (string turn in new[] { "stick 1 0", "stick 0 1" })
-					stick.AddRange(SurvivorMatch.Walk(-1, -1, 40).Concat(new[] { "show", turn, "wait 0.5", "stick 0 0", "show" }));
-				stick.Add("quit");
+				stick.AddRange(SurvivorMatch.Walk(-1, -1, 40).Concat(new[] { "show" }));
+				for (int i = 0; i < 4; i++)
+					stick.AddRange(new[] { "stick 1 0", "wait 0.5", "stick 0 1", "wait 0.5" });
+				stick.AddRange(new[] { "stick 0 0", "show", "quit" });
 				string[] joystick = Commands.Shows(game.Run(stick.ToArray()));
 				game.Run("click settingsButton", "click btnControlJoyStick", "click closeSaveButton", "quit");
 				List<string> tap = new List<string>(SurvivorMatch.botsOff);
@@ -188,9 +189,10 @@ namespace GameCore.Tests
 				Assert.InRange(east[1] - start[1], -1f, 1f);
 				Assert.InRange(north[1] - east[1], 3.5f, 5f);
 				Assert.InRange(north[0] - east[0], -1f, 1f);
-				// facing south-west in the corner, a turn east or north slows the player alike
-				Assert.Equal(SurvivorMatch.Position(joystick[4])[0] - SurvivorMatch.Position(joystick[3])[0],
-					SurvivorMatch.Position(joystick[6])[1] - SurvivorMatch.Position(joystick[5])[1], 1);
+				// from the corner, turns to the east and turns to the north slow the player alike
+				float[] corner = SurvivorMatch.Position(joystick[3]);
+				float[] zigzag = SurvivorMatch.Position(joystick[4]);
+				Assert.InRange(zigzag[0] - corner[0] - (zigzag[1] - corner[1]), -0.25f, 0.25f);
 
 				Assert.Contains("no joystick on screen\n", touchOutput);
 				float[] before = SurvivorMatch.Position(touch[0]);

@@ -22,7 +22,7 @@ namespace GameCore.Tests
 				List<string> commands = new List<string>(SurvivorMatch.botsOff);
 				commands.AddRange(new[] { "click playSurvivorButton", "click btnStartGame", "wait 12", "click btnSwitch", "wait 0.2", "show" });
 				commands.AddRange(new[] { "click btnCamera", "wait 0.2", "show", "click btnCamera", "wait 0.2", "show" });
-				commands.AddRange(new[] { "stick 1 1", "wait 27.8", "stick 0 0", "wait 38" });
+				commands.AddRange(new[] { "stick 1 1", "wait 28.2", "stick 0 0", "wait 38" });
 				for (int i = 0; i < 10; i++)
 					commands.AddRange(new[] { "click btnSwitch", "wait 0.5", "show" });
 				commands.Add("quit");
