@@ -10,7 +10,8 @@ namespace GameCore.Server.Game.Actions
     {
         public static void Step(PlayerObject player)
         {
-            List<Exit> exits = GameLogic.exits; for (int i = 0, count = exits.Count; i < count; i++)
+            List<Exit> exits = GameLogic.exits;
+            for (int i = 0, count = exits.Count; i < count; i++)
             {
                 Exit exit = exits[i];
                 // Each exit uses its own radius. The first exit in range sets the state, and the

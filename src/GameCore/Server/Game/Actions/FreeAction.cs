@@ -11,28 +11,28 @@ namespace GameCore.Server.Game.Actions
 		/// Maps each player to the real time of their last free use; an entry is added on first use
 		/// and kept afterwards.
 		/// </summary>
-		public static Dictionary<PlayerObject, float> dictUserRepairGenerators = new Dictionary<PlayerObject, float>();
+		public static Dictionary<PlayerObject, float> dictUserFreeActions = new Dictionary<PlayerObject, float>();
 		
 		public static void UserUseAction(PlayerObject target)
 		{
-			if (dictUserRepairGenerators.ContainsKey(target))
+			if (dictUserFreeActions.ContainsKey(target))
 			{
-				dictUserRepairGenerators[target] = Time.realtimeSinceStartup;
+				dictUserFreeActions[target] = Time.realtimeSinceStartup;
 			}
 			else
 			{
-				dictUserRepairGenerators.Add(target, Time.realtimeSinceStartup);
+				dictUserFreeActions.Add(target, Time.realtimeSinceStartup);
 			}
 		}
 		
 		public static bool CheckUserUseAction(PlayerObject target)
 		{
-			if (!dictUserRepairGenerators.ContainsKey(target))
+			if (!dictUserFreeActions.ContainsKey(target))
 			{
 				return false;
 			}
 			// A use counts as ongoing only for 0.5 seconds after the last UserUseAction call.
-			return Time.realtimeSinceStartup - dictUserRepairGenerators[target] < 0.5f;
+			return Time.realtimeSinceStartup - dictUserFreeActions[target] < 0.5f;
 		}
 
 		public static void Step (PlayerObject target)

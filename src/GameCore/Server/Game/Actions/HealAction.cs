@@ -11,28 +11,28 @@ namespace GameCore.Server.Game.Actions
 		/// Maps each player to the real time of their last heal use; entries are never removed
 		/// here.
 		/// </summary>
-		public static Dictionary<PlayerObject, float> dictUserRepairGenerators = new Dictionary<PlayerObject, float>();
+		public static Dictionary<PlayerObject, float> dictUserHealActions = new Dictionary<PlayerObject, float>();
 		
 		public static void UserUseAction(PlayerObject target)
 		{
-			if (dictUserRepairGenerators.ContainsKey(target))
+			if (dictUserHealActions.ContainsKey(target))
 			{
-				dictUserRepairGenerators[target] = UnityEngine.Time.realtimeSinceStartup;
+				dictUserHealActions[target] = UnityEngine.Time.realtimeSinceStartup;
 			}
 			else
 			{
-				dictUserRepairGenerators.Add(target, UnityEngine.Time.realtimeSinceStartup);
+				dictUserHealActions.Add(target, UnityEngine.Time.realtimeSinceStartup);
 			}
 		}
 		
 		public static bool CheckUserUseAction(PlayerObject target)
 		{
-			if (!dictUserRepairGenerators.ContainsKey(target))
+			if (!dictUserHealActions.ContainsKey(target))
 			{
 				return false;
 			}
 			// A heal counts as ongoing only within 0.5 seconds of the last recorded use.
-			return UnityEngine.Time.realtimeSinceStartup - dictUserRepairGenerators[target] < 0.5f;
+			return UnityEngine.Time.realtimeSinceStartup - dictUserHealActions[target] < 0.5f;
 		}
 		
 		public static void Step (PlayerObject target)
