@@ -27,10 +27,10 @@ namespace GameCore.Common{
 			Debug.Log(string.Format(format, parameters));
 		}
 
-		public static void WriteToScreen(string test)
+		public static void WriteToScreen(string text)
 		{
 			if (Log.is_write_to_screen)
-				NGUIDebug.Log("LogWrite: " + test);
+				NGUIDebug.Log("LogWrite: " + text);
 		}
 
 		public static void WriteToScreen(string format, params object[] parameters)

@@ -15,7 +15,7 @@ namespace GameCore.Common {
 				if (request_pool.ContainsKey(key)) {	
 					return request_pool[key] as T;
 				}
-				T script=(T)this.gameObject.AddComponent<T>();
+				T script=this.gameObject.AddComponent<T>();
 				request_pool.Add(key,script);
 				return script;
 			} 

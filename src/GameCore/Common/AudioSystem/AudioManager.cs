@@ -77,14 +77,14 @@ public class AudioManager : MonoBehaviour {
 		
 		GameObject go = new GameObject("sound#"+ instance.sound_list.Count.ToString(), typeof(AudioSource));
 		go.transform.parent = instance.transform;
-		AudioSource source1 = go.GetComponent<AudioSource>();
-		source1.loop = false;
-		source1.panStereo = 0.0f;
-		source1.volume = 1.0f;
-		source1.pitch = 1.0f;
-		instance.sound_list.Add(source1);
+		AudioSource newSource = go.GetComponent<AudioSource>();
+		newSource.loop = false;
+		newSource.panStereo = 0.0f;
+		newSource.volume = 1.0f;
+		newSource.pitch = 1.0f;
+		instance.sound_list.Add(newSource);
 		
-		return source1;
+		return newSource;
 		
 		
 	}		
@@ -106,8 +106,8 @@ public class AudioManager : MonoBehaviour {
 	public float timeOfDumpFx;
 	
 	AudioClip bgActualClip = null;
-	float bgCurrentAmplutude = 0;
-	float bgNextAmplutude = 0;
+	float bgCurrentAmplitude = 0;
+	float bgNextAmplitude = 0;
 
 	private const float minAudioDistance = 100;
 	private const float maxAudioDistance = 3000;
@@ -234,8 +234,8 @@ public class AudioManager : MonoBehaviour {
 				// With more than one variant, files are numbered from 1: for "scream" with 3
 				// variants it loads "scream1".."scream3". Missing files are skipped; a name with
 				// no clips found is not registered.
-				string audiFilename = name + (variants > 1 ? (i + 1).ToString() : string.Empty);
-				clip = Resources.Load<AudioClip>(strResFolder + audiFilename);
+				string audioFilename = name + (variants > 1 ? (i + 1).ToString() : string.Empty);
+				clip = Resources.Load<AudioClip>(strResFolder + audioFilename);
 				if (clip == null) continue;
 
 				AudioData ad = new AudioData();
@@ -261,7 +261,7 @@ public class AudioManager : MonoBehaviour {
 		Play (name,-1);
 	}
 
-	public static void Play(string name, float V_delay)
+	public static void Play(string name, float delay)
 	{
 		try
 		{
@@ -271,14 +271,14 @@ public class AudioManager : MonoBehaviour {
 				// Picks a random variant; Random.Range with ints excludes the upper bound.
 				AudioData ad = dataSND[name][UnityEngine.Random.Range(0, dataSND[name].Count)];
 				src.clip = ad.clip;
-				// Manifest volume is a percentage, reused through minAudioDistance (100): volume
-				// 80 with setting 0.75 gives 0.8 * 0.75 = 0.6.
-				src.volume = (ad.volume / minAudioDistance) * soundsVolumeSettings;
+				// Manifest volume is a percentage: volume 80 with setting 0.75 gives 0.8 * 0.75 =
+				// 0.6.
+				src.volume = (ad.volume / 100f) * soundsVolumeSettings;
 				// -1 means "use the manifest delay".
-				if (V_delay ==-1)
+				if (delay ==-1)
 					src.PlayDelayed (ad.delay);
 				else
-					src.PlayDelayed(V_delay);
+					src.PlayDelayed(delay);
 
 				lastUsedSource = src;
 			}
@@ -391,7 +391,7 @@ public class AudioManager : MonoBehaviour {
 			{
 				// A name missing from the manifest still loads by that name, at full level (100 *
 				// 0.01 = 1).
-				instance.SetBgMusic(UnityEngine.Resources.Load<AudioClip>(strResFolder+nameKey), minAudioDistance);
+				instance.SetBgMusic(UnityEngine.Resources.Load<AudioClip>(strResFolder+nameKey), 100f);
 			}
 		}
 		catch (Exception ex)
@@ -418,7 +418,7 @@ public class AudioManager : MonoBehaviour {
 		if (bgActualClip == null || bgActualClip.name != newClip.name)
 		{
 			bgActualClip = newClip;
-			bgNextAmplutude = amplitude * 0.01f;
+			bgNextAmplitude = amplitude * 0.01f;
 		}
 	}
 	
@@ -466,7 +466,7 @@ public class AudioManager : MonoBehaviour {
 					}
 					
 					sound_background.clip = bgActualClip;
-					bgCurrentAmplutude = bgNextAmplutude;
+					bgCurrentAmplitude = bgNextAmplitude;
 					
 					if(sound_background.clip != null && bgDictSoundPositions.ContainsKey(sound_background.clip.name))
 						sound_background.time = bgDictSoundPositions[sound_background.clip.name];
@@ -537,7 +537,7 @@ public class AudioManager : MonoBehaviour {
 		}
 		
 		if(sound_background.clip != null && dataBG.ContainsKey(sound_background.clip.name))
-			bgActualLevel = (float)dataBG[sound_background.clip.name].volume * 0.01f;
+			bgActualLevel = dataBG[sound_background.clip.name].volume * 0.01f;
 		
 		// The volume setting is squared to give a softer curve: 0.75 becomes about 0.56. The
 		// track's manifest level scales it.
@@ -570,9 +570,9 @@ public class AudioManager : MonoBehaviour {
 		// treated as off-center; it also lowers volume by up to 25%.
 		float pitch = GameCore.Tools.MathUtils.FloatLerp(positionRelative.magnitude, minPitchDistance, maxPitchDistance);
 		
-		float  dump = 1- bgAudioDumperFX_min * pitch;
+		float  dump = 1- 0.25f * pitch;
 		if (dataSND.ContainsKey(source.clip.name))
-			dump *= dataSND[source.clip.name][0].volume/minAudioDistance;
+			dump *= dataSND[source.clip.name][0].volume/100f;
 		
 		// Volume fades over 100..3000 and is raised to the 7th power, so it drops off sharply well
 		// before the far limit.
