@@ -28,8 +28,7 @@ namespace GameCore.Common.Game.Abilities
 		{
 			get
 			{
-				var hasBerstSkill = carrier.GetSkill<Madness>() != null;
-				return hasBerstSkill;
+				return carrier.GetSkill<Madness>() != null;
 			}
 		}
 

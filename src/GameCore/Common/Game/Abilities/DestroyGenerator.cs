@@ -16,7 +16,7 @@ namespace GameCore.Common.Game.Abilities
 		{
 			get
 			{
-				var skill = (Destruct) carrier.GetSkill<Destruct>();
+				var skill = carrier.GetSkill<Destruct>();
 				// Needs a Destruct skill with uses left and doors not yet opened.
 				return !(GameLogic.doorsOpened.value || skill == null || skill.uses <= 0);
 			}

@@ -14,7 +14,7 @@ namespace GameCore.Common.Game.Abilities
 		{
 			get
 			{
-				var skill = (SelfTreatment) carrier.GetSkill<SelfTreatment>();
+				var skill = carrier.GetSkill<SelfTreatment>();
 				// Needs the SelfTreatment skill with uses left and no heal by another in progress.
 				return !(carrier.timerHealByOther > 0 || skill == null || skill.uses <= 0);
 			}

@@ -15,7 +15,7 @@ namespace GameCore.Common.Game.Abilities
 		{
 			get
 			{
-				var skill = (SelfHealing) carrier.GetSkill<SelfHealing>();
+				var skill = carrier.GetSkill<SelfHealing>();
 				// Active only when nobody else is healing the carrier and either a first aid item
 				// exists or the SelfHealing skill is ready.
 				return !(

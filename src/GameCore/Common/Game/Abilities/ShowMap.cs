@@ -30,9 +30,9 @@ namespace GameCore.Common.Game.Abilities
 			get
 			{
 				// The ability is usable with either the BestialFlair skill or a carried Map item.
-				var hasBerstSkill = carrier.GetSkill<BestialFlair>() != null;
+				var hasBeastSkill = carrier.GetSkill<BestialFlair>() != null;
 				var hasMap = carrier.GetItem<Items.Map>() != null;
-				return hasBerstSkill || hasMap;
+				return hasBeastSkill || hasMap;
 			}
 		}
 
