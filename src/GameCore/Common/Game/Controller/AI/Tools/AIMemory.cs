@@ -198,8 +198,8 @@ namespace GameCore.Common.Game.Controller.AI.Tools {
             if (mapObject == null) return true;
             // Objects unknown to memory report their live state; known ones report the remembered
             // state, which may be stale.
-            var val = !objectsStates.ContainsKey(mapObject) ? mapObject.GetState() : objectsStates[mapObject].state;
-            return val >= 1;
+            var state = !objectsStates.ContainsKey(mapObject) ? mapObject.GetState() : objectsStates[mapObject].state;
+            return state >= 1;
         }
 
         public bool IsFound(IMapObject mapObject) {

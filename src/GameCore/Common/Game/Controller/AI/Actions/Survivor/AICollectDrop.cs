@@ -18,8 +18,8 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
 
         protected override IMapObject GetTarget()
         {
-            var positionInfo = GameLogic.GetNearestDrop(player.GetPosition());
-            return CheckTarget(positionInfo) ? positionInfo : null;
+            var drop = GameLogic.GetNearestDrop(player.GetPosition());
+            return CheckTarget(drop) ? drop : null;
         }
 
         protected override bool CheckTarget(IMapObject target)

@@ -21,7 +21,7 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
         public override bool Check()
         {
             // The bot only heals when more than 10 units away from the maniac spawn.
-            return CheckPosition() && base.Check();;
+            return CheckPosition() && base.Check();
         }
 
         public override void Prepare()

@@ -27,7 +27,7 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
 
         protected override IMapObject GetTarget()
         {
-            return !CheckTarget(player) ? null : (IMapObject)player;
+            return !CheckTarget(player) ? null : player;
         }
 
         protected override bool CheckTarget(IMapObject target)
