@@ -48,8 +48,8 @@ namespace GameCore.Common.Game.Items
 			PlayerObject playerObject = GameLogic.maniacs.First<PlayerObject>();
 			// The carrier's and target's modifiers are multiplied. With both at the default 1, the
 			// stun lasts stunDuration.
-			float num = this.carrier.GetModifier("stun.duration", 1f) * playerObject.GetModifier("stun.duration", 1f);
-			EffectProcessor.ApplyEffect(playerObject, new StunEffect(), this.stunDuration * num, 0f);
+			float multiplier = this.carrier.GetModifier("stun.duration", 1f) * playerObject.GetModifier("stun.duration", 1f);
+			EffectProcessor.ApplyEffect(playerObject, new StunEffect(), this.stunDuration * multiplier, 0f);
 			base.ApplyInner();
 		}
 

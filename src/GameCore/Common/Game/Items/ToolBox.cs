@@ -26,14 +26,14 @@ namespace GameCore.Common.Game.Items
 			EffectProcessor.ApplyEffect(this.carrier, this.effect, 0f, 0f);
 			// Only Repair progress deltas discharge the toolbox. The subscription lives in
 			// useConnections.
-			this.carrier.abilityProgressDeltaStream.Where((UniRx.Tuple<BaseAbility, float> val) => val.Item1 is Repair).Select((UniRx.Tuple<BaseAbility, float> val) => val.Item2).Listen(new Action<float>(this.Discharge), Priority.Normal).AddTo(this.useConnections);
+			this.carrier.abilityProgressDeltaStream.Where(val => val.Item1 is Repair).Select(val => val.Item2).Listen(this.Discharge, Priority.Normal).AddTo(this.useConnections);
 			base.ApplyInner();
 		}
 
 		protected override bool CheckUsable()
 		{
 			// The toolbox can be used only while a Repair ability is busy.
-			return base.CheckUsable() && this.carrier.abilities.Any((BaseAbility abil) => abil.busy && abil is Repair);
+			return base.CheckUsable() && this.carrier.abilities.Any(abil => abil.busy && abil is Repair);
 		}
 
 		public override void Cancel()
