@@ -38,7 +38,7 @@ namespace GameCore.Common.Game
 		{
 			// Field of view shrinks as the screen widens; at 16:9 the third-person value is 19.2 /
 			// 1.78 ≈ 10.8 degrees and first person is six times that.
-			float aspect = (float)Screen.width / (float)Screen.height;
+			float aspect = (float)Screen.width / Screen.height;
 			this.thirdPersonCamera.fieldOfView = (24f * 80) / aspect / 100f;
 			this.firstPersonCamera.fieldOfView = (24f * 80) / aspect / 100f * 6f;
 			this.oldCamera.fieldOfView = (24f * 80) / aspect / 100f;
