@@ -138,13 +138,13 @@ public class DoorController : MonoBehaviour
 			});
 
 		// Example: a survivor 2.0 away opens the door, one 3.0 away does not.
-		var dst = minDist < openDist;
+		var survivorNear = minDist < openDist;
 
 		// Acts only on a change of state, so the tween and sound fire once per transition.
-		if (_door.opened == dst)
+		if (_door.opened == survivorNear)
 			return;
 
-		_door.opened = dst;
+		_door.opened = survivorNear;
 		collider.enabled = !_door.opened;
 		if (_door.opened){
 			openTween.PlayForward();

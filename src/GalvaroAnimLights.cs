@@ -45,7 +45,7 @@ public class GalvaroAnimLights : MonoBehaviour
 
 		// Normalised time 0..1; alpha rises to full at the midpoint and falls back to 0, e.g. 0.25
 		// gives 0.5 and 0.75 gives 0.5.
-		time_pos_percent = time_pos/(float)Duration;
+		time_pos_percent = time_pos/Duration;
 
 		if(time_pos_percent < 0.5f)
 		{

@@ -56,18 +56,18 @@ public class GalvaroParticleGenerator : MonoBehaviour
 		float sinPeriod;
 		float sinAmplitude;
 
-		float stratRandomSinus;
+		float startRandomSinus;
 
-		public ParticleObject(GalvaroParticleGenerator anch)
+		public ParticleObject(GalvaroParticleGenerator generator)
 		{
-			initiator = anch;
+			initiator = generator;
 			PlayAnimations ();
 		}
 
 		public void ReInit()
 		{
 			// Must leave the pool before PlayAnimations adds it back to the active list.
-			initiator.listOfObjectsDeactevated.Remove (this);
+			initiator.listOfObjectsDeactivated.Remove (this);
 			spr.gameObject.SetActive (true);
 
 			PlayAnimations ();
@@ -111,7 +111,7 @@ public class GalvaroParticleGenerator : MonoBehaviour
 			sinPeriod = RandomBetween(initiator.minSinusoidPeriod, initiator.maxSinusoidPeriod);
 			sinAmplitude = RandomBetween(initiator.minSinusoidAplitude, initiator.maxSinusoidAplitude);
 
-			stratRandomSinus = Random.value * 10f;
+			startRandomSinus = Random.value * 10f;
 
 			initiator.listOfObjects.Add(this);
 		}
@@ -130,7 +130,7 @@ public class GalvaroParticleGenerator : MonoBehaviour
 			{
 				// Removing here is fine because the generator walks the active list backwards.
 				initiator.listOfObjects.Remove(this);
-				initiator.listOfObjectsDeactevated.Add(this);
+				initiator.listOfObjectsDeactivated.Add(this);
 
 				spr.gameObject.SetActive(false);
 				return;
@@ -155,7 +155,7 @@ public class GalvaroParticleGenerator : MonoBehaviour
 	}
 
 	List<ParticleObject> listOfObjects = new List<ParticleObject> ();
-	List<ParticleObject> listOfObjectsDeactevated = new List<ParticleObject> ();
+	List<ParticleObject> listOfObjectsDeactivated = new List<ParticleObject> ();
 
 	void Update()
 	{
@@ -170,11 +170,11 @@ public class GalvaroParticleGenerator : MonoBehaviour
 
 			for (int i = 0; i < count; i++)
 			{
-				if(listOfObjectsDeactevated.Count > 0)
+				if(listOfObjectsDeactivated.Count > 0)
 				{
 					// Reuses the last pooled particle; ReInit removes it from the pool, so the
 					// count falls each pass.
-					listOfObjectsDeactevated[listOfObjectsDeactevated.Count - 1].ReInit();
+					listOfObjectsDeactivated[listOfObjectsDeactivated.Count - 1].ReInit();
 				}
 				else
 				{

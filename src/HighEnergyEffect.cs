@@ -16,19 +16,19 @@ public class HighEnergyEffect : MonoBehaviour
   {
     if (chControl == null)
     {
-      Debug.LogError ((object) "chControl == null");
+      Debug.LogError ("chControl == null");
     }
     else
     {
       if (!HighEnergyEffect.dictOfEffects.ContainsKey (chControl))
       {
-        GameObject gameObject = PrefabObject.InstantiatePrefab ("HighEnergyEffect", chControl.transform);
-        gameObject.transform.localPosition = Vector3.zero;
-        gameObject.transform.localEulerAngles = Vector3.zero;
-        gameObject.transform.localScale = Vector3.one;
+        GameObject effectObject = PrefabObject.InstantiatePrefab ("HighEnergyEffect", chControl.transform);
+        effectObject.transform.localPosition = Vector3.zero;
+        effectObject.transform.localEulerAngles = Vector3.zero;
+        effectObject.transform.localScale = Vector3.one;
         // The particle system is expected on the prefab's first child; the child's parent is the
         // effect root toggled below.
-        HighEnergyEffect.dictOfEffects.Add (chControl, gameObject.transform.GetChild (0).GetComponent<ParticleSystem> ());
+        HighEnergyEffect.dictOfEffects.Add (chControl, effectObject.transform.GetChild (0).GetComponent<ParticleSystem> ());
       }
       GameTools.SetObjActive (HighEnergyEffect.dictOfEffects[chControl].transform.parent.gameObject);
       // Only emission is switched, so particles already emitted finish their life instead of

@@ -471,14 +471,14 @@ public class Level : UnityEngine.MonoBehaviour
 		playerObject.timeBeforeStartGame = GameCore.UI.Map.UIMap.GetTimerBeforeStart();
 
 		//Create
-		UnityEngine.GameObject obj = Instantiate<UnityEngine.GameObject>(playerObject.data.prefab, container);
-		obj.name = playerObject.state.username;
+		UnityEngine.GameObject characterObject = Instantiate<UnityEngine.GameObject>(playerObject.data.prefab, container);
+		characterObject.name = playerObject.state.username;
 
-		toDestroy.Add(obj);
+		toDestroy.Add(characterObject);
 
 		GameCore.UI.Map.PlayerStatusbarManager.inst.InitPlayer(playerObject);
 
-		GameCore.Common.Game.CharController controller = obj.AddComponent<GameCore.Common.Game.CharController>();
+		GameCore.Common.Game.CharController controller = characterObject.AddComponent<GameCore.Common.Game.CharController>();
 		controller.Init(playerObject);
 
 		// Assigning by index overwrites any earlier controller for the same player. The player
@@ -514,7 +514,7 @@ public class Level : UnityEngine.MonoBehaviour
 			{
 				survivors.Add(controller);
 
-				obj.AddComponent<GameCore.Common.Game.StepController>();
+				characterObject.AddComponent<GameCore.Common.Game.StepController>();
 
 				GameCore.UI.Map.UIMapTopLine.inst.AddSurvivor(controller);
 
@@ -533,7 +533,7 @@ public class Level : UnityEngine.MonoBehaviour
 		// settings.
 		if (playerObject.state.ai == true && GameCore.Common.SettingsController.instance.bots == true)
 		{
-			obj.AddComponent<GameCore.Common.Game.Controller.AI.AIController>();
+			characterObject.AddComponent<GameCore.Common.Game.Controller.AI.AIController>();
 		}
 
 		if (playerObject.state.role == GameCore.Data.Role.Maniac)
@@ -548,7 +548,7 @@ public class Level : UnityEngine.MonoBehaviour
 
 		cameraController.AddPlayer(controller);
 
-		GameCore.UI.Map.PlayerStatusbarManager.inst.InitTarget(playerObject, obj);
+		GameCore.UI.Map.PlayerStatusbarManager.inst.InitTarget(playerObject, characterObject);
 	}
 
 	private void CreateCharacter(GameCore.Data.PlayerObject playerObject)
@@ -640,7 +640,7 @@ public class Level : UnityEngine.MonoBehaviour
 		//Testing Dead Player
 		if (cameraController != null && cameraController.currentPlayer != null)
 		{
-			bool deathFlag = false;
+			bool maniacAlive = false;
 
 			// PART 1: check maniac death
 			foreach (GameCore.Data.IMapObject playerObj in characters.Keys.ToList())
@@ -659,14 +659,14 @@ public class Level : UnityEngine.MonoBehaviour
 				}
 
 				//We got alive manic
-				deathFlag = true;
+				maniacAlive = true;
 				break;
 			}
 
 			//Part 2: Check death
 			if (cameraController.currentPlayer.playerObject.state.role == GameCore.Data.Role.Maniac)
 			{
-				if (deathFlag == false)
+				if (maniacAlive == false)
 				{
 					this.PlayerDeadFinish();
 				}
@@ -674,7 +674,7 @@ public class Level : UnityEngine.MonoBehaviour
 			else
 			{
 				// A survivor left with no maniac standing wins.
-				if (deathFlag == false)
+				if (maniacAlive == false)
 				{
 					this.PlayerEscapedFinish();
 				}

@@ -24,7 +24,7 @@ namespace GameCore.Server.Game.Actions
 					target.timeBeforeScreamPain = Random.Range(10f, 40f);
 				}
 			}
-			if (target.state.fear.value > 0.2f) {
+			if (target.state.fear.value > Level.lowFearLevel) {
 				if (target.timeBeforeScreamFear >= delta) {
 					target.timeBeforeScreamFear -= delta;
 				} else {
