@@ -29,7 +29,7 @@ namespace GameCore.Common.Game.Items
 		public override void Trigger()
 		{
 			// The target is always the first entry in GameLogic.maniacs.
-			PlayerObject playerObject = GameLogic.maniacs.First<PlayerObject>();
+			PlayerObject playerObject = GameLogic.maniacs.First();
 			if (!this.ability.CheckTarget(playerObject, true))
 			{
 				BaseItem.PlaySound(this.carrier, AudioList.MenuClickError);
@@ -45,7 +45,7 @@ namespace GameCore.Common.Game.Items
 
 		protected override void ApplyInner()
 		{
-			PlayerObject playerObject = GameLogic.maniacs.First<PlayerObject>();
+			PlayerObject playerObject = GameLogic.maniacs.First();
 			// The carrier's and target's modifiers are multiplied. With both at the default 1, the
 			// stun lasts stunDuration.
 			float multiplier = this.carrier.GetModifier("stun.duration", 1f) * playerObject.GetModifier("stun.duration", 1f);

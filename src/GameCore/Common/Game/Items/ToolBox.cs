@@ -19,11 +19,8 @@ namespace GameCore.Common.Game.Items
 		protected override void ApplyInner()
 		{
 			BaseItem.PlaySound(carrier, AudioSystem.AudioList.MenuClick);
-			this.effect = new DurationEffect(this.repairDuration, new string[]
-			{
-				"repair"
-			});
-			EffectProcessor.ApplyEffect(this.carrier, this.effect, 0f, 0f);
+			this.effect = new DurationEffect(this.repairDuration, "repair");
+			EffectProcessor.ApplyEffect(this.carrier, this.effect);
 			// Only Repair progress deltas discharge the toolbox. The subscription lives in
 			// useConnections.
 			this.carrier.abilityProgressDeltaStream.Where(val => val.Item1 is Repair).Select(val => val.Item2).Listen(this.Discharge, Priority.Normal).AddTo(this.useConnections);

@@ -18,8 +18,8 @@ namespace GameCore.Common.Game.Skills{
         public Coolness(SkillData data):base(data){}
 
         protected override void Process(){
-            EffectProcessor.ApplyEffect(carrier, new SpeedModifyEffect(woundedSpeed, new string[]    {"wounded"}), 0f, 0f);
-            EffectProcessor.ApplyEffect(carrier, new SpeedModifyEffect(adrenalineSpeed, new string[] {"adrenaline"}), 0f, 0f);
+            EffectProcessor.ApplyEffect(carrier, new SpeedModifyEffect(woundedSpeed, "wounded"));
+            EffectProcessor.ApplyEffect(carrier, new SpeedModifyEffect(adrenalineSpeed, "adrenaline"));
         }
     }
 
@@ -29,7 +29,7 @@ namespace GameCore.Common.Game.Skills{
         public WeaponMaster(SkillData data):base(data){}
 
         protected override void Process(){
-            EffectProcessor.ApplyEffect(carrier, new DurationEffect(grenadeStun, new string[] {"stun"}), 0f, 0f);
+            EffectProcessor.ApplyEffect(carrier, new DurationEffect(grenadeStun, "stun"));
         }
     }
 
@@ -39,7 +39,7 @@ namespace GameCore.Common.Game.Skills{
         public Fortitude(SkillData data):base(data){}
         
         protected override void Process(){
-            EffectProcessor.ApplyEffect(carrier, new ChanceEffect(painSound, Scream.PAIN), 0f, 0f);
+            EffectProcessor.ApplyEffect(carrier, new ChanceEffect(painSound, Scream.PAIN));
         }
     }
 
@@ -49,7 +49,7 @@ namespace GameCore.Common.Game.Skills{
         public Courage(SkillData data):base(data){}
 
         protected override void Process(){
-            EffectProcessor.ApplyEffect(carrier, new ChanceEffect(fearSound, Scream.FEAR), 0f, 0f);
+            EffectProcessor.ApplyEffect(carrier, new ChanceEffect(fearSound, Scream.FEAR));
         }
     }
 
@@ -59,7 +59,7 @@ namespace GameCore.Common.Game.Skills{
         public Motivation(SkillData data):base(data){}
 
         protected override void Process(){
-            EffectProcessor.ApplyEffect(carrier, new DurationEffect(adrenalineDuration, new string[] {"adrenaline"}), 0f, 0f);
+            EffectProcessor.ApplyEffect(carrier, new DurationEffect(adrenalineDuration, "adrenaline"));
         }
     }
 
@@ -105,7 +105,7 @@ namespace GameCore.Common.Game.Skills{
         public Vitality(SkillData data):base(data){}
 
         protected override void Process(){
-            EffectProcessor.ApplyEffect(carrier, new DurationEffect(deathDuration, new string[] {"death"}),0f,0f);
+            EffectProcessor.ApplyEffect(carrier, new DurationEffect(deathDuration, "death"));
         }
     }
 
@@ -116,7 +116,7 @@ namespace GameCore.Common.Game.Skills{
         }
     	
     	protected override void Process(){
-            EffectProcessor.ApplyEffect(carrier, new DurationEffect(healDuration, new string[] {"heal"}),0f,0f);
+            EffectProcessor.ApplyEffect(carrier, new DurationEffect(healDuration, "heal"));
         }
      }
 
@@ -127,7 +127,7 @@ namespace GameCore.Common.Game.Skills{
         }
         
         protected override void Process(){
-            EffectProcessor.ApplyEffect(carrier, new DurationEffect(healDuration, new string[] {"firstAid"}),0f,0f);
+            EffectProcessor.ApplyEffect(carrier, new DurationEffect(healDuration, "firstAid"));
         }    
     }
 
@@ -138,7 +138,7 @@ namespace GameCore.Common.Game.Skills{
         }
         
         protected override void Process(){
-            EffectProcessor.ApplyEffect(carrier, new DelayEffect(healDelay, new string[] {"heal"}),0f,0f);
+            EffectProcessor.ApplyEffect(carrier, new DelayEffect(healDelay, "heal"));
         }    
     }
 
@@ -149,7 +149,7 @@ namespace GameCore.Common.Game.Skills{
         }
         
         protected override void Process(){
-            EffectProcessor.ApplyEffect(carrier, new DurationEffect(stepDuration, new string[] {"stepWounded"}),0f,0f);
+            EffectProcessor.ApplyEffect(carrier, new DurationEffect(stepDuration, "stepWounded"));
         }    
     }
 
@@ -166,7 +166,7 @@ namespace GameCore.Common.Game.Skills{
             // The speed bonus tracks the wounded-survivor count. Example: woundedSpeed 0.1 with 3
             // wounded gives 0.3.
             GameLogic.woundedSurvivors.Bind(val => _value.value = woundedSpeed * val);
-            EffectProcessor.ApplyEffect(carrier, new SpeedModifyEffect(_value, new string[] {"normal"}),0f,0f);
+            EffectProcessor.ApplyEffect(carrier, new SpeedModifyEffect(_value, "normal"));
         }    
     }
 
@@ -258,7 +258,7 @@ namespace GameCore.Common.Game.Skills{
             // The bonus scales with repaired generators. Example: multiplier 0.05 with 4 repaired
             // gives 0.2.
             GameLogic.generatorsRepaired.Bind(val => _value.value = generatorSpeedMultiplier * val);
-            EffectProcessor.ApplyEffect(carrier, new SpeedModifyEffect(_value, new string[] {"normal"}),0f,0f);
+            EffectProcessor.ApplyEffect(carrier, new SpeedModifyEffect(_value, "normal"));
         }
 
     }
@@ -269,7 +269,7 @@ namespace GameCore.Common.Game.Skills{
         public Persistence(SkillData data):base(data){}
 
         protected override void Process(){
-            EffectProcessor.ApplyEffect(carrier, new DurationEffect(stunDuration, new string[] {"stun"}), 0f, 0f);
+            EffectProcessor.ApplyEffect(carrier, new DurationEffect(stunDuration, "stun"));
         }
 
     }
@@ -306,7 +306,7 @@ namespace GameCore.Common.Game.Skills{
                 {
                     // The check stops a second BrokenLegsEffect from stacking on the same player.
                     if (EffectProcessor.HasEffect<BrokenLegsEffect>(hpl)) return;
-                    EffectProcessor.ApplyEffect(hpl, new BrokenLegsEffect(adrenalineSpeed), 0f, 0f);
+                    EffectProcessor.ApplyEffect(hpl, new BrokenLegsEffect(adrenalineSpeed));
                 });
         }
     }
