@@ -41,9 +41,9 @@ namespace GameCore.Common.Game.Controller.AI.Actions
             get { return player.data.visionDistance; }
         }
 
-        public virtual void Init(AIController player)
+        public virtual void Init(AIController controller)
         {
-            controller = player;
+            this.controller = controller;
         }
 
         public void Step(float delta)

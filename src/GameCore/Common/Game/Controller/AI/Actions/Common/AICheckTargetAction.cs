@@ -13,9 +13,9 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Common
     {
         private MinimapNotification notification;
 
-        public override void Init(AIController player)
+        public override void Init(AIController controller)
         {
-            base.Init(player);
+            base.Init(controller);
             finishOnStop = true;
         }
 

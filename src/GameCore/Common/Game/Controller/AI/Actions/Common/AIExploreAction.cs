@@ -8,9 +8,9 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Common
     /// </summary>
     public class AIExploreAction : AIMoveAction
     {
-        public override void Init(AIController player)
+        public override void Init(AIController controller)
         {
-            base.Init(player);
+            base.Init(controller);
             finishOnStop = true;
         }
 

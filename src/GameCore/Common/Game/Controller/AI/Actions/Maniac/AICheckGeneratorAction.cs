@@ -11,9 +11,9 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Maniac
     /// </summary>
     public class AICheckGeneratorAction : AIMoveAction
     {
-        public override void Init(AIController player)
+        public override void Init(AIController controller)
         {
-            base.Init(player);
+            base.Init(controller);
             finishOnVisibility = true;
             finishOnStop = true;
         }

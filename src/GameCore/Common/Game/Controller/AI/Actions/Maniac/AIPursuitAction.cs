@@ -10,9 +10,9 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Maniac
     /// </summary>
     public class AIPursuitAction : AIMoveAction
     {
-        public override void Init(AIController player)
+        public override void Init(AIController controller)
         {
-            base.Init(player);
+            base.Init(controller);
             finishOnStop = true;
             actualTargetPosition = true;
         }

@@ -14,9 +14,9 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
     {
         public float distance;
 
-        public override void Init(AIController player)
+        public override void Init(AIController controller)
         {
-            base.Init(player);
+            base.Init(controller);
             finishOnStop = true;
             actualTargetPosition = true;
         }

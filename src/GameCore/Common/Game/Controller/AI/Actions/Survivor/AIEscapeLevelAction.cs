@@ -10,9 +10,9 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
     /// </summary>
     public class AIEscapeLevelAction : AIMoveAction
     {
-        public override void Init(AIController player)
+        public override void Init(AIController controller)
         {
-            base.Init(player);
+            base.Init(controller);
             finishOnStop = true;
             actualTargetPosition = true;
         }

@@ -16,9 +16,9 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
         [Range(0, 1f)] public float fearThreshold;
         public float distance;
 
-        public override void Init(AIController player)
+        public override void Init(AIController controller)
         {
-            base.Init(player);
+            base.Init(controller);
             finishOnStop = true;
             actualTargetPosition = true;
         }

@@ -8,9 +8,9 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
 {
     public class AIFreeAction : AIMoveAction
     {
-        public override void Init(AIController player)
+        public override void Init(AIController controller)
         {
-            base.Init(player);
+            base.Init(controller);
 
             actualTargetPosition = true;
             abilityPath = true;

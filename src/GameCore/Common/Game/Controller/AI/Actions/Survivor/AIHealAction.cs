@@ -10,9 +10,9 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
     public class AIHealAction : AIMoveAction
     {
         private Heal _ability;
-        public override void Init(AIController player)
+        public override void Init(AIController controller)
         {
-            base.Init(player);
+            base.Init(controller);
 
             checkVisibility = true;
             abilityPath = true;

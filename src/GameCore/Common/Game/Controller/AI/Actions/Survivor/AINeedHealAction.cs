@@ -16,9 +16,9 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
             get { return base.finished || !CheckState(); }
         }
 
-        public override void Init(AIController player)
+        public override void Init(AIController controller)
         {
-            base.Init(player);
+            base.Init(controller);
 
             checkVisibility = true;
         }

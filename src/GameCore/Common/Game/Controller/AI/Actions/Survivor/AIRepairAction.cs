@@ -14,9 +14,9 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
     /// </summary>
     public class AIRepairAction : AIMoveAction
     {
-        public override void Init(AIController player)
+        public override void Init(AIController controller)
         {
-            base.Init(player);
+            base.Init(controller);
             abilityPath = true;
         }
 

@@ -12,9 +12,9 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
     /// </summary>
     public class AIUnlockChestAction : AIMoveAction
     {
-        public override void Init(AIController player)
+        public override void Init(AIController controller)
         {
-            base.Init(player);
+            base.Init(controller);
             abilityPath = true;
         }
 
