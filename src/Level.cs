@@ -582,13 +582,13 @@ public class Level : UnityEngine.MonoBehaviour
 		characters.Remove(playerObject);
 	}
 
-	private void DropItem(GameCore.Data.DropObject item)
+	private void DropItem(GameCore.Data.DropObject dropObject)
 	{
 		// The drop sound is attached to the last audio source the manager used, so it plays from
 		// the drop's position.
 		GameCore.UI.Map.DropView drop = Instantiate<GameCore.UI.Map.DropView>(levelData.drop, container);
-		GameCore.UI.Prefab.PrefabObject.InstantiatePrefab(item.item.item.name, drop.item);
-		drops.Add(item, drop);
+		GameCore.UI.Prefab.PrefabObject.InstantiatePrefab(dropObject.item.item.name, drop.item);
+		drops.Add(dropObject, drop);
 		//Sounds
 		GameCore.Common.AudioSystem.AudioManager.Play(GameCore.Common.AudioSystem.AudioList.ItemDrop);
 		GameCore.Common.AudioSystem.AudioManager.AddSound3D(GameCore.Common.AudioSystem.AudioManager.lastUsedSource, drop.transform);
@@ -597,10 +597,10 @@ public class Level : UnityEngine.MonoBehaviour
 		TweenPosition tween = drop.gameObject.AddComponent<TweenPosition>();
 		// The drop moves from 0.5 above ground at the dropper's position to 0.05 above ground at
 		// its rest position, arcing 1 unit up. The glow turns on when it lands.
-		tween.from = GameCore.Tools.GeomUtils.HeightRaycast(item.position, default(GameCore.Data.Point)) + UnityEngine.Vector3.up * 0.5f;
-		tween.to = GameCore.Tools.GeomUtils.HeightRaycast(item.GetPosition(), default(GameCore.Data.Point)) + UnityEngine.Vector3.up * 0.05f;
+		tween.from = GameCore.Tools.GeomUtils.HeightRaycast(dropObject.position, default(GameCore.Data.Point)) + UnityEngine.Vector3.up * 0.5f;
+		tween.to = GameCore.Tools.GeomUtils.HeightRaycast(dropObject.GetPosition(), default(GameCore.Data.Point)) + UnityEngine.Vector3.up * 0.05f;
 		tween.arcDisplacement = UnityEngine.Vector3.up * 1f;
-		tween.duration = item.appear;
+		tween.duration = dropObject.appear;
 
 		EventDelegate.Add(tween.onFinished, () => {
 			drop.glow.gameObject.SetActive(true);

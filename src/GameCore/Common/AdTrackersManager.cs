@@ -25,13 +25,13 @@ namespace GameCore.Common
                 // currentActivity is fetched but not used by the lookup below.
                 AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");                
                 
-                AndroidJavaClass hello = new AndroidJavaClass("com.mycomp.tetatet.OurReceiver");
+                AndroidJavaClass receiver = new AndroidJavaClass("com.mycomp.tetatet.OurReceiver");
                 
                 // The referral comes from a static Java method; any JNI error, or running on a
                 // non-Android platform, ends in the catch.
-                refferal = hello.CallStatic<string>("ReturnString");
+                refferal = receiver.CallStatic<string>("ReturnString");
 
-                Debug.Log(hello.CallStatic<string>("ReturnString"));
+                Debug.Log(receiver.CallStatic<string>("ReturnString"));
                 Debug.Log("============================= UpdateGoogleIdFinished");
             }
             catch (Exception ex)

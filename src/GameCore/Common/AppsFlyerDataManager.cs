@@ -23,7 +23,7 @@ namespace GameCore.Common
 		private float afCallback_TimeOut = 180f;
 		public static CallbackStates currentCallbackState;
 
-		private string recieved_data = string.Empty;
+		private string received_data = string.Empty;
 		private string error_text = string.Empty;
 
 		void Start ()
@@ -70,7 +70,7 @@ namespace GameCore.Common
 		public void SetData (String data)
 		{
 			currentCallbackState = CallbackStates.DataRecieved;
-			recieved_data = data;
+			received_data = data;
 			UILogList.Log("APPSFLYER DATA = " + data);
 		}
 
@@ -87,7 +87,7 @@ namespace GameCore.Common
 			// отправить запрос
 			try
 			{
-				SavePartnerRequest.Send(recieved_data, currentCallbackState);
+				SavePartnerRequest.Send(received_data, currentCallbackState);
 			}
 			catch(Exception e)
 			{

@@ -191,18 +191,18 @@ namespace GameCore.Common.Game
 			this.state.activity.value = activity;
 		}
 
-		public void CollectDrop(DropObject item)
+		public void CollectDrop(DropObject drop)
 		{
 			AudioManager.Play(AudioList.ItemDrop);
 			AudioManager.AddSound3D(AudioManager.lastUsedSource, transform);
 
 			if (this.playerObject == Level.instance.cameraController.currentPlayer.playerObject)
 			{
-				UIMapTopLine.inst.SetInfo("[A5A5A5FF]Найден предмет \"[-]" + item.item.item.title + "[A5A5A5FF]\"", 3);
+				UIMapTopLine.inst.SetInfo("[A5A5A5FF]Найден предмет \"[-]" + drop.item.item.title + "[A5A5A5FF]\"", 3);
 				StatisticRequest.Send(8);
 			}
 
-			ItemProcessor.AddItem(this.playerObject, item.item);
+			ItemProcessor.AddItem(this.playerObject, drop.item);
 		}
 
 		public void Recover(float time)
