@@ -19,21 +19,18 @@ namespace GameCore.Common.Game.Items
 		protected override void ApplyInner()
 		{
 			BaseItem.PlaySound(carrier, AudioSystem.AudioList.MenuClick);
-			this.effect = new DurationEffect(this.repairDuration, new string[]
-			{
-				"repair"
-			});
-			EffectProcessor.ApplyEffect(this.carrier, this.effect, 0f, 0f);
+			this.effect = new DurationEffect(this.repairDuration, "repair");
+			EffectProcessor.ApplyEffect(this.carrier, this.effect);
 			// Only Repair progress deltas discharge the toolbox. The subscription lives in
 			// useConnections.
-			this.carrier.abilityProgressDeltaStream.Where((UniRx.Tuple<BaseAbility, float> val) => val.Item1 is Repair).Select((UniRx.Tuple<BaseAbility, float> val) => val.Item2).Listen(new Action<float>(this.Discharge), Priority.Normal).AddTo(this.useConnections);
+			this.carrier.abilityProgressDeltaStream.Where(val => val.Item1 is Repair).Select(val => val.Item2).Listen(this.Discharge, Priority.Normal).AddTo(this.useConnections);
 			base.ApplyInner();
 		}
 
 		protected override bool CheckUsable()
 		{
 			// The toolbox can be used only while a Repair ability is busy.
-			return base.CheckUsable() && this.carrier.abilities.Any((BaseAbility abil) => abil.busy && abil is Repair);
+			return base.CheckUsable() && this.carrier.abilities.Any(abil => abil.busy && abil is Repair);
 		}
 
 		public override void Cancel()

@@ -9,17 +9,17 @@ namespace GameCore.Common.Game.Controller.AI.Actions.Survivor
     /// </summary>
     public class AICollectDrop : AIMoveAction
     {
-        public override void Init(AIController player)
+        public override void Init(AIController controller)
         {
-            base.Init(player);
+            base.Init(controller);
 
             checkVisibility = true;
         }
 
         protected override IMapObject GetTarget()
         {
-            var positionInfo = GameLogic.GetNearestDrop(player.GetPosition());
-            return CheckTarget(positionInfo) ? positionInfo : null;
+            var drop = GameLogic.GetNearestDrop(player.GetPosition());
+            return CheckTarget(drop) ? drop : null;
         }
 
         protected override bool CheckTarget(IMapObject target)
