@@ -1,5 +1,3 @@
-using GameCore.Enums;
-
 namespace GameCore.Enums
 {
 	/// <summary>

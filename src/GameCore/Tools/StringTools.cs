@@ -15,14 +15,14 @@ namespace GameCore.Tools
     /// </summary>
     public static string GetProperNumeralString (int count, string item_1, string item_2_4, string item_5_20)
     {
-      int num = count % 100;
+      int lastDigits = count % 100;
       // From 20 up only the last digit decides: 21 gives item_1, 23 gives item_2_4, 25 and 30 give
       // item_5_20.
-      if (num >= 20)
-      num %= 10;
-      if (num == 0 || num > 4)
+      if (lastDigits >= 20)
+      lastDigits %= 10;
+      if (lastDigits == 0 || lastDigits > 4)
         return item_5_20;
-      if (num == 1)
+      if (lastDigits == 1)
         return item_1;
       else
         return item_2_4;
@@ -60,10 +60,10 @@ namespace GameCore.Tools
       MD5 md5 = MD5.Create ();
       // Input is read as ASCII, so characters outside it all hash as the same replacement byte.
       byte[] bytes = Encoding.ASCII.GetBytes (input);
-      byte[] numArray = md5.ComputeHash (bytes);
+      byte[] hash = md5.ComputeHash (bytes);
       StringBuilder stringBuilder = new StringBuilder ();
-      for (int index = 0; index < numArray.Length; ++index)
-        stringBuilder.Append (numArray[index].ToString ("X2"));
+      for (int index = 0; index < hash.Length; ++index)
+        stringBuilder.Append (hash[index].ToString ("X2"));
       return stringBuilder.ToString ();
     }
 
@@ -75,22 +75,22 @@ namespace GameCore.Tools
     {
       if (value <= 0)
         return "0сек";
-      int num1 = value / 60;
-      int num2 = num1 / 60;
-      int num3 = num1 - num2 * 60;
-      return num2 <= 0 && num3 <= 0 ? string.Format ("{0}сек", value) : (num2 <= 0 ? string.Empty : string.Format ("{0}ч ", num2)) + string.Format ("{0}м", num3);
+      int minutes = value / 60;
+      int hours = minutes / 60;
+      int minutesOfHour = minutes - hours * 60;
+      return hours <= 0 && minutesOfHour <= 0 ? string.Format ("{0}сек", value) : (hours <= 0 ? string.Empty : string.Format ("{0}ч ", hours)) + string.Format ("{0}м", minutesOfHour);
     }
 
     public static string SecondsToCooldownExpanded (int value)
     {
       if (value <= 0)
       return " ";
-      int num1 = value / 60;
-      int num2 = num1 / 60;
+      int minutes = value / 60;
+      int hours = minutes / 60;
       // 3725 seconds gives "01:02:05"; hours are not capped at 24.
-      int num3 = value % 60;
-      int num4 = num1 - num2 * 60;
-      return string.Format ("{0:00}:{1:00}:{2:00}", num2, num4, num3);
+      int seconds = value % 60;
+      int minutesOfHour = minutes - hours * 60;
+      return string.Format ("{0:00}:{1:00}:{2:00}", hours, minutesOfHour, seconds);
     }
 
     public static string SecondsToLongCooldown (int value)
@@ -105,16 +105,16 @@ namespace GameCore.Tools
     public static string SecondsToLongCooldown (double value)
     {
       TimeSpan timeSpan = TimeSpan.FromSeconds (value);
-      int num1 = timeSpan.Days;
-      int num2 = timeSpan.Hours;
-      int num3 = timeSpan.Minutes;
-      int num4 = Mathf.CeilToInt ((float) timeSpan.TotalHours);
-      int num5 = Mathf.CeilToInt ((float) timeSpan.TotalMinutes);
-      if (num1 >= 1)
-      return string.Format ("{0}{1}", num1, "д");
-      if (num2 >= 1)
-      return string.Format ("{0}{1}", num4, "ч");
-      return string.Format ("{0}{1}", num5, "м");
+      int days = timeSpan.Days;
+      int hours = timeSpan.Hours;
+      int minutes = timeSpan.Minutes;
+      int totalHours = Mathf.CeilToInt ((float) timeSpan.TotalHours);
+      int totalMinutes = Mathf.CeilToInt ((float) timeSpan.TotalMinutes);
+      if (days >= 1)
+      return string.Format ("{0}{1}", days, "д");
+      if (hours >= 1)
+      return string.Format ("{0}{1}", totalHours, "ч");
+      return string.Format ("{0}{1}", totalMinutes, "м");
     }
 
     public static string CookNumString (int value)
@@ -276,10 +276,10 @@ namespace GameCore.Tools
       // str_1.
       if (num > 10 && num < 20)
         return str_5;
-      int num1 = num % 10;
-      if (num1 == 1)
+      int lastDigit = num % 10;
+      if (lastDigit == 1)
         return str_1;
-      if (num1 == 2 || num1 == 3 || num1 == 4)
+      if (lastDigit == 2 || lastDigit == 3 || lastDigit == 4)
         return str_2;
       return str_5;
     }

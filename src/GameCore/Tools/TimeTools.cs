@@ -36,30 +36,30 @@ namespace GameCore.Tools
     {
       // Offset between server time and device local time; subtracting it maps a server timestamp
       // to local clock time.
-      int num = TimeTools.ServerTime - TimeTools.GetTimestampFromDateTime (DateTime.Now);
-      return TimeTools.GetDateTimeFromTimestamp (timestamp).Subtract (TimeSpan.FromSeconds ((double) num));
+      int serverOffset = TimeTools.ServerTime - TimeTools.GetTimestampFromDateTime (DateTime.Now);
+      return TimeTools.GetDateTimeFromTimestamp (timestamp).Subtract (TimeSpan.FromSeconds ((double) serverOffset));
     }
 
     public static System.DateTime RoundOffDateTimeMinutes (System.DateTime dt)
     {
-      int num1 = dt.Minute;
-      int num2 = 60 - num1;
+      int minutes = dt.Minute;
+      int minutesToHour = 60 - minutes;
       // Rounds to the nearest half hour: minute 0 to 14 goes down to :00, 15 to 44 to :30, 45 and
       // up to the next hour.
-      if (num2 <= 15)
-        num1 = 60;
-      else if (num2 <= 45)
-        num1 = 30;
+      if (minutesToHour <= 15)
+        minutes = 60;
+      else if (minutesToHour <= 45)
+        minutes = 30;
       else
-        num1 = 0;
+        minutes = 0;
       DateTime dateTime = new DateTime (dt.Year, dt.Month, dt.Day, dt.Hour, 0, 0);
-      return dateTime.AddMinutes ((double) num1);
+      return dateTime.AddMinutes ((double) minutes);
     }
 
     private void Update ()
     {
       this.timer -= Time.deltaTime;
-      if ((double) this.timer > 0.0) {
+      if (this.timer > 0f) {
         return;
       }
       // Adding rather than resetting keeps the leftover fraction, so a long frame does not lose
