@@ -70,7 +70,7 @@ namespace GameCore.UI.CharacterSelection
       if (this.closedFrame.gameObject.activeSelf)
       {
         AudioManager.Play (AudioList.MenuClickError);
-        TooltipManager.instance.SetSpeachText ((UnityEngine.Object) this.gameObject, "Персонаж вам пока недоступен", 2f, TooltipManager.BubbleDir.Up_HorizontalAuto, Vector3.up * 70f);
+        TooltipManager.instance.SetSpeachText (this.gameObject, "Персонаж вам пока недоступен", 2f, TooltipManager.BubbleDir.Up_HorizontalAuto, Vector3.up * 70f);
       }
       else
       {

@@ -23,8 +23,8 @@ namespace GameCore.UI.CharacterSelection
 
     public static void UpdateInventory ()
     {
-      foreach (UICharacterSelection_InventoryElement listOfElement in UICharacterSelection_InventoryElement.listOfElements)
-        listOfElement.UpdateFrame ();
+      foreach (UICharacterSelection_InventoryElement element in UICharacterSelection_InventoryElement.listOfElements)
+        element.UpdateFrame ();
     }
 
     /// <summary>
@@ -33,34 +33,34 @@ namespace GameCore.UI.CharacterSelection
     /// </summary>
     public static void OnCancelDragItem ()
     {
-      bool flag = false;
-      foreach (UICharacterSelection_InventoryElement listOfElement in UICharacterSelection_InventoryElement.listOfElements) {
+      bool isDropped = false;
+      foreach (UICharacterSelection_InventoryElement element in UICharacterSelection_InventoryElement.listOfElements) {
         // draggingElement is set when the drag started in this inventory; otherwise only an anchor
         // drag is handled.
         if (UICharacterSelection_InventoryElement.draggingElement != null) {
-          if (listOfElement != UICharacterSelection_InventoryElement.draggingElement && UICharacterSelection.ChecknearDistance (listOfElement.transform, UICharacterSelection_InventoryElement.draggingElement.objItem.transform))
+          if (element != UICharacterSelection_InventoryElement.draggingElement && UICharacterSelection.ChecknearDistance (element.transform, UICharacterSelection_InventoryElement.draggingElement.objItem.transform))
           {
-            flag = true;
-            StoragePlayerDataOperations.SwitchItem (listOfElement.num, UICharacterSelection_InventoryElement.draggingElement.num);
-            UICharacterSelection_InventoryElement.SelectElement (listOfElement);
+            isDropped = true;
+            StoragePlayerDataOperations.SwitchItem (element.num, UICharacterSelection_InventoryElement.draggingElement.num);
+            UICharacterSelection_InventoryElement.SelectElement (element);
             AudioManager.Play (AudioList.ItemDrop);
             break;
           }
         }
         else
         {
-          if (UICharacterSelection_ItemAnchor.draggedAnchor != null && UICharacterSelection.ChecknearDistance (listOfElement.transform, UICharacterSelection_ItemAnchor.draggedAnchor.sprIco.transform))
+          if (UICharacterSelection_ItemAnchor.draggedAnchor != null && UICharacterSelection.ChecknearDistance (element.transform, UICharacterSelection_ItemAnchor.draggedAnchor.sprIco.transform))
           {
-            flag = true;
-            StoragePlayerDataOperations.ReturnItemFromAnchor (UICharacterSelection.characterSelected.charId, UICharacterSelection_ItemAnchor.draggedAnchor.posNum, listOfElement.num);
-            UICharacterSelection_InventoryElement.SelectElement (listOfElement);
+            isDropped = true;
+            StoragePlayerDataOperations.ReturnItemFromAnchor (UICharacterSelection.characterSelected.charId, UICharacterSelection_ItemAnchor.draggedAnchor.posNum, element.num);
+            UICharacterSelection_InventoryElement.SelectElement (element);
             AudioManager.Play (AudioList.ItemDrop);
             break;
           }
         }
       }
       // No cell was near, so the anchor side handles the drop.
-      if (!flag)
+      if (!isDropped)
         UICharacterSelection_ItemAnchor.OnCancelDragItem ();
       // All cells and anchors are redrawn in every case, since any two slots may have changed.
       UICharacterSelection_InventoryElement.UpdateInventory ();
@@ -75,7 +75,7 @@ namespace GameCore.UI.CharacterSelection
     {
       UICharacterSelection_InventoryElement.selectedElement = element;
       UICharacterSelection_InventoryElement.UpdateInventory ();
-      if (!(element != null))
+      if (element == null)
         return;
       UICharacterSelection_ItemAnchor.SelectElement (null);
     }
@@ -138,28 +138,28 @@ namespace GameCore.UI.CharacterSelection
         this.objItem = NGUITools.AddChild (this.gameObject, UICharacterSelection.instance.objPrefabItemElement);
         if (!UICharacterSelection_InventoryElement.listOfElements.Contains (this))
           UICharacterSelection_InventoryElement.listOfElements.Add (this);
-        EventDelegate.Add (this.sprIco.GetComponent<Galvaro_SimpleDragObject> ().onDragStart, (EventDelegate.Callback) (() =>
+        EventDelegate.Add (this.sprIco.GetComponent<Galvaro_SimpleDragObject> ().onDragStart, () =>
         {
           UICharacterSelection_InventoryElement.SelectElement (this);
           UICharacterSelection_InventoryElement.draggingElement = this;
         }
-        ));
+        );
         // OnCancelDragItem reads draggingElement, so it must be cleared only after that call.
-        EventDelegate.Add (this.sprIco.GetComponent<Galvaro_SimpleDragObject>().onDragEnd, (EventDelegate.Callback) (() =>
+        EventDelegate.Add (this.sprIco.GetComponent<Galvaro_SimpleDragObject>().onDragEnd, () =>
         {
           UICharacterSelection_InventoryElement.OnCancelDragItem ();
           UICharacterSelection_InventoryElement.draggingElement = null;
         }
-        ));
-        EventDelegate.Add (this.sprIco.GetComponent<GalvaroSimpleButton> ().onClick, (EventDelegate.Callback) (() => AudioManager.Play (AudioList.MenuClick)));
-        EventDelegate.Add (this.sprIco.GetComponent<GalvaroSimpleButton> ().onPress, (EventDelegate.Callback) (() =>
+        );
+        EventDelegate.Add (this.sprIco.GetComponent<GalvaroSimpleButton> ().onClick, () => AudioManager.Play (AudioList.MenuClick));
+        EventDelegate.Add (this.sprIco.GetComponent<GalvaroSimpleButton> ().onPress, () =>
         {
           // Pressing the cell that is already selected does nothing.
-          if (!(UICharacterSelection_InventoryElement.selectedElement != this))
+          if (UICharacterSelection_InventoryElement.selectedElement == this)
             return;
           UICharacterSelection_InventoryElement.SelectElement (this);
         }
-        ));
+        );
       }
       this.UpdateFrame ();
     }
@@ -171,7 +171,7 @@ namespace GameCore.UI.CharacterSelection
       int inventoryItemCount = StoragePlayerDataOperations.GetInventoryItem_Count (this.num);
       // A count of zero is shown as an empty cell even when an id is stored.
       if (inventoryItemCount <= 0)
-        inventoryItemId = (string) null;
+        inventoryItemId = null;
       GameTools.SetObjActive (this.objItem, !string.IsNullOrEmpty (inventoryItemId));
       // The counter appears only for stacks of two or more.
       GameTools.SetObjActive (this.objItem.transform.Find ("CounterBg"), inventoryItemCount > 1);

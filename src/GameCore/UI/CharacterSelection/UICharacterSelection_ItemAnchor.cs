@@ -213,7 +213,7 @@ namespace GameCore.UI.CharacterSelection
 				lightAlpha = 1;
 			else
 				lightAlpha = 0.25f;
-			objLight.alpha = UICharacterSelection_SkillAnchor.FloatToAmount(lightAlpha,0.02f,objLight.alpha);
+			objLight.alpha = UICharacterSelection_SkillAnchor.FloatToAmount(lightAlpha,UICharacterSelection_SkillAnchor.alphaDiv,objLight.alpha);
 		}
 		
 		// проврка, близка ли сейчас какая-либо вещь (перетаскиваемая или якорь), к якорю
@@ -238,7 +238,7 @@ namespace GameCore.UI.CharacterSelection
 		{
 			// The snap radius is 100 units, measured in coordinates relative to the window so that
 			// scroll offsets do not count.
-			return Vector3.Distance(UICharacterSelection.GetRelativeLocalPosition(transform), UICharacterSelection.GetRelativeLocalPosition(item)) <= 100f;
+			return Vector3.Distance(UICharacterSelection.GetRelativeLocalPosition(transform), UICharacterSelection.GetRelativeLocalPosition(item)) <= UICharacterSelection.nearDistance;
 		}
 		
 		// отмена перетаскивания (например, перетаскивание не завершенное)
@@ -282,7 +282,6 @@ namespace GameCore.UI.CharacterSelection
 				// inventory.
 				if(draggedAnchor != null)
 				{
-					string itemId = StoragePlayerDataOperations.GetItemAnchor(UICharacterSelection.characterSelected.charId, draggedAnchor.itemPos);
 					StoragePlayerDataOperations.ReturnItemFromAnchor(UICharacterSelection.characterSelected.charId, draggedAnchor.itemPos);
 				}
 				selectedElement = null;

@@ -290,7 +290,7 @@ namespace GameCore.UI.CharacterSelection
 		private bool IsNear(Transform item)
 		{
 			return Vector3.Distance(UICharacterSelection.GetRelativeLocalPosition(transform), 
-			UICharacterSelection.GetRelativeLocalPosition(item)) <= 100;
+			UICharacterSelection.GetRelativeLocalPosition(item)) <= UICharacterSelection.nearDistance;
 		}
 	}
 }
