@@ -36,7 +36,6 @@ namespace Galvaro.Tools
 
 		public static Vector3 GetRelativeLocalPosition(Transform item, Transform relativeAnchor)
 		{
-			string n = item.gameObject.name;
 			Vector3 pos = item.localPosition;
 
 			// Adds up local positions up to the anchor (not its own) or the root; rotation and

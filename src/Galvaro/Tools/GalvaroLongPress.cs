@@ -72,7 +72,7 @@ namespace Galvaro.Tools
 
 		void Update()
 		{
-			Vector3 finderCurrentPosition = Vector3.zero;
+			Vector3 fingerCurrentPosition = Vector3.zero;
 
 			// -2 marks a mouse press and -1 means no tracked finger; the press ends when the
 			// button is released.
@@ -80,7 +80,7 @@ namespace Galvaro.Tools
 			{
 				if(Input.GetMouseButton(0))
 				{
-					finderCurrentPosition = GalvaroComonTool.GetTouchPosition(Input.mousePosition);
+					fingerCurrentPosition = GalvaroComonTool.GetTouchPosition(Input.mousePosition);
 				}
 				else
 				{
@@ -89,7 +89,7 @@ namespace Galvaro.Tools
 			} 
 			else if(fingerId >= 0)
 			{
-				bool isfind = false;
+				bool isFound = false;
 				if(Input.touchCount > 0)
 				{
 					for(int i = 0; i < Input.touchCount; i++)
@@ -98,15 +98,15 @@ namespace Galvaro.Tools
 
 						if(touch.fingerId == fingerId)
 						{
-							isfind = true;
-							finderCurrentPosition = GalvaroComonTool.GetTouchPosition(touch.position);
+							isFound = true;
+							fingerCurrentPosition = GalvaroComonTool.GetTouchPosition(touch.position);
 							break;
 						}
 					}
 				}
 
 				// The tracked finger has lifted, so the tooltip is dropped.
-				if(!isfind)
+				if(!isFound)
 				{
 					fingerId = -1;
 				}
@@ -115,7 +115,7 @@ namespace Galvaro.Tools
 			if (fingerId != -1) 
 			{
 				// Moving more than 20 units from the press point cancels the long press.
-				if(Vector3.Distance(finderCurrentPosition, pressFingerPosition) > maxDivPressPosition)
+				if(Vector3.Distance(fingerCurrentPosition, pressFingerPosition) > maxDivPressPosition)
 				{
 					fingerId = -1;
 				}
@@ -137,7 +137,7 @@ namespace Galvaro.Tools
 				}
 
 				TooltipManager.instance.objPressDescription = gameObject;
-				TooltipManager.instance.ShowItemDescription (itemTag, finderCurrentPosition);
+				TooltipManager.instance.ShowItemDescription (itemTag, fingerCurrentPosition);
 			}
 			else
 			{

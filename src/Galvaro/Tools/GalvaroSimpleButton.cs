@@ -15,11 +15,11 @@ namespace Galvaro.Tools
 
 		void OnClick()
 		{
-			float trealScale = Time.realtimeSinceStartup;
+			float realTime = Time.realtimeSinceStartup;
 
 			// Ignores clicks within 50 ms of the last executed click, using real time so pauses
 			// don't matter.
-			if (trealScale - lastTime < 0.05f)
+			if (realTime - lastTime < 0.05f)
 				return;
 
 			// Touch IDs -2 and -3 are excluded, so only the left mouse button and touches fire.
@@ -27,7 +27,7 @@ namespace Galvaro.Tools
 			{
 				EventDelegate.Execute (onClick);
 
-				lastTime = trealScale;
+				lastTime = realTime;
 			}
 		}
 

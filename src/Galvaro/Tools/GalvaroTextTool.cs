@@ -19,7 +19,7 @@ namespace Galvaro.Tools
 					return value;
 				}
 
-				string digits = CheckNumericValuesHalper(value, tag);
+				string digits = CheckNumericValuesHelper(value, tag);
 				// Without digits just before the tag there is no number to name, so the text stays.
 				if(digits != string.Empty)
 					value = value.Replace(digits + tag, digits + " " + NumericValue_Meter(int.Parse(digits)));
@@ -34,7 +34,7 @@ namespace Galvaro.Tools
 					return value;
 				}
 
-				string digits = CheckNumericValuesHalper(value, tag);
+				string digits = CheckNumericValuesHelper(value, tag);
 				if(digits != string.Empty)
 					value = value.Replace(digits + tag, digits + " " + NumericValue_MeterRP(int.Parse(digits)));
 			}
@@ -42,7 +42,7 @@ namespace Galvaro.Tools
 			return value;
 		}
 
-		static string CheckNumericValuesHalper(string value, string tag)
+		static string CheckNumericValuesHelper(string value, string tag)
 		{
 			string digits = string.Empty;
 

@@ -64,7 +64,7 @@ namespace Galvaro.Tools
 				tweenFactor %= 1f;
 			
 			float calcedFactor = 0;
-			int findedIndex = 0;
+			int foundIndex = 0;
 
 			for (int i = 0; i < listOfFactorPoints.Count; i++) 
 			{
@@ -82,19 +82,19 @@ namespace Galvaro.Tools
 					// segment; e.g. points 0.25 and 0.5 with factor 0.3 give 0.8 left.
 					calcedFactor = (listOfFactorPoints [i] - tweenFactor) / calcedFactor;
 
-					findedIndex = i;
+					foundIndex = i;
 					break;
 				}
 			}
 
 			// The last entry is the closing segment, which goes back to the first point.
-			if (findedIndex >= listOfFactorPoints.Count - 1) 
+			if (foundIndex >= listOfFactorPoints.Count - 1) 
 			{
-				transform.localPosition = Vector3.Lerp (listOfPositions [findedIndex], listOfPositions [0], 1f - calcedFactor);
+				transform.localPosition = Vector3.Lerp (listOfPositions [foundIndex], listOfPositions [0], 1f - calcedFactor);
 			}
 			else
 			{
-				transform.localPosition = Vector3.Lerp (listOfPositions [findedIndex], listOfPositions [findedIndex + 1], 1f - calcedFactor);
+				transform.localPosition = Vector3.Lerp (listOfPositions [foundIndex], listOfPositions [foundIndex + 1], 1f - calcedFactor);
 			}
 		}
 	}

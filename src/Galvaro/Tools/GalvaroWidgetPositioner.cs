@@ -15,22 +15,22 @@ namespace Galvaro.Tools
 		/// </summary>
 		void OnEnable()
 		{
-			float lenghtForm = 0;
+			float lengthForm = 0;
 			float posNow = 0;
 
 			foreach(UIWidget wgt in listOfWidgets)
 			{
 				// Gaps go only between widgets, e.g. widths 100 and 50 with gap 10 give 160.
-				if(lenghtForm > 0)
+				if(lengthForm > 0)
 				{
-					lenghtForm += spaces;
+					lengthForm += spaces;
 				}
 
 				wgt.pivot = UIWidget.Pivot.Left;
-				lenghtForm += wgt.width;
+				lengthForm += wgt.width;
 			}
 
-			posNow -= lenghtForm * 0.5f;
+			posNow -= lengthForm * 0.5f;
 
 			foreach(UIWidget wgt in listOfWidgets)
 			{
