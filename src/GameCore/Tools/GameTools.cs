@@ -37,11 +37,11 @@ namespace GameCore.Tools
         /// Совместимость с Setactive
         /// </summary>
         /// <param name="obj">Transform.</param>
-        /// <param name="var">Какое-то действие.</param>
-        public static void SetObjActive(Transform obj, bool var)
+        /// <param name="isActive">Включить или выключить.</param>
+        public static void SetObjActive(Transform obj, bool isActive)
         {
             if (obj != null)
-                SetObjActive(obj.gameObject, var);
+                SetObjActive(obj.gameObject, isActive);
         }
 
         /// <summary>
@@ -57,16 +57,16 @@ namespace GameCore.Tools
         /// Совместимость с SetActive
         /// </summary>
         /// <param name="obj">Объекта</param>
-        /// <param name="var">Какое-то действие.</param>
-        public static void SetObjActive(GameObject obj, bool var)
+        /// <param name="isActive">Включить или выключить.</param>
+        public static void SetObjActive(GameObject obj, bool isActive)
         {
             if (obj == null)
                 return;            
 
             // SetActive is only called when the state actually changes.
-            if (obj.activeSelf != var)
+            if (obj.activeSelf != isActive)
             {                
-                obj.SetActive(var);
+                obj.SetActive(isActive);
             }
         }
         #endregion
@@ -78,17 +78,17 @@ namespace GameCore.Tools
         /// </summary>
         /// <param name="curve">Кривая</param>
         /// <param name="speed">Скорость анимации.</param>
-        /// <param name="twins">Tween, список анимируемых объектов.</param>
-        public static void PlayTweenAnimationForward(AnimationCurve curve, float speed, params UITweener[] twins)
+        /// <param name="tweens">Tween, список анимируемых объектов.</param>
+        public static void PlayTweenAnimationForward(AnimationCurve curve, float speed, params UITweener[] tweens)
         {
             // speed is used as the tween duration in seconds, not a rate.
-            for (int i = 0; i < twins.Length; i++)
+            for (int i = 0; i < tweens.Length; i++)
             {       
                 // Resetting the factor to 0 makes the tween always play from its start.
-                twins[i].tweenFactor = 0;
-                twins[i].duration = speed;
-                twins[i].animationCurve = curve;
-                twins[i].PlayForward();
+                tweens[i].tweenFactor = 0;
+                tweens[i].duration = speed;
+                tweens[i].animationCurve = curve;
+                tweens[i].PlayForward();
             }
         }
 
@@ -97,16 +97,16 @@ namespace GameCore.Tools
         /// </summary>
         /// <param name="curve">Кривая</param>
         /// <param name="speed">Скорость анимации.</param>
-        /// <param name="twins">Tween, список анимируемых объектов.</param>
-        public static void PlayTweenAnimationReverse(AnimationCurve curve, float speed, params UITweener[] twins)
+        /// <param name="tweens">Tween, список анимируемых объектов.</param>
+        public static void PlayTweenAnimationReverse(AnimationCurve curve, float speed, params UITweener[] tweens)
         {
-            for (int i = 0; i < twins.Length; i++)
+            for (int i = 0; i < tweens.Length; i++)
             {                
                 // Set to 1 so the reverse play always starts from the end.
-                twins[i].tweenFactor = 1;
-                twins[i].duration = speed;
-                twins[i].animationCurve = curve;
-                twins[i].PlayReverse();
+                tweens[i].tweenFactor = 1;
+                tweens[i].duration = speed;
+                tweens[i].animationCurve = curve;
+                tweens[i].PlayReverse();
             }
         }
 
@@ -169,20 +169,20 @@ namespace GameCore.Tools
         /// Установка в начальное или в конечное положение.
         /// </summary>
         /// <param name="is_to_start">true или false.</param>
-        /// <param name="twins">Твин.</param>
-        public static void SetTweensToNull(bool is_to_start, params UITweener[] twins)
+        /// <param name="tweens">Твин.</param>
+        public static void SetTweensToNull(bool is_to_start, params UITweener[] tweens)
         {
             // true puts tweens at the start (0), false at the end (1).
             float pos = is_to_start ? 0 : 1;
-            for (int i = 0; i < twins.Length; i++)
+            for (int i = 0; i < tweens.Length; i++)
             {
-                if (twins[i] == null) continue;
-                twins[i].ResetToBeginning();
-                twins[i].tweenFactor = pos;
+                if (tweens[i] == null) continue;
+                tweens[i].ResetToBeginning();
+                tweens[i].tweenFactor = pos;
                 // Sample applies the pose right away, and disabling the tween keeps it frozen
                 // there.
-                twins[i].Sample(pos, true);
-                twins[i].enabled = false;
+                tweens[i].Sample(pos, true);
+                tweens[i].enabled = false;
             }
         }
 
