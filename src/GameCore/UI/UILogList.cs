@@ -60,7 +60,7 @@ namespace GameCore.UI
             get
             {
                 // Panel is looked up from the pool on each access and is not cached.
-                return GameCore.Common.StateMachine.PanelPool.Get<UILogList>(); ;
+                return GameCore.Common.StateMachine.PanelPool.Get<UILogList>();
             }
         }
 

@@ -326,7 +326,7 @@ namespace GameCore.UI.Rewards
 					labelReward.text += CalculateExpString("Поймано игроков", maniakCatchCount, 100);
                     totalRewardExp += maniakCatchCount * 100;
                     if (maniakCatchCount > 0)
-                        listOfElements[nowNum++].Init(3, maniakCatchCount, "Поймал жертв", +nowNum - 1);
+                        listOfElements[nowNum++].Init(3, maniakCatchCount, "Поймал жертв", nowNum - 1);
 
                     // A full win counts all four victims as killed, which gives 400 Exp plus the
                     // 200 bonus below.
