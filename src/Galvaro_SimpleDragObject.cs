@@ -16,7 +16,7 @@ public class Galvaro_SimpleDragObject : MonoBehaviour
 	private Transform dragObj;
 	private Transform lastParent;
 	private Vector3 lastPos;
-	private bool isinDrag;
+	private bool isInDrag;
 	
 	/// <summary>
 	/// Wraps NGUI's UIDragObject so it raises start, update and end events, and snaps the target
@@ -33,7 +33,7 @@ public class Galvaro_SimpleDragObject : MonoBehaviour
 	
 	private void Update()
 	{
-		if(isinDrag)
+		if(isInDrag)
 		{
 			// если компонент выключен во время перетаскивания - отменяем перетаскивание
 			if(enabled == false)
@@ -57,9 +57,9 @@ public class Galvaro_SimpleDragObject : MonoBehaviour
 	
 	private void DragStart()
 	{
-		if(!isinDrag)
+		if(!isInDrag)
 		{
-			isinDrag = true;
+			isInDrag = true;
 			lastParent = dragObj.parent;
 			lastPos = dragObj.localPosition;
 			// Depth is raised on the whole subtree so the dragged object draws above its
@@ -71,9 +71,9 @@ public class Galvaro_SimpleDragObject : MonoBehaviour
 	
 	private void ForceReturn()
 	{
-		if(isinDrag)
+		if(isInDrag)
 		{
-			isinDrag = false;
+			isInDrag = false;
 			// onDragEnd runs before the object is moved back, so handlers still see it at the drop
 			// point, which the slot proximity checks depend on.
 			EventDelegate.Execute(onDragEnd);
@@ -107,7 +107,7 @@ public class Galvaro_SimpleDragObject : MonoBehaviour
 	private void OnEnable()
 	{
 		// Enabling also cancels a drag that was left unfinished while the object was inactive. The
-		// isinDrag guard makes this do nothing otherwise.
+		// isInDrag guard makes this do nothing otherwise.
 		ForceReturn();
 	}
 

@@ -69,7 +69,7 @@ public class TooltipManager : MonoBehaviour
 	/// </summary>
 	void LateUpdate()
 	{
-		UpdateitemDescription();
+		UpdateItemDescription();
 		// Fires on every frame the button is held, not only on the press, so a held finger keeps
 		// rescheduling the close.
 		if(Input.GetMouseButton(0))
@@ -172,14 +172,14 @@ public class TooltipManager : MonoBehaviour
 	{
 		// With a 200 wide bubble, x = 100 - 60 = 40, so the bubble sits 40 units to the side and
 		// the tail stays over the target.
-		int sign_x = 60;
-		int sign_y = 20;
+		int margin_x = 60;
+		int margin_y = 20;
 		int target_height = target_widget == null ? 0 : target_widget.height;
 
-		float x = bubble_sprite.width / 2 - sign_x;
+		float x = bubble_sprite.width / 2 - margin_x;
 		// Clears half the bubble, half the target widget and a 20 unit gap; a plain GameObject
 		// target counts as 0 high.
-		float y = bubble_sprite.height / 2 + target_height/2 + sign_y;
+		float y = bubble_sprite.height / 2 + target_height/2 + margin_y;
 
 		switch (mDir)
 		{
@@ -335,7 +335,7 @@ public class TooltipManager : MonoBehaviour
 	public UILabel labelItemDescription;
 	[System.NonSerialized]
 	public GameObject objPressDescription;
-	void UpdateitemDescription()
+	void UpdateItemDescription()
 	{
 		// The panel is visible only while objPressDescription exists and is active in the
 		// hierarchy. Clearing it hides the panel on the next frame.

@@ -61,7 +61,7 @@ namespace GameCore.UI.CharacterSelection
         /// Both positions are measured in this screen's local space, so nearDistance is in screen
         /// units rather than world units.
         /// </summary>
-        public static bool ChecknearDistance(Transform item_1, Transform item_2)
+        public static bool CheckNearDistance(Transform item_1, Transform item_2)
         {
             return Vector3.Distance(GetRelativeLocalPosition(item_1), GetRelativeLocalPosition(item_2)) <= nearDistance;
         }

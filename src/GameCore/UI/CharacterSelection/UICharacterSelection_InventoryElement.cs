@@ -38,7 +38,7 @@ namespace GameCore.UI.CharacterSelection
         // draggingElement is set when the drag started in this inventory; otherwise only an anchor
         // drag is handled.
         if (UICharacterSelection_InventoryElement.draggingElement != null) {
-          if (element != UICharacterSelection_InventoryElement.draggingElement && UICharacterSelection.ChecknearDistance (element.transform, UICharacterSelection_InventoryElement.draggingElement.objItem.transform))
+          if (element != UICharacterSelection_InventoryElement.draggingElement && UICharacterSelection.CheckNearDistance (element.transform, UICharacterSelection_InventoryElement.draggingElement.objItem.transform))
           {
             isDropped = true;
             StoragePlayerDataOperations.SwitchItem (element.num, UICharacterSelection_InventoryElement.draggingElement.num);
@@ -49,7 +49,7 @@ namespace GameCore.UI.CharacterSelection
         }
         else
         {
-          if (UICharacterSelection_ItemAnchor.draggedAnchor != null && UICharacterSelection.ChecknearDistance (element.transform, UICharacterSelection_ItemAnchor.draggedAnchor.sprIco.transform))
+          if (UICharacterSelection_ItemAnchor.draggedAnchor != null && UICharacterSelection.CheckNearDistance (element.transform, UICharacterSelection_ItemAnchor.draggedAnchor.sprIco.transform))
           {
             isDropped = true;
             StoragePlayerDataOperations.ReturnItemFromAnchor (UICharacterSelection.characterSelected.charId, UICharacterSelection_ItemAnchor.draggedAnchor.posNum, element.num);

@@ -73,7 +73,7 @@ namespace GameCore.UI.Map
 
         bool isHeartBeat;
         float currentHeartFactor;
-        bool isAudioPlayd;
+        bool isAudioPlayed;
 
         void Update()
         {
@@ -151,11 +151,11 @@ namespace GameCore.UI.Map
                         currentHeartFactor = 0;
                     }
 
-                    isAudioPlayd = false;
+                    isAudioPlayed = false;
                 }
-                else if (!isAudioPlayd && currentHeartFactor >= 0.2f)
+                else if (!isAudioPlayed && currentHeartFactor >= 0.2f)
                 {
-                    isAudioPlayd = true;
+                    isAudioPlayed = true;
 
                     if (sprSurvivalHeartbit.gameObject.activeSelf)
                     {

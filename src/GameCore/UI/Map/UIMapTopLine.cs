@@ -57,9 +57,9 @@ namespace GameCore.UI.Map
                               {
                                   // The keys are copied first because ForceRepair may change the
                                   // dictionary during enumeration.
-                                  foreach (var pair in GeneratorController.generators.Keys.ToList())
+                                  foreach (var key in GeneratorController.generators.Keys.ToList())
                                   {
-                                      GeneratorController.generators[pair].ForceRepair();
+                                      GeneratorController.generators[key].ForceRepair();
                                   }
                               });
         }

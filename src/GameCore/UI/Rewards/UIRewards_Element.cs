@@ -18,20 +18,20 @@ namespace GameCore.UI.Rewards
 
         private string thisDescription;
 
-        public void Init(int iconCount, int valueX, string description, int stepNum)
+        public void Init(int iconNum, int valueX, string description, int stepNum)
         {
             // Counts below 2 show no multiplier, and 3 shows "x3".
             if (valueX < 2)
-                Init(iconCount, string.Empty, description, stepNum);
+                Init(iconNum, string.Empty, description, stepNum);
             else
-                Init(iconCount, "x" + valueX.ToString(), description, stepNum);
+                Init(iconNum, "x" + valueX.ToString(), description, stepNum);
         }
 
-        public void Init(int iconCount, string valueText, string description, int stepNum)
+        public void Init(int iconNum, string valueText, string description, int stepNum)
         {
             gameObject.SetObjActive();
 
-            sprIcon.sprite2D = ResourceCollection.CharactersCollection.GetReward_Icon(iconCount);
+            sprIcon.sprite2D = ResourceCollection.CharactersCollection.GetReward_Icon(iconNum);
             labelValue.text = valueText;
 
             TweenScale tweenScale = gameObject.GetComponent<TweenScale>();

@@ -11,19 +11,19 @@ namespace GameCore.UI.Common.Gizmos
         public UIWidget target;
         public float minDistance;
         public float maxDistance;
-        UIFollowTarget folower;
+        UIFollowTarget follower;
 
         void Awake()
         {
-            folower = GetComponent<UIFollowTarget>();
+            follower = GetComponent<UIFollowTarget>();
         }
 
         void Update()
         {
             float dist = 0;
-            if (folower != null)
+            if (follower != null)
             {
-                Vector3 diffV3 = transform.localPosition - folower.relativePosition;
+                Vector3 diffV3 = transform.localPosition - follower.relativePosition;
                 dist = diffV3.magnitude;
             }
             else
