@@ -199,41 +199,39 @@ namespace GameCore.Tools
     /// </summary>
     public static Dictionary<string, string> ParseReferrerString (string url)
     {
-      string str = url;
-      char[] chArray = new char[1] { '&' };
-      string[] strArray1 = str.Split (chArray);
+      string[] parts = url.Split ('&');
       Dictionary<string, string> dictionary = new Dictionary<string, string> ();
-      for (int index = 0; index < strArray1.Length; ++index) {
+      for (int index = 0; index < parts.Length; ++index) {
         // google_id is matched only with a leading '?', so it must be the first part.
-        if (strArray1[index].StartsWith ("?google_id")) {
-          string[] strArray2 = strArray1[index].Split ('=');
-          if (strArray2.Length == 2)
-            dictionary.Add ("google_id", strArray2[1]);
-        } else if (strArray1[index].Contains ("utm_source=")) {
+        if (parts[index].StartsWith ("?google_id")) {
+          string[] keyValue = parts[index].Split ('=');
+          if (keyValue.Length == 2)
+            dictionary.Add ("google_id", keyValue[1]);
+        } else if (parts[index].Contains ("utm_source=")) {
           string[] separator = new string[1] { "utm_source=" };
-          string[] strArray2 = strArray1[index].Split (separator, StringSplitOptions.None);
-          if (strArray2.Length == 2)
-            dictionary.Add ("source", strArray2[1]);
-        } else if (strArray1[index].Contains ("utm_medium=")) {
+          string[] keyValue = parts[index].Split (separator, StringSplitOptions.None);
+          if (keyValue.Length == 2)
+            dictionary.Add ("source", keyValue[1]);
+        } else if (parts[index].Contains ("utm_medium=")) {
           string[] separator = new string[1] { "utm_medium=" };
-          string[] strArray2 = strArray1[index].Split (separator, StringSplitOptions.None);
-          if (strArray2.Length == 2)
-            dictionary.Add ("medium", strArray2[1]);
-        } else if (strArray1[index].Contains ("utm_content=")) {
+          string[] keyValue = parts[index].Split (separator, StringSplitOptions.None);
+          if (keyValue.Length == 2)
+            dictionary.Add ("medium", keyValue[1]);
+        } else if (parts[index].Contains ("utm_content=")) {
           string[] separator = new string[1] { "utm_content=" };
-          string[] strArray2 = strArray1[index].Split (separator, StringSplitOptions.None);
-          if (strArray2.Length == 2)
-            dictionary.Add ("content", strArray2[1]);
-        } else if (strArray1[index].Contains ("utm_term=")) {
+          string[] keyValue = parts[index].Split (separator, StringSplitOptions.None);
+          if (keyValue.Length == 2)
+            dictionary.Add ("content", keyValue[1]);
+        } else if (parts[index].Contains ("utm_term=")) {
           string[] separator = new string[1] { "utm_term=" };
-          string[] strArray2 = strArray1[index].Split (separator, StringSplitOptions.None);
-          if (strArray2.Length == 2)
-            dictionary.Add ("term", strArray2[1]);
-        } else if (strArray1[index].Contains ("utm_campaign=")) {
+          string[] keyValue = parts[index].Split (separator, StringSplitOptions.None);
+          if (keyValue.Length == 2)
+            dictionary.Add ("term", keyValue[1]);
+        } else if (parts[index].Contains ("utm_campaign=")) {
           string[] separator = new string[1] { "utm_campaign=" };
-          string[] strArray2 = strArray1[index].Split (separator, StringSplitOptions.None);
-          if (strArray2.Length == 2)
-            dictionary.Add ("campaign", strArray2[1]);
+          string[] keyValue = parts[index].Split (separator, StringSplitOptions.None);
+          if (keyValue.Length == 2)
+            dictionary.Add ("campaign", keyValue[1]);
         }
       }
       return dictionary;
