@@ -25,19 +25,19 @@ namespace GameCore.UI.CharacterSelection
     [NonSerialized]
     public string charTag;
 
-    public void Init (bool isManiak, int num)
+    public void Init (bool isManiak, int slotNum)
     {
       bool isOpened = false;
       charTag = null;
       // charId stays -1 for a slot beyond the owned list; SetActivatedState relies on that.
       charId = -1;
-      if (!isManiak && CharactersStorage.charactersSurvivals.Count > num) {
+      if (!isManiak && CharactersStorage.charactersSurvivals.Count > slotNum) {
         isOpened = true;
-        charId = CharactersStorage.charactersSurvivals[num];
+        charId = CharactersStorage.charactersSurvivals[slotNum];
       }
-      else if (isManiak && CharactersStorage.charactersManiaks.Count > num) {
+      else if (isManiak && CharactersStorage.charactersManiaks.Count > slotNum) {
         isOpened = true;
-        charId = CharactersStorage.charactersManiaks[num];
+        charId = CharactersStorage.charactersManiaks[slotNum];
       }
       if (isOpened) {
         labelLevel.text = StoragePlayerData.inst.dictionaryCharacters[charId].level.ToString ();
@@ -47,11 +47,11 @@ namespace GameCore.UI.CharacterSelection
       else {
         labelLevel.text = string.Empty;
         labelName.text = string.Empty;
-        sprAvatar.sprite2D = ResourceCollection.CharactersCollection.GetDefaultAvatar (num, isManiak);
+        sprAvatar.sprite2D = ResourceCollection.CharactersCollection.GetDefaultAvatar (slotNum, isManiak);
       }
       GameTools.SetObjActive (closedFrame, !isOpened);
       // Slots past index 3 get a greyed lock frame.
-      if (num > 3)
+      if (slotNum > 3)
         closedFrame.GetComponent<UIWidget> ().color = Color.gray;
       GameTools.SetObjActive (objNameBackgroud, isOpened);
     }
@@ -60,7 +60,7 @@ namespace GameCore.UI.CharacterSelection
     {
       // Clears earlier click handlers so Awake leaves only this one.
       this.GetComponent<GalvaroSimpleButton> ().onClick.Clear ();
-      EventDelegate.Add (this.GetComponent<GalvaroSimpleButton> ().onClick, new EventDelegate.Callback ((() => this.OnPressAction ())));
+      EventDelegate.Add (this.GetComponent<GalvaroSimpleButton> ().onClick, () => this.OnPressAction ());
     }
 
     private void OnPressAction ()

@@ -250,12 +250,12 @@ namespace GameCore.UI.CharacterSelection
         {
             if (isSelected)
             {
-                GameTools.SetObjActive(sprFrame.gameObject.gameObject, true);
+                GameTools.SetObjActive(sprFrame.gameObject, true);
                 sprFrame.color = Color.white;
             }
             else
             {
-                GameTools.SetObjActive(sprFrame.gameObject.gameObject, false);
+                GameTools.SetObjActive(sprFrame.gameObject, false);
             }
 
             // Full check including cost, so the upgrade marker shows only when the upgrade can be
