@@ -46,7 +46,7 @@ namespace GameCore.Net
 		private static float timeout_long = 20f;
 
 
-		private static float V_time_last_request = 0;
+		private static float time_last_request = 0;
 
 		private static bool is_money_error_shown;
 
@@ -62,7 +62,7 @@ namespace GameCore.Net
 		{
 			try
 			{
-				V_time_last_request = Time.realtimeSinceStartup;
+				time_last_request = Time.realtimeSinceStartup;
 				command_start_current = Time.realtimeSinceStartup;
 
                 url = UrlFinalizer(url);
@@ -132,7 +132,7 @@ namespace GameCore.Net
 		{
 			get
 			{
-                return Time.realtimeSinceStartup - V_time_last_request;
+                return Time.realtimeSinceStartup - time_last_request;
 			}
 		}
 

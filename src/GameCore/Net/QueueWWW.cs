@@ -84,21 +84,21 @@ namespace GameCore.Net
 			List<string> outdated = new List<string>();
 			// Entries older than 20 s are dropped first, so a stuck request cannot hold the queue
 			// forever.
-			foreach(string key_time in downloaders.Keys)
+			foreach(string active_key in downloaders.Keys)
 			{
-				if(Time.realtimeSinceStartup - downloaders[key_time] > timeout_long) 
-					outdated.Add(key_time);
+				if(Time.realtimeSinceStartup - downloaders[active_key] > timeout_long) 
+					outdated.Add(active_key);
 			}
-			foreach(string key_od in outdated)
+			foreach(string outdated_key in outdated)
 			{
-				downloaders.Remove(key_od);
+				downloaders.Remove(outdated_key);
 			}
 
-			foreach(string key_time in downloaders.Keys)
+			foreach(string active_key in downloaders.Keys)
 			{
-				if(key_time==key) continue;
+				if(active_key==key) continue;
 				// Waits while any other key started earlier, giving first-in, first-out order.
-				if(downloaders[key_time] < time_start) return false;
+				if(downloaders[active_key] < time_start) return false;
 			}
 			if(!downloaders.ContainsKey(key))
 			{
