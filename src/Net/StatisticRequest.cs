@@ -37,7 +37,7 @@ namespace Net
 		/// Holds the last send time for each event id, in seconds of real time since startup. It is
 		/// used to drop repeats.
 		/// </summary>
-		private static Dictionary<int, float> dictSendStatistick = new Dictionary<int, float>();
+		private static Dictionary<int, float> lastSendTimes = new Dictionary<int, float>();
 
 		public static void Send(int id)
 		{
@@ -61,19 +61,19 @@ namespace Net
         public static void Send(int id, int param_1, int param_2)
 		{
             float timeNow = Time.realtimeSinceStartup;
-            if (dictSendStatistick.ContainsKey(id) && (timeNow - dictSendStatistick[id]) < 0.25f)
+            if (lastSendTimes.ContainsKey(id) && (timeNow - lastSendTimes[id]) < 0.25f)
             {
                 Debug.LogError("Dont send double message");
                 return;
             }
 
-            if (!dictSendStatistick.ContainsKey(id))
+            if (!lastSendTimes.ContainsKey(id))
             {
-                dictSendStatistick.Add(id, timeNow);
+                lastSendTimes.Add(id, timeNow);
             }
             else
             {
-                dictSendStatistick[id] = timeNow;
+                lastSendTimes[id] = timeNow;
             }
             UILogList.Log("Track statistick = " + id.ToString() + " // " + System.DateTime.Now.ToLongTimeString(), UILogList.Tag.None);
             // Event 14 is logged a second time under the Purchase tag.
