@@ -15,11 +15,11 @@ namespace GameCore.Net
 
 		static public void Send (string appsflyer_data, AppsFlyerDataManager.CallbackStates AF_state)
 		{
-			string host = "api/auth/savePartner";
+			string path = "api/auth/savePartner";
 			string caption = "apsflyer";
 
 			NetSystem.RequestClass request =
-				new NetSystem.RequestClass (host, caption, ProcessRequest);
+				new NetSystem.RequestClass (path, caption, ProcessRequest);
 
 			request.AddToken ();
 			request.AddParamsPost (CookFormData(appsflyer_data, AF_state));
@@ -168,8 +168,7 @@ namespace GameCore.Net
 		// custom
 		public static Dictionary<string, string> ParseReferrerString(string url)
 		{
-			string reffer = url;
-			string[] temp = reffer.Split('&');
+			string[] temp = url.Split('&');
 
 			Dictionary<string, string> ga_dict = new Dictionary<string, string>(); 
 			
