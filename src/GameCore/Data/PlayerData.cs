@@ -25,10 +25,10 @@ namespace GameCore.Data
                 var shortName = username;
                 // Cuts at the first space at or after index 3. "Night Walker Two" becomes "Night",
                 // and a long name without a space is cut to 10 characters.
-                var spaseIndex = username.IndexOf(' ', shortNameMinLength);
-                if (spaseIndex > 0 && spaseIndex < username.Length)
+                var spaceIndex = username.IndexOf(' ', shortNameMinLength);
+                if (spaceIndex > 0 && spaceIndex < username.Length)
                 {
-                    shortName = username.Substring(0, spaseIndex);
+                    shortName = username.Substring(0, spaceIndex);
                 } 
                 if (shortName.Length > shortNameMaxLength)
                 {

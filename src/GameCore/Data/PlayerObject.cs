@@ -332,7 +332,7 @@ namespace GameCore.Data
 		/// Positive div adds progress, capped at 1. Negative div removes progress. A div of 0, or a
 		/// positive div on full progress, does nothing.
 		/// </summary>
-		public static void UpdateValueWithRewardCalculation(Dictionary<PlayerObject, int> dictCompleted, Dictionary<PlayerObject, int> dictHalped, Dictionary<PlayerObject, float> dictProgress, FloatCell valueCell, float div, PlayerObject playerObject)
+		public static void UpdateValueWithRewardCalculation(Dictionary<PlayerObject, int> dictCompleted, Dictionary<PlayerObject, int> dictHelped, Dictionary<PlayerObject, float> dictProgress, FloatCell valueCell, float div, PlayerObject playerObject)
 		{
 			if (div > 0 && valueCell.value < 1)
 			{
@@ -380,13 +380,13 @@ namespace GameCore.Data
 							}
 							else
 							{
-								if (dictHalped.ContainsKey(playerObj))
+								if (dictHelped.ContainsKey(playerObj))
 								{
-									dictHalped[playerObj] += (int)(dictProgress[playerObj] * 100);
+									dictHelped[playerObj] += (int)(dictProgress[playerObj] * 100);
 								}
 								else
 								{
-									dictHalped.Add(playerObj, (int)(dictProgress[playerObj] * 100));
+									dictHelped.Add(playerObj, (int)(dictProgress[playerObj] * 100));
 								}
 							}
 						}
