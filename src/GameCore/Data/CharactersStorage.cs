@@ -47,11 +47,11 @@ namespace GameCore.Data
             {
                 data = value;
                 dependences = new List<int>();
-                string[] id = data.Split('_');
-                this.id = int.Parse(id[0]);
-                if (id.Length > 1)
-                    for (int i = 1; i < id.Length; i++)
-                        dependences.Add(int.Parse(id[i]));
+                string[] parts = data.Split('_');
+                id = int.Parse(parts[0]);
+                if (parts.Length > 1)
+                    for (int i = 1; i < parts.Length; i++)
+                        dependences.Add(int.Parse(parts[i]));
             }
         }
 
