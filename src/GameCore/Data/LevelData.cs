@@ -186,7 +186,7 @@ namespace GameCore.Data.MapObjects
 		{
             repairProgress.ListenUpdates(val => 
             { 
-                repaired.value = (val >= 1) ? true : false; 
+                repaired.value = val >= 1; 
             },Priority.Normal);
         }
 
