@@ -193,18 +193,18 @@ public class StoragePlayerDataOperations : MonoBehaviour
         string itemId = GetItemAnchor(characterId, anchorId);
         float itemUsefull = GetItemAnchor_Usefull(characterId, anchorId);
         string itemIdInSlot = null;
-        float InSlotUsefull = 0f;
+        float inSlotUsefull = 0f;
 
         // Without a target slot the item goes to the first free slot. With no free slot nothing
         // moves and the anchor keeps its item.
         if (inventorySlot < 0)
         {
-            bool bo = false;
+            bool hasFreeSlot = false;
             for (int i = 0; i < StoragePlayerData.inventorySlotsCount; i++)
             {
-                if (string.IsNullOrEmpty(GetInventoryItem_Id(i))) { bo = true; break; }
+                if (string.IsNullOrEmpty(GetInventoryItem_Id(i))) { hasFreeSlot = true; break; }
             }
-            if (!bo)
+            if (!hasFreeSlot)
                 return;
             AddInventoryItem(itemId, itemUsefull);
         }
@@ -215,11 +215,11 @@ public class StoragePlayerDataOperations : MonoBehaviour
             if (GetInventoryItem_Count(inventorySlot) > 0)
             {
                 itemIdInSlot = GetInventoryItem_Id(inventorySlot);
-                InSlotUsefull = GetInventoryItem_Usefull(inventorySlot);
+                inSlotUsefull = GetInventoryItem_Usefull(inventorySlot);
             }
             SetInventoryItem(inventorySlot, itemId, StoragePlayerData.stockItemsInInventory, itemUsefull);
         }
-        SetItemAnchor(characterId, anchorId, itemIdInSlot, InSlotUsefull);
+        SetItemAnchor(characterId, anchorId, itemIdInSlot, inSlotUsefull);
     }
 
     public static void SwitchItemsBetweenAnchors(int characterId, int anchorId_1, int anchorId_2) //обмен вещей внутри пула вещей персонажа
