@@ -29,8 +29,8 @@ namespace GameCore
             foreach (var key in data.Keys)
             {
                 var dictionary = new Dictionary<string, object>();
-                var producData = data[key];
-                dictionary.Add(json_key_price, producData.price);
+                var productData = data[key];
+                dictionary.Add(json_key_price, productData.price);
                 json_data.Add(key, dictionary);
             }
             json_data.Add(json_key_currency, PurchaseDataCollector.ProductData.currency_code);
