@@ -1,4 +1,4 @@
-public interface IOrganism : ILiving, ILivingState
+public interface IOrganism : ILiving
 	{
 		/// <summary>
 		/// Setup receives the carrier organism and the root. WakeUp, Spread and ToSleep are the
